@@ -1,0 +1,18 @@
+using System.Drawing;
+
+namespace VelsaDex
+{
+	public class BitmapUtil
+	{
+		/// <summary>
+		/// Copies the part of b under r into a new bitmap.
+		/// </summary>
+		public static Bitmap cropAtRect(Bitmap b, Rectangle r)
+		{
+			Bitmap nb = new Bitmap(r.Width, r.Height);
+			Graphics g = Graphics.FromImage(nb);
+			g.DrawImage(b, -r.X, -r.Y);
+            return nb;
+		}
+	}
+}

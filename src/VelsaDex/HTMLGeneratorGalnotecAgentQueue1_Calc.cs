@@ -1,0 +1,278 @@
+using System;
+using System.Collections.Generic;
+using System.Linq.Expressions;
+using System.Text;
+using System.IO;
+using System.Net;
+using System.Data.SQLite;
+using System.Linq;
+
+namespace VelsaDex
+{
+    /// <summary>
+    /// Renders each group as a column of six stat panels, four of them coloured by value, above a
+    /// scrollable table of all its agents.
+    /// </summary>
+    class HTMLGeneratorGalnotecAgentQueue1_Calc : HTMLGenerator
+    {
+        bool _ShowDescription;
+
+        public HTMLGeneratorGalnotecAgentQueue1_Calc(WallboardHostSettings Settings)
+        {
+            _Settings = Settings;
+        }
+
+        //generate wallboard
+        public override void Generate(WallboardStats WallboardStats, bool ShowDescription, string Directory)
+        {
+            // Any exception is logged and swallowed, so the caller gets no signal that the page
+            // was not rewritten.
+            try
+            {
+                _ShowDescription = ShowDescription;
+
+                StringBuilder sb = new StringBuilder();
+
+                sb.Append("<html>"); 
+                sb.Append("<head>");
+                sb.Append("<meta http-equiv=\"Cache-Control\" content=\"no-store\" />");
+                sb.Append("<style>");
+                sb.Append(".table_no_borders {border:0px hidden  #ffffff;  border-collapse: collapse; border-spacing:0px;}");
+                sb.Append(".table_stat_spacing {border:0px solid #ffffff;   border-spacing: 10px;  border-collapse: separate }");
+                sb.Append(".table_agent {border:1px solid #bdbdbd; }");
+                sb.Append("span {font-family: sans-serif; font-size: 100%; }");
+                sb.Append("</style>");
+                sb.Append("</head>");
+                sb.Append("<body style=\"font-family: sans-serif; font-size: 100%; padding-top:5px; padding-bottom:10px;\">");
+                sb.Append(WriteGroups(WallboardStats, ShowDescription));
+                sb.Append("</body>");
+                sb.Append("</html>");
+
+				//back up old file if it exists
+				try
+				{
+					// Directory is joined by plain concatenation, so it must end with a path
+					// separator. The copy has to run before CreateText below, which truncates
+					// wallboard.html. Passing true keeps only the latest backup.
+					if (File.Exists(Directory + "wallboard.html"))
+					{
+						File.Copy(Directory + "wallboard.html", Directory + "wallboard.html.old", true);
+					}
+				}
+				catch
+				{
+					// A failed backup is only logged, and the new page is still written.
+					Logger.Log("HTMLGeneratorGalnotecBasicQueue2 Problem removing old wallboard");
+				}
+
+				//write new file				
+                using (StreamWriter outputFile = File.CreateText(Directory + "wallboard.html"))
+                {
+                    outputFile.WriteLine(sb);
+                }
+				sb = null;
+			}
+            catch(Exception ex)
+            {
+                Logger.Log("HTMLGeneratorGalnotecAgentQueue1 Exception : " + ex.Message);
+            }
+        }
+       
+        /// <summary>
+        /// Builds one coloured cell with a large value above a smaller label. NoCallCenters is the
+        /// number of groups on the page.
+        /// </summary>
+        string StatPanel(string StatValue, string StatName, string BackgroundColour, int NoCallCenters)
+        {
+            string sReturn="";
+            sReturn+="<td  width=\"33%\" align=\"center\" bgcolor=\""+BackgroundColour+"\">";
+            sReturn += "<div class=\"cell_spacing\">";
+            double d = 7;
+            // This is integer division: 3 groups give 4em, 4 give 3em, and 5 or 6 give 2em.
+            if (NoCallCenters > 2) d = 13 / NoCallCenters;
+
+            // Values longer than 4 characters lose 2em so they fit the cell. With 1 or 2 groups,
+            // 7em becomes 5em; with 5 groups, 2em becomes 0 and the next line raises it to 1em. A
+            // null StatValue throws here.
+            if (StatValue.Length > 4) d = d - 2;
+
+            if (d == 0) d = 1;
+
+            sReturn += "<span style=\"text-align: center;font-family: sans-serif; font-weight: bold;font-size: " + d +"em;\">" + StatValue + "</span>";
+            // Label size is 1.5em for up to 2 groups, 1em for 3 or 4, and 0.7em for 5 or more.
+            double d1 = 1.5;
+            if (NoCallCenters > 2) d1 = 1;
+            if (NoCallCenters > 4) d1 = 0.7;
+            sReturn += "<br><span style=\"text-align: center;font-family: sans-serif; font-weight: bold;font-size: " + d1 + "em;\">" + StatName + "</span>";
+            sReturn += "</div>";
+            sReturn += "</td>";
+            return sReturn;
+        }
+
+
+
+        /// <summary>
+        /// Returns the description whose FieldName matches the property named in expr, or an empty
+        /// string if none matches. A body that is not a plain member access throws
+        /// InvalidCastException.
+        /// </summary>
+        static string GetStatsticDescription<T>(Expression<Func<T>> expr, List<StatDescription> list)
+        {
+            var memberExpr = (MemberExpression)expr.Body;
+            string MemberName = memberExpr.Member.Name;
+            StatDescription sd = list.Find(t => t.FieldName == MemberName);
+
+            if (sd != null) return sd.Description;
+            else return "";
+
+        }
+
+        string WriteGroups(WallboardStats WallboardStats, bool ShowDescription)
+        {
+
+            if (CheckWallboardStatus(WallboardStats))
+            {
+
+                string sReturn = "";
+
+                sReturn += "<table class=\"table_no_borders\" width=\"100%\" height=\"100%\"  cellspacing=\"0\" cellpadding=\"0\">";
+
+                sReturn += "<tr>";
+
+                // The division is done on integers, so 3 groups give 33%. An empty Groups list
+                // throws DivideByZeroException, which Generate logs.
+                double GroupWidth = 100 / WallboardStats.Groups.Count;
+                int pcentWidth = (int)Math.Round(GroupWidth);
+
+                foreach (Group g in WallboardStats.Groups)
+                {
+                    sReturn += "<td width=\"" + pcentWidth + "%\">";
+
+                    sReturn += "<table class=\"table_no_borders\" width=\"100%\" height=\"100%\"  cellspacing=\"0\" bordercolor=\"fffff\" cellpadding=\"0\">";
+
+                    //group heading
+                    sReturn += "<tr height=\"25px\"><td>";
+                    sReturn += "<div style=\"text-align: center;font-family: sans-serif; font-weight: bold;font-size: 2em;\">" + WebUtility.HtmlEncode(g.Name) + "</div>";
+                    sReturn += "</td></tr>";
+
+                    int heightValue = 50;
+                    int heightValue1 = 50;
+
+                    // With more than 4 groups the stat block gets 25% of the height and the agent
+                    // table gets 75%.
+                    if (WallboardStats.Groups.Count > 4)
+                    {
+                        heightValue = 25;
+                        heightValue1 = 75;
+                    }
+
+                    //call stats
+                    sReturn += "<tr height=\"" + heightValue + "%\"><td>";
+                    sReturn += "<table class=\"table_stat_spacing\" cellspacing=\"10px\" width=\"100%\" height=\"100%\"  >";
+
+                    decimal abandonPercentage;
+                    abandonPercentage = 0;
+
+                    // Keeps the ratio at 0 when there are no calls instead of dividing by zero.
+                    if (g.AbandonedCalls > 0 && g.TotalCalls > 0)
+                        abandonPercentage = (decimal)g.AbandonedCalls / (decimal)g.TotalCalls;
+
+                    sReturn += "<tr height=\"50%\">";
+                    sReturn += StatPanel(CheckValue(g.TotalCalls), Translation.QT("Total Calls", false, "", ""), _Settings.LowColour, WallboardStats.Groups.Count);
+
+                    string sBgCol1 = _Settings.LowColour;
+                    // A single abandoned call is enough to turn this panel HighColour.
+                    if (g.AbandonedCalls > 0) sBgCol1 = _Settings.HighColour;
+                    sReturn += StatPanel(CheckValue(g.AbandonedCalls), Translation.QT("Abandoned Calls", false, "", ""), sBgCol1, WallboardStats.Groups.Count);
+
+                    // The ratio becomes a whole percent graded against 100. Convert.ToInt32 rounds
+                    // halves to even, so 1 of 8 calls (12.5) grades as 12 and 3 of 8 (37.5) grades
+                    // as 38.
+                    string sBgCol3 = GetGradedColour(Convert.ToInt32(abandonPercentage * 100), 100);
+                    // Shows the same ratio as text. The 0% format multiplies by 100 and rounds, so
+                    // 3 of 8 shows 38%. This panel carries the same label as the count panel.
+                    sReturn += StatPanel(string.Format("{0:0%}", abandonPercentage), Translation.QT("Abandoned Calls", false, "", ""), sBgCol3, WallboardStats.Groups.Count);
+                    sReturn += "</tr>";
+
+                    sReturn += "<tr height=\"50%\">";
+
+                    string sBackgroundColour = GetGradedColour(g.CallsInQueue,_Settings.HighCallCount);
+                    sReturn += StatPanel(CheckValue(g.CallsInQueue), Translation.QT("Queued Calls", false, "", ""), sBackgroundColour, WallboardStats.Groups.Count);
+
+                    // Average wait is graded against HighWaitTime; average talk stays LowColour.
+                    string sABackgroundColour = GetGradedColour(g.AverageAnsweredWait,_Settings.HighWaitTime);
+                    sReturn += StatPanel(FormatTime(g.AverageAnsweredWait, false), Translation.QT("Average Wait", false, "", ""), sABackgroundColour, WallboardStats.Groups.Count);
+
+                    sReturn += StatPanel(FormatTime(g.AverageTalk_Calc, false), Translation.QT("Average Talk", false, "", ""), _Settings.LowColour, WallboardStats.Groups.Count);
+                    
+                    sReturn += "</tr>";
+
+                    sReturn += "</table>";
+                    sReturn += "</td></tr>";
+
+
+                    //agent panel
+                    sReturn += "<tr height=\"" + heightValue1 + "%\" valign=\"top\"><td style=\"padding-left: 10px;padding-right:10px;padding-top:10px;\">";
+
+                    //scrollable active panel
+                    sReturn += "<div style=\"height: 100%; width: 100%; display:inline-block; overflow-y:auto\">";
+                    sReturn += "<table class=\"table_agent\" height=\"100%\"  width=\"100%\" border=\"1\" cellspacing=\"00\" bordercolor=\"#bdbdbd\" cellpadding=\"2\">";
+                    sReturn += "<tr height=\"50px\" style=\"font-family: sans-serif; font-weight: bold; font-size: 12px; color: white;\" bgcolor=\"" + C_DARK_BLUE + "\"><td align=center>" + Translation.QT("Name", false, "", "") + "</td><td align=center>" + Translation.QT("Status", false, "", "") + "</td><td align=center>" + Translation.QT("ACD Calls", false, "", "") +  "</td><td align=center>" + Translation.QT("Outbound", false, "", "") + "</td><td align=center>" + Translation.QT("Average ACD Call Time", false, "", "") + "</td><td align=center>" + Translation.QT("Average Wrapup", false, "", "") + "</td></tr>";
+
+                    // Every agent gets a row, signed-out ones included.
+                    foreach (Agent ag1 in g.Agents)
+                    {
+
+                        string sBgColour = "";
+
+                        // Any state other than these three leaves the colour empty, so the status
+                        // cell has no background.
+                        switch (ag1.State)
+                        {
+                            case AgentState.Available:
+                                sBgColour = _Settings.LowColour;
+                                break;
+                            case AgentState.OnCall:
+                                sBgColour = _Settings.HighColour;
+                                break;
+                            case AgentState.WrapUp:
+                                sBgColour = C_WEB_BLUE;
+                                break;
+                        }
+
+                        // Later checks override earlier ones, so more than 10 agents always means
+                        // 10px.
+                        int iFontSize = 16;
+
+                        if (WallboardStats.Groups.Count > 2) iFontSize = 14;
+                        if (WallboardStats.Groups.Count > 4) iFontSize = 12;
+                        if (g.Agents.Count > 10) iFontSize = 10;
+
+
+                        // Only the agent name is HTML-encoded; the other values are inserted as
+                        // returned.
+                        sReturn += string.Format("<tr style=\"font-family: sans-serif; font-size: " + iFontSize + "px;\"><td align=center>{0}</td><td bgcolor=\"" + sBgColour + "\" align=center>{1}</td><td align=center>{2}</td><td align=center>{3}</td><td align=center>{4}</td><td align=center>{5}</td></tr>", WebUtility.HtmlEncode(ag1.Name), GetStateString(ag1.State), ag1.AcdCalls, ag1.OutgoingTotal, FormatTime(ag1.AverageACDIncoming_Calc, false), FormatTime(ag1.AverageWrapUp, false));
+                    }
+
+                    sReturn += "</table>";
+                    sReturn += "<div>";
+                    sReturn += "</td></tr>";
+
+
+                    sReturn += "</table>";
+                    sReturn += "</td>";
+                }
+
+                sReturn += "</tr>";
+
+                sReturn += "</Table>";
+
+                return sReturn;
+            }
+            else
+            {
+                return NotConnected(WallboardStats);
+            }
+        }
+    }
+}
