@@ -214,7 +214,7 @@ namespace VelsaDex
                 String Data = wc.DownloadString(URL);
                 // The cache is written before parsing, so a download that later fails to parse
                 // still replaces the cached copy.
-                File.WriteAllText(BrandingCache + "\\brand", VelsaDex.StringCipher.Encrypt(Data, "ENCODING_KEY_PLACEHOLDER"));
+                File.WriteAllText(BrandingCache + "\\brand", StringCipher.Encrypt(Data, "ENCODING_KEY_PLACEHOLDER"));
 
                 ParseCloudBranding(Data);
             }

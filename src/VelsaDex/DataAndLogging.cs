@@ -43,5 +43,9 @@ namespace VelsaDex
     public delegate void ConnectEvent(string Data);
     public delegate void ConnectionEvent(string Data);
     public delegate void DebugEvent(string Data);
+    /// <summary>
+    /// Type is a category such as "Network", "Agent" or "Error". Data is a readable summary. Raw is
+    /// the payload, when there is one.
+    /// </summary>
     public delegate void StatusEvent(string Type, string Data, string Raw);
 }

@@ -7,13 +7,6 @@ using System.Threading;
 
 namespace VelsaDex
 {
-    /// <summary>
-    /// Type is a category such as "Network", "Agent" or "Error". Data is a readable summary. Raw is
-    /// the payload, when there is one.
-    /// </summary>
-    public delegate void ConnectEvent(string Data);
-	public delegate void StatusEvent(string Type, string Data, string Raw);
-	public delegate void DebugEvent(string Data);
 	
 	
 	/// <summary>

@@ -1,10 +1,8 @@
-using DataLibrary;
 using System;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Text;
-using WhiteboardLibrary;
 
 namespace VelsaDex
 {

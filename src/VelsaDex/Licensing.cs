@@ -461,9 +461,9 @@ namespace VelsaDex
 
             if (bPageData == null) // could not connect to our server, use last successful query
             {
-                sResult = Microsoft.Win32.Registry.GetValue(sRegKey, "Data", "").ToString();
+                sResult = Convert.ToString(Microsoft.Win32.Registry.GetValue(sRegKey, "Data", ""));
 
-                if (Microsoft.Win32.Registry.GetValue(SimKey, "", "").ToString() == EncodeHash(sResult))
+                if (Strings.Len(sResult) > 0 && Convert.ToString(Microsoft.Win32.Registry.GetValue(SimKey, "", "")) == EncodeHash(sResult))
                 {
                     sResult = DecodeText(sResult);
                     sResult = Strings.Left(sResult, Strings.InStr(sResult, ":#:", Constants.vbBinaryCompare) - 1);

@@ -33,6 +33,11 @@ namespace VelsaDex
         public int OutboundCalls = 0;
     }
 
+    /// <summary>
+    /// One call centre or queue: live call lists, daily counters cleared by ResetStats, and the
+    /// latest real-time values pushed by the platform. The whole object is written to
+    /// callcentres.xml, so only public members survive a restart.
+    /// </summary>
     public class VelsaDex
     {
         /// <summary>
@@ -92,6 +97,10 @@ namespace VelsaDex
 
         [StatDescription("CALC - Answered Calls")]
         public int AnsweredCalls = 0;
+        /// <summary>
+        /// Incremented when an answered queue call is released, not when it is answered. It is the
+        /// divisor for handling time and for the answered-within percentage.
+        /// </summary>
         public int AnsweredCalls_Released = 0;
 
         [StatDescription("CALC - Total Answered Wait")]
@@ -128,8 +137,16 @@ namespace VelsaDex
         [StatDescription("CALC - Bounced Calls")]
         public int BouncedCalls = 0;
 
+        /// <summary>
+        /// Calls enter when ACDCallAddedEvent arrives. On release, abandon, overflow or transfer,
+        /// RemoveACDCall writes them to the database and moves them to CompletedACDCalls.
+        /// </summary>
         public List<ACDCall> ACDCalls =  new List<ACDCall>();
         public List<ACDCall> CompletedACDCalls = new List<ACDCall>();
+        /// <summary>
+        /// Outgoing calls made on behalf of this queue, keyed by StandardCallId. Each is removed
+        /// when its release event arrives.
+        /// </summary>
         public List<StandardCall> OutboundPremium = new List<StandardCall>();
         public List<DispositionCode> DispositionCodes = new List<DispositionCode>();
         public List<DNISNumberStat> DNISNumbers = new List<DNISNumberStat>();
@@ -181,6 +198,12 @@ namespace VelsaDex
         public int ACDCalls = 0;
     }
 
+    /// <summary>
+    /// Per-agent state and running daily counters for one monitored user. It is written to
+    /// agents.xml with XmlSerializer, which saves only public fields and public read/write
+    /// properties. So TotalACDCallsAllGroups is never saved; it is recomputed from the four
+    /// counters.
+    /// </summary>
     public class DorlaVexAgent
     {
         public int TotalIncoming
@@ -215,6 +238,10 @@ namespace VelsaDex
         public string Extension = "";
         public string ACDState = "";
 
+        /// <summary>
+        /// Raw platform timestamps in milliseconds. Set only from a Sign-In state event or from
+        /// subscription state info that carries a signInTimestamp. The daily reset sets it to zero.
+        /// </summary>
         public long signInTimestamp = 0;
         public int xsi_totalAvailableTime = 0;
         public int xsi_averageWrapUpTime = 0;
@@ -233,9 +260,17 @@ namespace VelsaDex
 
         public int TotalConnectedOutgoingACDCallTime_Calc = 0;
         public int AverageConnectedOutgoingACDCallTime_Calc = 0;
+        /// <summary>
+        /// Zero means the agent has no current call. GetAgentCalls sets it back to zero whenever
+        /// the platform lists no calls for the agent.
+        /// </summary>
         public long CurrentCallAnswerTimeStamp = 0;
         public List<DorlaVexAgentCallCenterStats> AgentCallCenterDetails = new List<DorlaVexAgentCallCenterStats>();
 
+        /// <summary>
+        /// These four counters add up to TotalACDCallsAllGroups, the divisor for every _Calc
+        /// average. Clearing them without clearing the totals would inflate the averages.
+        /// </summary>
         public int IncomingGroup = 0, IncomingExternal = 0;
         public int OutgoingGroup = 0, OutgoingExternal = 0;
        

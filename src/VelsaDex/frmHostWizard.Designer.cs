@@ -23,7 +23,7 @@ namespace VelsaDex
             this.pnlLeft = new System.Windows.Forms.Panel();
             this.pictureBox3 = new System.Windows.Forms.PictureBox();
             this.pnlContent = new System.Windows.Forms.Panel();
-            this.tabControlPages = new VelsaDex.CustomControls.CustomTabControl();
+            this.tabControlPages = new CustomControls.CustomTabControl();
             this.tabPageWelcome = new System.Windows.Forms.TabPage();
             this.label8 = new System.Windows.Forms.Label();
             this.textBoxName = new System.Windows.Forms.TextBox();
@@ -786,7 +786,7 @@ namespace VelsaDex
         private System.Windows.Forms.Button btnCancel;
         private System.Windows.Forms.Panel pnlLeft;
         private System.Windows.Forms.Panel pnlContent;
-        private VelsaDex.CustomControls.CustomTabControl tabControlPages;
+        private CustomControls.CustomTabControl tabControlPages;
         private System.Windows.Forms.TabPage tabPageWelcome;
         private System.Windows.Forms.Label lblIntroText;
         private System.Windows.Forms.Label lblTitle;

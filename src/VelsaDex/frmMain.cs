@@ -478,7 +478,7 @@ namespace VelsaDex
 			}
 
             string Serial = Licensing.GetSerial();
-            bool LicenceCheckOk = Core.Licensing.InitialiseLicenceCheck(Serial, Licensing.UPN, "WLL", Branding.PartnerId, out messageStatus);
+            bool LicenceCheckOk = Licensing.InitialiseLicenceCheck(Serial, Licensing.UPN, "WLL", Branding.PartnerId, out messageStatus);
             if (messageStatus != "")
                 MessageBox.Show("Licensing: " + messageStatus);
 
@@ -520,7 +520,7 @@ namespace VelsaDex
                 // The dialog may have activated a licence or added a host, so the licence and data
                 // directory are re-read.
                 Serial = Licensing.GetSerial();
-                LicenceCheckOk = Core.Licensing.InitialiseLicenceCheck(Serial, Licensing.UPN, "WLL", Branding.PartnerId, out messageStatus);
+                LicenceCheckOk = Licensing.InitialiseLicenceCheck(Serial, Licensing.UPN, "WLL", Branding.PartnerId, out messageStatus);
                 SetHostDataDirectory(_SettingsReader.ActiveHost);
             }
 
@@ -873,7 +873,7 @@ namespace VelsaDex
 
             if (keyData == Keys.F1)
             {
-                Core.Help.ShowHelp(Core.HelpPage.Main);
+                Help.ShowHelp(HelpPage.Main);
                 return true;
             }
 
@@ -1256,7 +1256,7 @@ namespace VelsaDex
 
 		private void viewHelpToolStripMenuItem_Click(object sender, EventArgs e)
 		{
-			Core.Help.ShowHelp(Core.HelpPage.Main);
+			Help.ShowHelp(HelpPage.Main);
 		}
 
 		private void reloadAgentsToolStripMenuItem_Click(object sender, EventArgs e)
@@ -1341,7 +1341,7 @@ namespace VelsaDex
 
         private void helpToolStripMenuItem1_Click(object sender, EventArgs e)
         {
-            Core.Help.ShowHelp(Core.HelpPage.Main);
+            Help.ShowHelp(HelpPage.Main);
         }
 
         private void CheckAutoZoom()
