@@ -10,7 +10,7 @@ namespace VelsaDex
     /// Renders the whole wallboard page to wallboard.html in the given directory. The gauge size is
     /// kept between calls and only recalculated when the number of groups changes.
     /// </summary>
-    class HTMLGeneratorGalnotecCRM_Layout8 : HTMLGenerator
+    class HTMLGeneratorGalnotecCallsQueue_Layout7_Calc : HTMLGenerator
     {
         int iGuageCountConfigured = 0;
         int GuageWidth = 300;
@@ -21,7 +21,7 @@ namespace VelsaDex
         String C_GROUP_BACKGROUND = "#0f4dbe";
         String C_GRAPH_BACKGROUND = "#1e1b6e";
 
-        public HTMLGeneratorGalnotecCRM_Layout8(WallboardHostSettings Settings)
+        public HTMLGeneratorGalnotecCallsQueue_Layout7_Calc(WallboardHostSettings Settings)
         {
             _Settings = Settings;
         }
