@@ -139,7 +139,8 @@ namespace VelsaDex.Tests
                 Thread.Sleep(100);
             string html = Render(generator, stats);
             Assert.Contains("<svg", html);
-            Assert.Contains("Answered", html);
+            // The stored 38 answered calls stretch the value axis past 30.
+            Assert.Contains(">30</text>", html);
         }
     }
 }
