@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Windows.Forms;
 using Xunit;
@@ -38,89 +40,261 @@ namespace VelsaDex.Tests
         [Fact]
         public void EventViewerAndErrorListTakeEventsFromOtherThreads()
         {
-            var view = new frmEventView();
-            var errors = new frmErrorList();
-            view.Show();
-            errors.Show();
-            var other = new Thread(() =>
+            UIThread.Run(() =>
             {
-                view.AddEvent("AgentStateEvent", "Available", "<xsi:Event/>");
-                view.AddDebug("Channel ID : 42");
-                errors.AddError("Agent subscription failed");
+                var view = new frmEventView();
+                var errors = new frmErrorList();
+                view.Show();
+                errors.Show();
+                var other = new Thread(() =>
+                {
+                    view.AddEvent("AgentStateEvent", "Available", "<xsi:Event/>");
+                    view.AddDebug("Channel ID : 42");
+                    errors.AddError("Agent subscription failed");
+                });
+                other.Start();
+                other.Join();
+
+                ListView events = Find<ListView>(view, "listViewEvents");
+                ListBox errorList = Find<ListBox>(errors, "listBoxErrors");
+                Assert.True(PumpUntil(() => events.Items.Count == 2 && errorList.Items.Count == 1));
+                Assert.Equal("AgentStateEvent", events.Items[0].SubItems[1].Text);
+                Assert.Equal("Debug", events.Items[1].SubItems[1].Text);
+                Assert.EndsWith("Agent subscription failed", (string)errorList.Items[0]);
+
+                // Closing the error list only hides it, so the main window can show it again.
+                errors.Close();
+                Assert.False(errors.IsDisposed);
+                Assert.False(errors.Visible);
+                view.Close();
             });
-            other.Start();
-            other.Join();
-
-            ListView events = Find<ListView>(view, "listViewEvents");
-            ListBox errorList = Find<ListBox>(errors, "listBoxErrors");
-            Assert.True(PumpUntil(() => events.Items.Count == 2 && errorList.Items.Count == 1));
-            Assert.Equal("AgentStateEvent", events.Items[0].SubItems[1].Text);
-            Assert.Equal("Debug", events.Items[1].SubItems[1].Text);
-            Assert.EndsWith("Agent subscription failed", (string)errorList.Items[0]);
-
-            // Closing the error list only hides it, so the main window can show it again.
-            errors.Close();
-            Assert.False(errors.IsDisposed);
-            Assert.False(errors.Visible);
-            view.Close();
         }
 
         [Fact]
         public void LayoutSelectorWritesTheTickedLayoutsInRotationOrder()
         {
-            var layouts = new List<WallboardLayout>
+            UIThread.Run(() =>
             {
-                new WallboardLayoutSystem { Id = "Layout1", DisplayName = "Layout1" },
-                new WallboardLayoutSystem { Id = "Layout2", DisplayName = "Layout2" },
-                new WallboardLayoutCustomHTML { Id = "Custom_Mine", DisplayName = "Mine", HTMLFile = "mine.html" },
-            };
-            var host = new WallboardHostSettings { Layout = "Custom_Mine, Layout1" };
-            var f = new frmLayoutSelector(ref host, layouts);
-            f.Show();
-            CheckedListBox list = Find<CheckedListBox>(f, "checkedListBoxLayouts");
-            Assert.Equal(new[] { "Mine", "Layout1", "Layout2" }, list.Items.Cast<object>().Select(x => x.ToString()));
-            Assert.Equal(2, list.CheckedItems.Count);
+                var layouts = new List<WallboardLayout>
+                {
+                    new WallboardLayoutSystem { Id = "Layout1", DisplayName = "Layout1" },
+                    new WallboardLayoutSystem { Id = "Layout2", DisplayName = "Layout2" },
+                    new WallboardLayoutCustomHTML { Id = "Custom_Mine", DisplayName = "Mine", HTMLFile = "mine.html" },
+                };
+                var host = new WallboardHostSettings { Layout = "Custom_Mine, Layout1" };
+                var f = new frmLayoutSelector(ref host, layouts);
+                f.Show();
+                CheckedListBox list = Find<CheckedListBox>(f, "checkedListBoxLayouts");
+                Assert.Equal(new[] { "Mine", "Layout1", "Layout2" }, list.Items.Cast<object>().Select(x => x.ToString()));
+                Assert.Equal(2, list.CheckedItems.Count);
 
-            // Layout2 ticked and moved to the front; Mine unticked.
-            list.SetItemChecked(2, true);
-            list.SelectedIndex = 2;
-            Find<Button>(f, "btnUp").PerformClick();
-            Find<Button>(f, "btnUp").PerformClick();
-            list.SetItemChecked(1, false);
-            Find<Button>(f, "btnOK").PerformClick();
+                // Layout2 ticked and moved to the front; Mine unticked.
+                list.SetItemChecked(2, true);
+                list.SelectedIndex = 2;
+                Find<Button>(f, "btnUp").PerformClick();
+                Find<Button>(f, "btnUp").PerformClick();
+                list.SetItemChecked(1, false);
+                Find<Button>(f, "btnOK").PerformClick();
 
-            Assert.Equal(DialogResult.OK, f.DialogResult);
-            Assert.Equal("Layout2, Layout1", host.Layout);
-            f.Dispose();
+                Assert.Equal(DialogResult.OK, f.DialogResult);
+                Assert.Equal("Layout2, Layout1", host.Layout);
+                f.Dispose();
+            });
         }
 
         [Fact]
         public void DemoDataDialogFillsTodaysHistoryAndStampsTheSettings()
         {
-            string dir = TestDirs.New();
-            Database.SetupDatabase(dir);
-            var settings = new SettingsReader();
-            settings.LoadSettings(dir);
-            settings.LastDemoDataCreation = DateTime.Now.AddDays(-100);
-
-            // The demo file is read from the current directory, where the program is started.
-            string cwd = Environment.CurrentDirectory;
-            Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
-            try
+            UIThread.Run(() =>
             {
-                new frmGeneratingDemoData(settings).ShowDialog();
-            }
-            finally
-            {
-                Environment.CurrentDirectory = cwd;
-            }
+                string dir = TestDirs.New();
+                Database.SetupDatabase(dir);
+                var settings = new SettingsReader();
+                settings.LoadSettings(dir);
+                settings.LastDemoDataCreation = DateTime.Now.AddDays(-100);
 
-            Assert.Equal("Customer Services", (string)Database.GetCallCenter("DEMO_cust", DateTime.Now)["Name"]);
-            Assert.True(Database.GetAgent("DEMO_TomSmith", DateTime.Now).HasValues);
-            Assert.False(Database.GetCallCenter("DEMO_cust", DateTime.Now.AddHours(1)).HasValues);
-            var back = new SettingsReader();
-            back.LoadSettings(dir);
-            Assert.True(back.LastDemoDataCreation > DateTime.Now.AddMinutes(-5));
+                // The demo file is read from the current directory, where the program is started.
+                string cwd = Environment.CurrentDirectory;
+                Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
+                try
+                {
+                    new frmGeneratingDemoData(settings).ShowDialog();
+                }
+                finally
+                {
+                    Environment.CurrentDirectory = cwd;
+                }
+
+                Assert.Equal("Customer Services", (string)Database.GetCallCenter("DEMO_cust", DateTime.Now)["Name"]);
+                Assert.True(Database.GetAgent("DEMO_TomSmith", DateTime.Now).HasValues);
+                Assert.False(Database.GetCallCenter("DEMO_cust", DateTime.Now.AddHours(1)).HasValues);
+                var back = new SettingsReader();
+                back.LoadSettings(dir);
+                Assert.True(back.LastDemoDataCreation > DateTime.Now.AddMinutes(-5));
+            });
+        }
+
+        [Fact]
+        public void EventDebuggerFeedsAPastedEventToTheInterface()
+        {
+            UIThread.Run(() =>
+            {
+                var intf = new DorlaVexIntf();
+                intf.Config = new WallboardHostSettings { Host = "127.0.0.1", Port = 80, DebugLogging = false };
+                var agent = new DorlaVexAgent { UserID = "0100000002@tenant.example", ACDState = "Sign-Out" };
+                intf.Agents.Add(agent);
+                var types = new List<string>();
+                intf.EventLog += (type, data, raw) => types.Add(type);
+
+                var f = new frmEventDebugger(intf);
+                f.Show();
+                Assert.True(intf.SimulationMode);
+                Find<TextBox>(f, "textBoxEvent").Text = "<xsi:Event xmlns:xsi=\"http://schema.dorlavex.com/xsi\" xmlns:xsi1=\"http://www.w3.org/2001/XMLSchema-instance\" xsi1:type=\"xsi:SubscriptionEvent\"><xsi:eventID>e1</xsi:eventID><xsi:sequenceNumber>2</xsi:sequenceNumber><xsi:userId>0100000001@tenant.example</xsi:userId><xsi:subscriptionId>s1</xsi:subscriptionId><xsi:channelId>c1</xsi:channelId><xsi:targetId>0100000002@tenant.example</xsi:targetId><xsi:eventData xsi1:type=\"xsi:AgentStateEvent\"><xsi:agentStateInfo><xsi:state>Available</xsi:state><xsi:stateTimestamp><xsi:value>1528098874115</xsi:value></xsi:stateTimestamp></xsi:agentStateInfo></xsi:eventData></xsi:Event>";
+                Find<Button>(f, "btnProcess").PerformClick();
+
+                Assert.Contains("xsi:AgentStateEvent", types);
+                Assert.Equal("Available", agent.ACDState);
+                f.Close();
+            });
+        }
+
+        /// <summary>
+        /// Runs the action on the first open form of type T once a modal dialog shows it.
+        /// </summary>
+        static void WhenShown<T>(Action<T> action) where T : Form
+        {
+            var timer = new System.Windows.Forms.Timer { Interval = 50 };
+            timer.Tick += (s, e) =>
+            {
+                T f = Application.OpenForms.OfType<T>().FirstOrDefault(x => x.Visible);
+                if (f == null) return;
+                timer.Stop();
+                action(f);
+            };
+            timer.Start();
+        }
+
+        [Fact]
+        public void ConfigurationAddsAnActiveHostAndSavesWhatIsReadBack()
+        {
+            UIThread.Run(() =>
+            {
+                string dir = TestDirs.New();
+                var settings = new SettingsReader();
+                settings.LoadSettings(dir);
+                var layouts = new List<WallboardLayout> { new WallboardLayoutSystem { Id = "Layout1", DisplayName = "Layout1" } };
+                var custom = new CustomLayoutsReader();
+                custom.LoadSettings(dir);
+
+                var f = new frmConfiguration(settings, layouts, custom, null, frmConfiguration.AutoConfiguration.None);
+                f.Show();
+                WhenShown<frmHostConfig>(h =>
+                {
+                    Find<TextBox>(h, "textBoxName").Text = "Sales";
+                    Find<TextBox>(h, "textBoxHost").Text = "127.0.0.1";
+                    Find<TextBox>(h, "textBoxUsername").Text = "supervisor";
+                    Find<TextBox>(h, "textBoxPassword").Text = "host-secret";
+                    WhenShown<frmLayoutSelector>(l =>
+                    {
+                        Find<CheckedListBox>(l, "checkedListBoxLayouts").SetItemChecked(0, true);
+                        Find<Button>(l, "btnOK").PerformClick();
+                    });
+                    Find<Button>(h, "btnChooseLayouts").PerformClick();
+                Find<Button>(h, "btnSave").PerformClick();
+                });
+                Find<Button>(f, "btnAddHostManually").PerformClick();
+                Assert.Same(Assert.Single(settings.Hosts), settings.ActiveHost);
+
+                Find<TextBox>(f, "textBoxWebUsername").Text = "wall";
+                Find<TextBox>(f, "textBoxWebPassword").Text = "web-secret";
+                Find<NumericUpDown>(f, "numericAPIPort").Value = 9100;
+                Find<TextBox>(f, "textBoxAPIKey").Text = "key-1";
+                Find<NumericUpDown>(f, "numericDays").Value = 30;
+                Find<Button>(f, "btnSave").PerformClick();
+                Assert.Equal(DialogResult.OK, f.DialogResult);
+
+                var back = new SettingsReader();
+                Assert.True(back.LoadSettings(dir));
+                Assert.Equal("Sales", back.ActiveHost.Name);
+                Assert.Equal("host-secret", back.ActiveHost.Password);
+                Assert.Equal("Layout1", back.ActiveHost.Layout);
+                Assert.Equal("wall", back.WebUsername);
+                Assert.Equal("web-secret", back.WebPassword);
+                Assert.Equal(9100, back.APIPort);
+                Assert.Equal("key-1", back.APIKey);
+                Assert.Equal(30, back.DatabaseDaysStorage);
+            });
+        }
+
+        [Fact]
+        public void HourlyCleanerDeletesOldLogsAndHistoryRows()
+        {
+            UIThread.Run(() =>
+            {
+                string dir = TestDirs.New() + Path.DirectorySeparatorChar;
+                string oldLog = Path.Combine(dir, "Event.log"), newLog = Path.Combine(dir, "Debug.log");
+                File.WriteAllText(oldLog, "old");
+                File.SetLastWriteTime(oldLog, DateTime.Now.AddDays(-4));
+                File.WriteAllText(newLog, "new");
+                Database.SetupDatabase(dir);
+                var cc = new VelsaDex { CallCenterID = "cc1", Name = "Sales" };
+                Database.SaveCallCenters(new List<VelsaDex> { cc }, DateTime.Now.AddDays(-3));
+                Database.SaveCallCenters(new List<VelsaDex> { cc }, DateTime.Now);
+
+                var main = new frmMain();
+                var settings = (SettingsReader)typeof(frmMain).GetField("_SettingsReader", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(main);
+                settings.ActiveHost = new WallboardHostSettings { Name = "Sales", DataDirectory = dir, DeleteOldLogs = true };
+                settings.DatabaseDaysStorage = 2;
+                typeof(frmMain).GetMethod("logCleanerTimer_Elapsed", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(main, new object[] { null, null });
+
+                Assert.False(File.Exists(oldLog));
+                Assert.True(File.Exists(newLog));
+                Assert.False(Database.GetCallCenter("cc1", DateTime.Now.AddDays(-3)).HasValues);
+                Assert.True(Database.GetCallCenter("cc1", DateTime.Now).HasValues);
+                main.Dispose();
+            });
+        }
+    }
+
+    /// <summary>
+    /// Every form in these tests lives on one thread with its own message loop, as in the program.
+    /// </summary>
+    static class UIThread
+    {
+        static Form _Host;
+
+        /// <summary>
+        /// Started on first use, not from a static constructor: the new thread touches this class,
+        /// which would wait for the constructor that waits for it.
+        /// </summary>
+        static void Start()
+        {
+            var ready = new ManualResetEvent(false);
+            Form host = null;
+            var t = new Thread(() =>
+            {
+                host = new Form();
+                IntPtr h = host.Handle;
+                ready.Set();
+                Application.Run();
+            });
+            t.IsBackground = true;
+            t.SetApartmentState(ApartmentState.STA);
+            t.Start();
+            ready.WaitOne();
+            _Host = host;
+        }
+
+        public static void Run(Action action)
+        {
+            if (_Host == null) Start();
+            Exception error = null;
+            _Host.Invoke(new MethodInvoker(() =>
+            {
+                try { action(); }
+                catch (Exception e) { error = e; }
+            }));
+            if (error != null) ExceptionDispatchInfo.Capture(error).Throw();
         }
     }
 }
