@@ -1,5 +1,6 @@
 using Microsoft.Owin.Cors;
 using Microsoft.Owin.Hosting;
+using Microsoft.Owin.Security.ApiKey;
 using Microsoft.Owin.Security.ApiKey.Contexts;
 using Newtonsoft.Json.Linq;
 using Owin;
