@@ -1,0 +1,42 @@
+using System.IO;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
+using System.Threading.Tasks;
+using Xunit;
+
+namespace VelsaDex.Tests
+{
+    public class WebServerTests
+    {
+        [Fact]
+        public async Task ServesTheShellPageAndTheBoardFromTheDataDirectory()
+        {
+            // The data directory ends with a backslash as frmMain builds it (MONO_IOMAP=all).
+            string dir = TestDirs.New() + @"\Host1\";
+            Directory.CreateDirectory(dir);
+            File.WriteAllText(dir + "wallboard.html", "<p>Customer Services</p>");
+
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            var server = new HttpServer { Directory = dir, Port = port };
+            Assert.True(server.Start());
+            try
+            {
+                using (var client = new HttpClient())
+                {
+                    string root = await client.GetStringAsync($"http://127.0.0.1:{port}/");
+                    Assert.Contains("xhr.open(\"GET\", \"wallboard.html\", true);", root);
+                    Assert.Equal("<p>Customer Services</p>", await client.GetStringAsync($"http://127.0.0.1:{port}/wallboard.html?t=1"));
+                    Assert.Equal(HttpStatusCode.NotFound, (await client.GetAsync($"http://127.0.0.1:{port}/missing.html")).StatusCode);
+                }
+            }
+            finally
+            {
+                server.Stop();
+            }
+        }
+    }
+}
