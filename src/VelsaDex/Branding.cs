@@ -63,7 +63,7 @@ namespace VelsaDex
         /// </summary>
         public static string GetBrandingURL(string Code)
         {
-            String url = "https://discovery.service.example/api/v1/discover?" + String.Format("lookup={0}&product={1}", Code, C_GO_WALLBOARD_PRODUCT);
+            String url = (Environment.GetEnvironmentVariable("VELSADEX_DISCOVERY_URL") ?? "https://discovery.service.example/api/v1/discover") + "?" + String.Format("lookup={0}&product={1}", Code, C_GO_WALLBOARD_PRODUCT);
             System.Net.ServicePointManager.Expect100Continue = true;
             // A process-wide setting. It limits this request and every later one to TLS 1.2.
             System.Net.ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Tls12;

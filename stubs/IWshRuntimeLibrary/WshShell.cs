@@ -1,0 +1,38 @@
+// Stand-in for the Windows Script Host shortcut library (IWshRuntimeLibrary; no COM here): only
+// what BrandingShortcutUpdater calls. Save writes the shortcut's fields to its path as plain
+// "Name=value" lines.
+using System.IO;
+
+namespace IWshRuntimeLibrary
+{
+    public interface IWshShortcut
+    {
+        string FullName { get; }
+        string TargetPath { get; set; }
+        string WorkingDirectory { get; set; }
+        string IconLocation { get; set; }
+        void Save();
+    }
+
+    public class WshShell
+    {
+        public object CreateShortcut(string PathLink)
+        {
+            return new WshShortcut(PathLink);
+        }
+    }
+
+    class WshShortcut : IWshShortcut
+    {
+        public WshShortcut(string path) { FullName = path; }
+        public string FullName { get; private set; }
+        public string TargetPath { get; set; }
+        public string WorkingDirectory { get; set; }
+        public string IconLocation { get; set; }
+
+        public void Save()
+        {
+            File.WriteAllLines(FullName, new[] { "TargetPath=" + TargetPath, "WorkingDirectory=" + WorkingDirectory, "IconLocation=" + IconLocation });
+        }
+    }
+}
