@@ -84,6 +84,7 @@ namespace VelsaDex
 
             var response = (HttpWebResponse)request.GetResponse();
             var responseString = new StreamReader(response.GetResponseStream()).ReadToEnd();
+            response.Close();
 
             JObject jObj = JObject.Parse(responseString);
             // Throws if the response has no "data" object. A missing brand_url gives an empty
