@@ -10,12 +10,13 @@ namespace VelsaDex.Tests
     public class WebServerTests
     {
         [Fact]
-        public async Task ServesTheShellPageAndTheBoardFromTheDataDirectory()
+        public async Task ServesTheShellPageAndTheGeneratedBoard()
         {
             // The data directory ends with a backslash as frmMain builds it (MONO_IOMAP=all).
             string dir = TestDirs.New() + @"\Host1\";
             Directory.CreateDirectory(dir);
-            File.WriteAllText(dir + "wallboard.html", "<p>Customer Services</p>");
+            WallboardStats stats = new RandomStatsSource().CurrentStats();
+            new HTMLGeneratorGalnotecBasicQueue1(new WallboardHostSettings()).Generate(stats, false, dir);
 
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
@@ -29,7 +30,7 @@ namespace VelsaDex.Tests
                 {
                     string root = await client.GetStringAsync($"http://127.0.0.1:{port}/");
                     Assert.Contains("xhr.open(\"GET\", \"wallboard.html\", true);", root);
-                    Assert.Equal("<p>Customer Services</p>", await client.GetStringAsync($"http://127.0.0.1:{port}/wallboard.html?t=1"));
+                    Assert.Contains(stats.Groups[0].Name, await client.GetStringAsync($"http://127.0.0.1:{port}/wallboard.html?t=1"));
                     Assert.Equal(HttpStatusCode.NotFound, (await client.GetAsync($"http://127.0.0.1:{port}/missing.html")).StatusCode);
                 }
             }
