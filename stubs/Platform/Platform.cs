@@ -156,7 +156,7 @@ namespace Platform
                 if (rnd.NextDouble() < 0.35)
                 {
                     CallCenter cc = CallCenters[rnd.Next(CallCenters.Count)];
-                    Call c = new Call { N = ++callNo, CC = cc, Added = now, Cli = "tel:+4420794600" + rnd.Next(100).ToString("D2"),
+                    Call c = new Call { N = ++callNo, CC = cc, Added = now, Cli = "tel:+4420794600" + rnd.Next(10).ToString("D2"),
                         Patience = rnd.Next(3, 12), Talk = rnd.Next(3, 10) };
                     cc.Queue.Add(c);
                     Post(cc.Id, "Call Center Queue", "ACDCallAddedEvent", QueueEntry(c, 0, "xsi:"));

@@ -87,6 +87,24 @@ namespace VelsaDex.Tests
         }
 
         [Fact]
+        public void KnownCallerShowsTheContactFromTheCrm()
+        {
+            var src = Start("secret");
+            try
+            {
+                Call known = null;
+                Assert.True(WaitFor(() =>
+                {
+                    WallboardStats stats = src.CurrentStats();
+                    known = stats == null ? null : stats.Groups.SelectMany(g => g.Calls).FirstOrDefault(c => c.ContactName != "");
+                    return known != null;
+                }, 60));
+                Assert.Equal(known.CLINumber == "+442079460003" ? "Ada Brennan - Brennan Joinery" : "Tomas Keane - Keane & Hart", known.ContactAndCompany);
+            }
+            finally { src.Dispose(); }
+        }
+
+        [Fact]
         public void WrongCredentialsFailTheLoginWithoutRetry()
         {
             var src = Start("wrong");
