@@ -85,16 +85,15 @@ namespace VelsaDex.Tests
         public void LookupNumberRaisesTheContactForAKnownNumber()
         {
             Assert.False(CRMIntegrationWrapper.DISABLED);
-            CRMContact found = null;
-            var arrived = new ManualResetEvent(false);
-            CRMIntegrationWrapper.ContactEventDelegate handler = c => { found = c; arrived.Set(); };
+            var arrived = new System.Collections.Concurrent.ConcurrentDictionary<int, CRMContact>();
+            CRMIntegrationWrapper.ContactEventDelegate handler = c => arrived[c.CRMLookupRef] = c;
             CRMIntegrationWrapper.ContactEvent += handler;
             try
             {
                 CRMIntegrationWrapper.Initialise("", "44");
                 int lookupRef = CRMIntegrationWrapper.LookupNumber("01632960001");
-                Assert.True(arrived.WaitOne(5000));
-                Assert.Equal(lookupRef, found.CRMLookupRef);
+                CRMContact found = null;
+                Assert.True(SpinWait.SpinUntil(() => arrived.TryGetValue(lookupRef, out found), 5000));
                 Assert.Equal("Ada Brennan", Assert.Single(found.ContactList).ContactName);
             }
             finally
