@@ -39,9 +39,8 @@ namespace Discovery
             while (true)
             {
                 HttpListenerContext ctx = listener.GetContext();
-                try { Handle(ctx); }
-                catch (Exception ex) { Console.WriteLine(ex.Message); ctx.Response.StatusCode = 500; }
-                ctx.Response.Close();
+                try { Handle(ctx); ctx.Response.Close(); }
+                catch (Exception ex) { Console.WriteLine(ex.Message); ctx.Response.Abort(); }
             }
         }
 

@@ -28,11 +28,14 @@ namespace UCClient
         }
 
         /// <summary>
-        /// Translates the form's text and its controls' texts, leaving accelerators in place.
+        /// Translates the form's text and its controls' texts, leaving accelerators in place. A text
+        /// is written only when it changes (a WebBrowser refuses any Text).
         /// </summary>
         public void TranslateComponent(Control component)
         {
-            component.Text = Translate(component.Text, true, "", "");
+            string text = Translate(component.Text, true, "", "");
+            if (text != component.Text)
+                component.Text = text;
             foreach (Control child in component.Controls)
                 TranslateComponent(child);
         }
