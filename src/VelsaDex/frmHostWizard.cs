@@ -312,7 +312,7 @@ namespace VelsaDex
                 lblStep1State.Text = "Please wait...";
                 lblStep1State.ForeColor = Color.Black;
                 Cursor.Current = Cursors.WaitCursor;
-                pictureBox1.Image = Image.FromFile(AppDomain.CurrentDomain.BaseDirectory + "\\ajax-loader.gif");
+                pictureBox1.Image = Image.FromFile(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ajax-loader.gif"));
                 _CheckConnectionWorker.RunWorkerAsync(CheckType.HostExists);
             }
         }
@@ -325,7 +325,7 @@ namespace VelsaDex
                 lblStep2State.Text = "Please wait...";
                 lblStep2State.ForeColor = Color.Black;
                 Cursor.Current = Cursors.WaitCursor;
-                pictureBox2.Image = Image.FromFile(AppDomain.CurrentDomain.BaseDirectory + "\\ajax-loader.gif");
+                pictureBox2.Image = Image.FromFile(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ajax-loader.gif"));
                 _CheckConnectionWorker.RunWorkerAsync(CheckType.UsernamePasswordCorrect);
             }
         }
