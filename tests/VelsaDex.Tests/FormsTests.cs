@@ -256,6 +256,32 @@ namespace VelsaDex.Tests
         }
     }
 
+    [Collection("Database")]
+    public class CallFilterTests : IClassFixture<PlatformFixture>
+    {
+        [Fact]
+        public void CallFilterListsThePlatformsCallCentersAndWritesTheTickedOnes()
+        {
+            Translation.Init("en");
+            UIThread.Run(() =>
+            {
+                var host = new WallboardHostSettings { Host = "127.0.0.1", Port = 80, Username = "supervisor", Password = "secret", DebugLogging = false };
+                var f = new frmCallFilteringSelector(ref host);
+                f.Show();
+                CheckedListBox list = (CheckedListBox)f.Controls.Find("checkedListBoxCallCenters", true).Single();
+                DateTime end = DateTime.Now.AddSeconds(10);
+                while (list.Items.Count == 0 && DateTime.Now < end) { Application.DoEvents(); Thread.Sleep(20); }
+                Assert.Equal(new[] { "Sales", "Support", "Billing" }, list.Items.Cast<string>());
+                Assert.Equal(3, list.CheckedItems.Count);
+
+                list.SetItemChecked(0, false);
+                ((Button)f.Controls.Find("btnOK", true).Single()).PerformClick();
+                Assert.Equal("Support,Billing", host.FilterCallCenters);
+                f.Dispose();
+            });
+        }
+    }
+
     /// <summary>
     /// Every form in these tests lives on one thread with its own message loop, as in the program.
     /// </summary>
