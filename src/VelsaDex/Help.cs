@@ -24,9 +24,8 @@ namespace VelsaDex
             }            
 
             // A HelpPage value without a case leaves sPage empty, so no browser opens. On .NET
-            // Framework, Process.Start with a URL goes through the shell and opens the default
-            // browser.
-            if(sPage!="") System.Diagnostics.Process.Start(sPage);
+            // Framework, the URL goes through the shell and opens the default browser.
+            if(sPage!="") Utilities.OpenAddress(sPage);
         }
     }
 }

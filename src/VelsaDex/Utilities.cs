@@ -10,6 +10,18 @@ namespace VelsaDex
     class Utilities
     {
 
+        /// <summary>
+        /// Hands an address (a web page or a folder) to the desktop. Mono's shell execute never
+        /// reaches xdg-open for an address, so on Unix it goes to xdg-open directly.
+        /// </summary>
+        public static void OpenAddress(string Address)
+        {
+            if (Environment.OSVersion.Platform == PlatformID.Unix)
+                Process.Start("xdg-open", "\"" + Address.Replace('\\', '/') + "\"");
+            else
+                Process.Start(Address);
+        }
+
         #region "Settings Functions"
 
         /// <summary>

@@ -1269,7 +1269,7 @@ namespace VelsaDex
 		{
             if (_SettingsReader.ActiveHost != null)
             {
-                System.Diagnostics.Process.Start("http://localhost:" + _SettingsReader.ActiveHost.WebserverPort.ToString());
+                Utilities.OpenAddress("http://localhost:" + _SettingsReader.ActiveHost.WebserverPort.ToString());
             }
 		}
 
@@ -1283,7 +1283,7 @@ namespace VelsaDex
 
 		private void showDataDirectoryToolStripMenuItem_Click(object sender, EventArgs e)
 		{
-			System.Diagnostics.Process.Start(RootLocalDirectory);
+			Utilities.OpenAddress(RootLocalDirectory);
 		}
 
 		private void statusBarToolStripMenuItem_Click(object sender, EventArgs e)
