@@ -8,13 +8,8 @@ namespace UCClient
 {
     public class Translation
     {
-        public string Product { get; }
-        public string Language { get; }
-
         public Translation(string product, string language)
         {
-            Product = product;
-            Language = language;
         }
 
         /// <summary>
@@ -91,28 +86,20 @@ namespace UCClient
     {
         readonly dbPacket _Packet;
 
-        public string Status { get; }
-        public string ErrorCode { get; }
+        public bool Success { get; }
         public string ErrorText { get; }
 
         public dbResult(string status, dbPacket packet)
         {
-            Status = status;
+            Success = status == "SUCCESS";
             _Packet = packet;
-            ErrorCode = packet == null ? "" : packet["ErrorCode"];
             ErrorText = packet == null ? "" : packet["Description"];
         }
 
         public dbResult(string status, string errorCode, string errorText)
         {
-            Status = status;
-            ErrorCode = errorCode;
+            Success = status == "SUCCESS";
             ErrorText = errorText;
-        }
-
-        public bool Success
-        {
-            get { return Status == "SUCCESS"; }
         }
 
         public string this[string path]
