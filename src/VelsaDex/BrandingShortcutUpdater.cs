@@ -64,12 +64,12 @@ namespace VelsaDex
             {
                 try
                 {
-                    System.IO.File.Delete(PreviousShortcutFolder + "\\Go Wallboard.lnk");
+                    System.IO.File.Delete(System.IO.Path.Combine(PreviousShortcutFolder, "Go Wallboard.lnk"));
                 }
                 catch { }
                 try
                 {
-                    System.IO.File.Delete(PreviousShortcutFolder + "\\" + OldAppName + ".lnk");
+                    System.IO.File.Delete(System.IO.Path.Combine(PreviousShortcutFolder, OldAppName + ".lnk"));
                 }
                 catch { }
                 try
@@ -87,7 +87,7 @@ namespace VelsaDex
             try
             {
                 // Removes the default-named shortcut so only the branded one remains.
-                System.IO.File.Delete(NewShortcutFolder + "\\Go Wallboard.lnk");
+                System.IO.File.Delete(System.IO.Path.Combine(NewShortcutFolder, "Go Wallboard.lnk"));
             }
             catch { }
             string ShortCutFile = System.IO.Path.Combine(NewShortcutFolder, NewAppName + ".lnk");

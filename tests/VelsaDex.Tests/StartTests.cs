@@ -65,7 +65,10 @@ namespace VelsaDex.Tests
             // Under Mono the common start menu is "", so the Programs folder is made in the
             // working directory.
             string dir = TestDirs.New(), cwd = Directory.GetCurrentDirectory();
-            Directory.CreateDirectory(Path.Combine(dir, "Programs", "Old Board"));
+            string oldFolder = Path.Combine(dir, "Programs", "Old Board");
+            Directory.CreateDirectory(oldFolder);
+            File.WriteAllText(Path.Combine(oldFolder, "Old Board.lnk"), "");
+            File.WriteAllText(Path.Combine(oldFolder, "Go Wallboard.lnk"), "");
             Directory.SetCurrentDirectory(dir);
             try
             {
@@ -75,7 +78,7 @@ namespace VelsaDex.Tests
             {
                 Directory.SetCurrentDirectory(cwd);
             }
-            Assert.False(Directory.Exists(Path.Combine(dir, "Programs", "Old Board")));
+            Assert.False(Directory.Exists(oldFolder));
             string lnk = File.ReadAllText(Path.Combine(dir, "Programs", "New Board", "New Board.lnk"));
             Assert.Contains("GoWallboard.exe", lnk);
             Assert.Contains("board.ico", lnk);
