@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Concurrent;
+using System.Threading;
 using System.Windows.Forms;
 
 namespace VelsaDex
@@ -13,22 +15,44 @@ namespace VelsaDex
         }
 
         /// <summary>
-        /// Called from the connection's threads; the row is added on the form's thread. The raw
-        /// packet is kept in the row's Tag and shown below the list when the row is selected.
+        /// The oldest rows are dropped past this many, so that adding a row costs the same however
+        /// long the viewer has been open.
+        /// </summary>
+        internal const int MaxRows = 500;
+        private readonly ConcurrentQueue<ListViewItem> pendingRows = new ConcurrentQueue<ListViewItem>();
+        private int addQueued;
+
+        /// <summary>
+        /// Called from the connection's threads. The rows are queued and added on the form's thread
+        /// in batches, one BeginInvoke at a time. The raw packet is kept in the row's Tag and shown
+        /// below the list when the row is selected.
         /// </summary>
         public void AddEvent(string Type, string Data, string Raw)
         {
-            if (InvokeRequired)
-            {
-                BeginInvoke(new MethodInvoker(() => AddEvent(Type, Data, Raw)));
-                return;
-            }
             ListViewItem item = new ListViewItem(DateTime.Now.ToString("HH:mm:ss"));
             item.SubItems.Add(Type);
             item.SubItems.Add(Data);
             item.Tag = Raw;
-            listViewEvents.Items.Add(item);
-            item.EnsureVisible();
+            pendingRows.Enqueue(item);
+            if (Interlocked.Exchange(ref addQueued, 1) == 0)
+                BeginInvoke(new MethodInvoker(AddPendingRows));
+        }
+
+        private void AddPendingRows()
+        {
+            Interlocked.Exchange(ref addQueued, 0);
+            ListViewItem item, newest = null;
+            listViewEvents.BeginUpdate();
+            while (pendingRows.TryDequeue(out item))
+            {
+                listViewEvents.Items.Add(item);
+                newest = item;
+            }
+            while (listViewEvents.Items.Count > MaxRows)
+                listViewEvents.Items.RemoveAt(0);
+            listViewEvents.EndUpdate();
+            if (newest != null)
+                newest.EnsureVisible();
         }
 
         public void AddDebug(string Data)

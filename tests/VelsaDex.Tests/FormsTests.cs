@@ -62,6 +62,22 @@ namespace VelsaDex.Tests
                 Assert.Equal("Debug", events.Items[1].SubItems[1].Text);
                 Assert.EndsWith("Agent subscription failed", (string)errorList.Items[0]);
 
+                // A long run keeps only the newest rows, so an add does not cost more each time.
+                var burst = new Thread(() =>
+                {
+                    for (int i = 1; i <= frmEventView.MaxRows + 10; i++)
+                        view.AddEvent("CallUpdatedEvent", "Call " + i, "<raw" + i + "/>");
+                });
+                burst.Start();
+                burst.Join();
+                Assert.True(PumpUntil(() => events.Items.Count > 0 && events.Items[events.Items.Count - 1].SubItems[2].Text == "Call " + (frmEventView.MaxRows + 10)));
+                Assert.Equal(frmEventView.MaxRows, events.Items.Count);
+                Assert.Equal("Call 11", events.Items[0].SubItems[2].Text);
+                events.Items[0].Selected = true;
+                Assert.Equal("<raw11/>", Find<TextBox>(view, "textBoxRaw").Text);
+                Find<Button>(view, "btnClear").PerformClick();
+                Assert.Empty(events.Items);
+
                 // Closing the error list only hides it, so the main window can show it again.
                 errors.Close();
                 Assert.False(errors.IsDisposed);
