@@ -201,8 +201,8 @@ namespace VelsaDex
     /// <summary>
     /// Per-agent state and running daily counters for one monitored user. It is written to
     /// agents.xml with XmlSerializer, which saves only public fields and public read/write
-    /// properties. So TotalACDCallsAllGroups is never saved; it is recomputed from the four
-    /// counters.
+    /// properties. So TotalACDCallsAllGroups is never saved; its getter sums ACDCalls over
+    /// AgentCallCenterDetails.
     /// </summary>
     public class DorlaVexAgent
     {
@@ -267,10 +267,6 @@ namespace VelsaDex
         public long CurrentCallAnswerTimeStamp = 0;
         public List<DorlaVexAgentCallCenterStats> AgentCallCenterDetails = new List<DorlaVexAgentCallCenterStats>();
 
-        /// <summary>
-        /// These four counters add up to TotalACDCallsAllGroups, the divisor for every _Calc
-        /// average. Clearing them without clearing the totals would inflate the averages.
-        /// </summary>
         public int IncomingGroup = 0, IncomingExternal = 0;
         public int OutgoingGroup = 0, OutgoingExternal = 0;
        

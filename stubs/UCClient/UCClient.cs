@@ -1,5 +1,6 @@
-// Stand-in for the maker's UCClient library, which cannot be had: only what Licensing.cs and
-// Translation.cs call. No dictionary is shipped, so every text translates to itself.
+// Stand-in for the maker's UCClient library, which cannot be had: only what Licensing.cs,
+// Translation.cs and the forms (TranslateComponent) call. No dictionary is shipped, so every text
+// translates to itself.
 using System;
 using System.Windows.Forms;
 using System.Xml;
