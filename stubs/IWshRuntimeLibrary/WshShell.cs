@@ -7,7 +7,6 @@ namespace IWshRuntimeLibrary
 {
     public interface IWshShortcut
     {
-        string FullName { get; }
         string TargetPath { get; set; }
         string WorkingDirectory { get; set; }
         string IconLocation { get; set; }
@@ -24,15 +23,16 @@ namespace IWshRuntimeLibrary
 
     class WshShortcut : IWshShortcut
     {
-        public WshShortcut(string path) { FullName = path; }
-        public string FullName { get; private set; }
+        readonly string _path;
+
+        public WshShortcut(string path) { _path = path; }
         public string TargetPath { get; set; }
         public string WorkingDirectory { get; set; }
         public string IconLocation { get; set; }
 
         public void Save()
         {
-            File.WriteAllLines(FullName, new[] { "TargetPath=" + TargetPath, "WorkingDirectory=" + WorkingDirectory, "IconLocation=" + IconLocation });
+            File.WriteAllLines(_path, new[] { "TargetPath=" + TargetPath, "WorkingDirectory=" + WorkingDirectory, "IconLocation=" + IconLocation });
         }
     }
 }

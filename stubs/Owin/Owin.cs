@@ -19,7 +19,7 @@ using Microsoft.Owin.Cors;
 
 namespace Owin
 {
-    public enum PipelineStage { Authenticate, PostAuthenticate, Authorize, PostAuthorize, ResolveCache, PostResolveCache, MapHandler, PostMapHandler, AcquireState, PostAcquireState, PreHandlerExecute }
+    public enum PipelineStage { Authenticate }
 
     public interface IAppBuilder
     {

@@ -75,12 +75,9 @@ namespace Microsoft.Owin.Security.Provider
     {
         protected BaseContext(IOwinContext context, TOptions options)
         {
-            OwinContext = context;
             Options = options;
         }
 
-        public IOwinContext OwinContext { get; private set; }
         public TOptions Options { get; private set; }
-        public IOwinRequest Request => OwinContext.Request;
     }
 }
