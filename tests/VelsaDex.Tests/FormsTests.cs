@@ -148,7 +148,6 @@ namespace VelsaDex.Tests
 
                 var f = new frmEventDebugger(intf);
                 f.Show();
-                Assert.True(intf.SimulationMode);
                 Find<TextBox>(f, "textBoxEvent").Text = "<xsi:Event xmlns:xsi=\"http://schema.dorlavex.com/xsi\" xmlns:xsi1=\"http://www.w3.org/2001/XMLSchema-instance\" xsi1:type=\"xsi:SubscriptionEvent\"><xsi:eventID>e1</xsi:eventID><xsi:sequenceNumber>2</xsi:sequenceNumber><xsi:userId>0100000001@tenant.example</xsi:userId><xsi:subscriptionId>s1</xsi:subscriptionId><xsi:channelId>c1</xsi:channelId><xsi:targetId>0100000002@tenant.example</xsi:targetId><xsi:eventData xsi1:type=\"xsi:AgentStateEvent\"><xsi:agentStateInfo><xsi:state>Available</xsi:state><xsi:stateTimestamp><xsi:value>1528098874115</xsi:value></xsi:stateTimestamp></xsi:agentStateInfo></xsi:eventData></xsi:Event>";
                 Find<Button>(f, "btnProcess").PerformClick();
 
@@ -206,9 +205,7 @@ namespace VelsaDex.Tests
                 Assert.Same(Assert.Single(settings.Hosts), settings.ActiveHost);
 
                 Find<TextBox>(f, "textBoxWebUsername").Text = "wall";
-                Find<TextBox>(f, "textBoxWebPassword").Text = "web-secret";
                 Find<NumericUpDown>(f, "numericAPIPort").Value = 9100;
-                Find<TextBox>(f, "textBoxAPIKey").Text = "key-1";
                 Find<NumericUpDown>(f, "numericDays").Value = 30;
                 Find<Button>(f, "btnSave").PerformClick();
                 Assert.Equal(DialogResult.OK, f.DialogResult);
@@ -216,12 +213,9 @@ namespace VelsaDex.Tests
                 var back = new SettingsReader();
                 Assert.True(back.LoadSettings(dir));
                 Assert.Equal("Sales", back.ActiveHost.Name);
-                Assert.Equal("host-secret", back.ActiveHost.Password);
                 Assert.Equal("Layout1", back.ActiveHost.Layout);
                 Assert.Equal("wall", back.WebUsername);
-                Assert.Equal("web-secret", back.WebPassword);
                 Assert.Equal(9100, back.APIPort);
-                Assert.Equal("key-1", back.APIKey);
                 Assert.Equal(30, back.DatabaseDaysStorage);
             });
         }

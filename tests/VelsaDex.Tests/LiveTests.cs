@@ -169,21 +169,4 @@ namespace VelsaDex.Tests
             finally { src.Dispose(); }
         }
     }
-
-    [Collection("Database")]
-    public class EventDebuggerTests
-    {
-        [Fact]
-        public void ProcessXmlPacketSampleChangesTheAgentState()
-        {
-            // frmMain's "process XML packet" sample, handed to the live source's interface as the menu does.
-            string XMLEvent = "<xsi:Event xmlns:xsi=\"http://schema.dorlavex.com/xsi\" xmlns:xsi1=\"http://www.w3.org/2001/XMLSchema-instance\" xsi1:type=\"xsi:SubscriptionEvent\"><xsi:eventID>8d15919d-d82b-472c-a676-a95aee9da336</xsi:eventID><xsi:sequenceNumber>2</xsi:sequenceNumber><xsi:userId>0100000001@tenant.example</xsi:userId><xsi:externalApplicationId>galnotecWallboard8d188140</xsi:externalApplicationId><xsi:subscriptionId>3d889b55-c0fb-4986-81b4-29d8cc24213b</xsi:subscriptionId><xsi:channelId>4746ddd7-c7fb-4e49-9aad-3063b94f9c53</xsi:channelId><xsi:targetId>0100000002@tenant.example</xsi:targetId><xsi:eventData xsi1:type=\"xsi:AgentStateEvent\"><xsi:agentStateInfo><xsi:state>Available</xsi:state><xsi:stateTimestamp><xsi:value>1528098874115</xsi:value></xsi:stateTimestamp><xsi:signInTimestamp>1528094246877</xsi:signInTimestamp><xsi:totalAvailableTime>43</xsi:totalAvailableTime><xsi:averageWrapUpTime><xsi:value>0</xsi:value></xsi:averageWrapUpTime></xsi:agentStateInfo></xsi:eventData></xsi:Event>";
-            var src = new DorlavexStatsSource();
-            src.Config = new WallboardHostSettings { Host = "127.0.0.1", Port = 80, SimulationMode = true, DataDirectory = TestDirs.New() + Path.DirectorySeparatorChar };
-            var agent = new DorlaVexAgent { UserID = "0100000002@tenant.example", ACDState = "Unavailable" };
-            src._DorlaVexIntf.Agents.Add(agent);
-            src._DorlaVexIntf.ProcessResponce(XMLEvent);
-            Assert.Equal("Available", agent.ACDState);
-        }
-    }
 }

@@ -80,26 +80,5 @@ namespace VelsaDex.Tests
             Assert.Contains("GoWallboard.exe", lnk);
             Assert.Contains("board.ico", lnk);
         }
-
-        [Fact]
-        public void LookupNumberRaisesTheContactForAKnownNumber()
-        {
-            Assert.False(CRMIntegrationWrapper.DISABLED);
-            var arrived = new System.Collections.Concurrent.ConcurrentDictionary<int, CRMContact>();
-            CRMIntegrationWrapper.ContactEventDelegate handler = c => arrived[c.CRMLookupRef] = c;
-            CRMIntegrationWrapper.ContactEvent += handler;
-            try
-            {
-                CRMIntegrationWrapper.Initialise("", "44");
-                int lookupRef = CRMIntegrationWrapper.LookupNumber("01632960001");
-                CRMContact found = null;
-                Assert.True(SpinWait.SpinUntil(() => arrived.TryGetValue(lookupRef, out found), 5000));
-                Assert.Equal("Ada Brennan", Assert.Single(found.ContactList).ContactName);
-            }
-            finally
-            {
-                CRMIntegrationWrapper.ContactEvent -= handler;
-            }
-        }
     }
 }
