@@ -21,85 +21,113 @@ namespace Platform
         public string Id, Name;
         public string[] Codes = { "10:Sale", "20:Query" };
         public List<Call> Queue = new List<Call>();
-        public int Answered, Released;
+        public int AnsweredCalls, ReleasedCalls;
         public long TotalWait, TotalTalk;
     }
 
     public class Agent
     {
-        public string Id, First, Last, Ext, State;
+        public string Id, FirstName, LastName, Extension, State;
         public string[] CallCenters;
         public long StateTime, SignInTime, TotalTalk;
-        public int Wrap, Calls;
-        public Call Call;
+        public int WrapUpTicksLeft, CallsHandled;
+        public Call CurrentCall;
     }
 
     public class Call
     {
-        public int N, Waited, Patience, Talk;
-        public CallCenter CC;
-        public string Cli;
-        public long Added, Answered;
-        public string QueueId { get { return "callq" + N; } }
-        public string LegId { get { return "call" + N; } }
-        public string Tracking { get { return N + ":1"; } }
+        public int Number, TicksWaited, PatienceTicks, TalkTicksLeft;
+        public CallCenter CallCenter;
+        public string CallerAddress;
+        public long AddedTime, AnsweredTime;
+
+        public string QueueId
+        {
+            get { return "callq" + Number; }
+        }
+
+        public string LegId
+        {
+            get { return "call" + Number; }
+        }
+
+        public string Tracking
+        {
+            get { return Number + ":1"; }
+        }
     }
 
-    class Channel { public string Id, SetId; public Stream S; }
-    class Sub { public string Id, SetId, Target, Event, Subscriber, App; }
+    class Channel
+    {
+        public string Id, SetId;
+        public Stream Stream;
+    }
+
+    class Subscription
+    {
+        public string Id, SetId, Target, Event, Subscriber, Application;
+    }
 
     public class Server
     {
         const string NS = "http://schema.dorlavex.com/xsi";
         const string HEADER = "<?xml version=\"1.0\" encoding=\"UTF-8\"?>";
-        public readonly object L = new object();
+        public readonly object StateLock = new object();
         public List<CallCenter> CallCenters = new List<CallCenter>();
         public List<Agent> Agents = new List<Agent>();
         public bool Verbose;
-        List<Sub> subs = new List<Sub>();
+        List<Subscription> subscriptions = new List<Subscription>();
         Dictionary<string, Channel> channels = new Dictionary<string, Channel>(); // by channelSetId
-        List<KeyValuePair<Channel, string>> outq = new List<KeyValuePair<Channel, string>>();
-        HashSet<CallCenter> dirty = new HashSet<CallCenter>();
-        readonly object W = new object(); // orders channel writes; taken before L, never inside it
+        List<KeyValuePair<Channel, string>> outgoing = new List<KeyValuePair<Channel, string>>();
+        HashSet<CallCenter> changedCallCenters = new HashSet<CallCenter>();
+        readonly object writeLock = new object(); // orders channel writes; taken before StateLock, never inside it
         TcpListener listener;
         volatile bool running;
-        Random rnd;
-        string auth;
-        int port, tick, callNo, seq;
+        Random random;
+        string expectedAuthorization;
+        int port, tick, lastCallNumber, lastSequenceNumber;
 
         public Server(int port, string user, string password, int tick, int seed)
         {
             this.port = port;
             this.tick = tick;
-            rnd = new Random(seed);
-            auth = "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes(user + ":" + password));
-            string d = "@tenant.example";
-            foreach (string n in new[] { "Sales", "Support", "Billing" })
-                CallCenters.Add(new CallCenter { Id = n.ToLower() + d, Name = n });
-            string[] a = { "0100000002 Anna Berg 2002 Available sales,support", "0100000003 Ben Cole 2003 Available sales",
+            random = new Random(seed);
+            expectedAuthorization = "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes(user + ":" + password));
+            string domain = "@tenant.example";
+            foreach (string name in new[] { "Sales", "Support", "Billing" })
+                CallCenters.Add(new CallCenter { Id = name.ToLower() + domain, Name = name });
+            // Each line: user id, first name, last name, extension, state, call centres.
+            string[] agentLines = { "0100000002 Anna Berg 2002 Available sales,support", "0100000003 Ben Cole 2003 Available sales",
                 "0100000004 Cara Dunn 2004 Unavailable support", "0100000005 Dev Eames 2005 Available support,billing",
                 "0100000006 Eve Ford 2006 Sign-Out billing", "0100000007 Finn Gray 2007 Available billing,sales" };
             long now = Now();
-            foreach (string[] f in a.Select(x => x.Split(' ')))
-                Agents.Add(new Agent { Id = f[0] + d, First = f[1], Last = f[2], Ext = f[3], State = f[4], StateTime = now,
-                    SignInTime = f[4] == "Sign-Out" ? 0 : now, CallCenters = f[5].Split(',').Select(x => x + d).ToArray() });
+            foreach (string[] fields in agentLines.Select(line => line.Split(' ')))
+            {
+                Agents.Add(new Agent { Id = fields[0] + domain, FirstName = fields[1], LastName = fields[2], Extension = fields[3],
+                    State = fields[4], StateTime = now, SignInTime = fields[4] == "Sign-Out" ? 0 : now,
+                    CallCenters = fields[5].Split(',').Select(callCenter => callCenter + domain).ToArray() });
+            }
         }
 
         public static void Main(string[] args)
         {
-            List<string> pos = new List<string>();
-            int tick = 1000, seed = 1;
+            List<string> positional = new List<string>();
+            int tick = 1000;
+            int seed = 1;
             for (int i = 0; i < args.Length; i++)
             {
-                if (args[i] == "--tick") tick = int.Parse(args[++i]);
-                else if (args[i] == "--seed") seed = int.Parse(args[++i]);
-                else pos.Add(args[i]);
+                if (args[i] == "--tick")
+                    tick = int.Parse(args[++i]);
+                else if (args[i] == "--seed")
+                    seed = int.Parse(args[++i]);
+                else
+                    positional.Add(args[i]);
             }
-            Server s = new Server(pos.Count > 0 ? int.Parse(pos[0]) : 80, pos.Count > 1 ? pos[1] : "supervisor",
-                pos.Count > 2 ? pos[2] : "secret", tick, seed);
-            s.Verbose = true;
-            s.Start();
-            Console.WriteLine("Platform stand-in listening on 127.0.0.1:" + s.port + ", tick " + tick + " ms");
+            Server server = new Server(positional.Count > 0 ? int.Parse(positional[0]) : 80, positional.Count > 1 ? positional[1] : "supervisor",
+                positional.Count > 2 ? positional[2] : "secret", tick, seed);
+            server.Verbose = true;
+            server.Start();
+            Console.WriteLine("Platform stand-in listening on 127.0.0.1:" + server.port + ", tick " + tick + " ms");
             Thread.Sleep(Timeout.Infinite);
         }
 
@@ -108,350 +136,501 @@ namespace Platform
             listener = new TcpListener(IPAddress.Loopback, port);
             listener.Start();
             running = true;
+            Accept(listener);
             new Thread(() =>
             {
                 while (running)
                 {
-                    try { TcpClient c = listener.AcceptTcpClient(); new Thread(() => Serve(c)) { IsBackground = true }.Start(); }
-                    catch (Exception) { }
+                    Thread.Sleep(tick);
+                    Tick();
                 }
             }) { IsBackground = true }.Start();
-            new Thread(() => { while (running) { Thread.Sleep(tick); Tick(); } }) { IsBackground = true }.Start();
+        }
+
+        /// <summary>Serves each connection the listener accepts on a thread of its own, until Stop.</summary>
+        void Accept(TcpListener from)
+        {
+            new Thread(() =>
+            {
+                while (running)
+                {
+                    try
+                    {
+                        TcpClient client = from.AcceptTcpClient();
+                        new Thread(() => Serve(client)) { IsBackground = true }.Start();
+                    }
+                    catch (Exception)
+                    {
+                    }
+                }
+            }) { IsBackground = true }.Start();
         }
 
         public void Stop()
         {
             running = false;
             listener.Stop();
-            lock (W) lock (L) { foreach (Channel c in channels.Values) c.S.Close(); channels.Clear(); }
+            lock (writeLock)
+            {
+                lock (StateLock)
+                {
+                    foreach (Channel channel in channels.Values)
+                        channel.Stream.Close();
+                    channels.Clear();
+                }
+            }
         }
 
-        static long Now() { return (long)(DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalMilliseconds; }
+        static long Now()
+        {
+            return (long)(DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalMilliseconds;
+        }
 
         #region Simulation
         void Tick()
         {
-            lock (L)
+            lock (StateLock)
             {
                 long now = Now();
-                foreach (Agent a in Agents)
+                foreach (Agent agent in Agents)
                 {
-                    double r = rnd.NextDouble();
-                    if (a.Call != null) { if (--a.Call.Talk <= 0) Release(a, now); }
-                    else if (a.State == "Wrap-Up") { if (--a.Wrap <= 0) SetState(a, "Available", now); }
-                    else if (a.State == "Sign-In") SetState(a, "Available", now);
-                    else if (a.State == "Available" && r < 0.03) SetState(a, "Unavailable", now);
-                    else if (a.State == "Available" && r < 0.04) SetState(a, "Sign-Out", now);
-                    else if (a.State == "Unavailable" && r < 0.15) SetState(a, "Available", now);
-                    else if (a.State == "Sign-Out" && r < 0.1) SetState(a, "Sign-In", now);
-                }
-                foreach (CallCenter cc in CallCenters)
-                    foreach (Call c in cc.Queue.ToList())
+                    double chance = random.NextDouble();
+                    if (agent.CurrentCall != null)
                     {
-                        Agent a = Agents.Where(x => x.State == "Available" && x.Call == null && x.CallCenters.Contains(cc.Id))
-                            .OrderBy(x => x.StateTime).FirstOrDefault();
-                        if (a != null) Answer(c, a, now);
-                        else if (++c.Waited > c.Patience) Abandon(c, now);
+                        if (--agent.CurrentCall.TalkTicksLeft <= 0)
+                            Release(agent, now);
                     }
-                if (rnd.NextDouble() < 0.35)
-                {
-                    CallCenter cc = CallCenters[rnd.Next(CallCenters.Count)];
-                    Call c = new Call { N = ++callNo, CC = cc, Added = now, Cli = "tel:+4420794600" + rnd.Next(10).ToString("D2"),
-                        Patience = rnd.Next(3, 12), Talk = rnd.Next(3, 10) };
-                    cc.Queue.Add(c);
-                    Post(cc.Id, "Call Center Queue", "ACDCallAddedEvent", QueueEntry(c, 0, "xsi:"));
-                    dirty.Add(cc);
+                    else if (agent.State == "Wrap-Up")
+                    {
+                        if (--agent.WrapUpTicksLeft <= 0)
+                            SetState(agent, "Available", now);
+                    }
+                    else if (agent.State == "Sign-In")
+                        SetState(agent, "Available", now);
+                    else if (agent.State == "Available" && chance < 0.03)
+                        SetState(agent, "Unavailable", now);
+                    else if (agent.State == "Available" && chance < 0.04)
+                        SetState(agent, "Sign-Out", now);
+                    else if (agent.State == "Unavailable" && chance < 0.15)
+                        SetState(agent, "Available", now);
+                    else if (agent.State == "Sign-Out" && chance < 0.1)
+                        SetState(agent, "Sign-In", now);
                 }
-                foreach (CallCenter cc in dirty) Monitor(cc);
-                dirty.Clear();
+                foreach (CallCenter callCenter in CallCenters)
+                {
+                    foreach (Call call in callCenter.Queue.ToList())
+                    {
+                        Agent free = Agents.Where(agent => agent.State == "Available" && agent.CurrentCall == null &&
+                            agent.CallCenters.Contains(callCenter.Id)).OrderBy(agent => agent.StateTime).FirstOrDefault();
+                        if (free != null)
+                            Answer(call, free, now);
+                        else if (++call.TicksWaited > call.PatienceTicks)
+                            Abandon(call, now);
+                    }
+                }
+                if (random.NextDouble() < 0.35)
+                {
+                    CallCenter callCenter = CallCenters[random.Next(CallCenters.Count)];
+                    Call call = new Call { Number = ++lastCallNumber, CallCenter = callCenter, AddedTime = now,
+                        CallerAddress = "tel:+4420794600" + random.Next(10).ToString("D2"), PatienceTicks = random.Next(3, 12),
+                        TalkTicksLeft = random.Next(3, 10) };
+                    callCenter.Queue.Add(call);
+                    Post(callCenter.Id, "Call Center Queue", "ACDCallAddedEvent", QueueEntry(call, 0, "xsi:"));
+                    changedCallCenters.Add(callCenter);
+                }
+                foreach (CallCenter callCenter in changedCallCenters)
+                    Monitor(callCenter);
+                changedCallCenters.Clear();
             }
             Flush();
         }
 
-        void Answer(Call c, Agent a, long now)
+        void Answer(Call call, Agent agent, long now)
         {
-            c.CC.Queue.Remove(c);
-            c.Answered = now;
-            a.Call = c;
-            c.CC.Answered++;
-            c.CC.TotalWait += now - c.Added;
-            Post(c.CC.Id, "Call Center Queue", "ACDCallAnsweredByAgentEvent",
-                X("answeringUserId", a.Id) + X("answeringCallId", c.LegId) + QueueEntry(c, now, "xsi:"));
-            Post(a.Id, "Standard Call", "CallAnsweredEvent", "<xsi:call>" + CallFields(c, 0, "xsi:") + "</xsi:call>");
-            dirty.UnionWith(CallCentersOf(a));
+            call.CallCenter.Queue.Remove(call);
+            call.AnsweredTime = now;
+            agent.CurrentCall = call;
+            call.CallCenter.AnsweredCalls++;
+            call.CallCenter.TotalWait += now - call.AddedTime;
+            Post(call.CallCenter.Id, "Call Center Queue", "ACDCallAnsweredByAgentEvent",
+                Element("answeringUserId", agent.Id) + Element("answeringCallId", call.LegId) + QueueEntry(call, now, "xsi:"));
+            Post(agent.Id, "Standard Call", "CallAnsweredEvent", "<xsi:call>" + CallFields(call, 0, "xsi:") + "</xsi:call>");
+            changedCallCenters.UnionWith(CallCentersOf(agent));
         }
 
-        void Abandon(Call c, long now)
+        void Abandon(Call call, long now)
         {
-            c.CC.Queue.Remove(c);
-            Post(c.CC.Id, "Call Center Queue", "ACDCallAbandonedEvent", QueueEntry(c, now, "xsi:"));
-            dirty.Add(c.CC);
+            call.CallCenter.Queue.Remove(call);
+            Post(call.CallCenter.Id, "Call Center Queue", "ACDCallAbandonedEvent", QueueEntry(call, now, "xsi:"));
+            changedCallCenters.Add(call.CallCenter);
         }
 
-        void Release(Agent a, long now)
+        void Release(Agent agent, long now)
         {
-            Call c = a.Call;
-            a.Call = null;
-            c.CC.Released++;
-            c.CC.TotalTalk += now - c.Answered;
-            a.Calls++;
-            a.TotalTalk += now - c.Answered;
-            Post(a.Id, "Standard Call", "CallReleasedEvent", "<xsi:call>" + CallFields(c, now, "xsi:") + "</xsi:call>");
-            Post(a.Id, "Call Center Agent Monitoring", "CallCenterAgentMonitoringEvent", "<xsi:monitoringStatus>" +
-                V("averageACDCallTime", a.TotalTalk / a.Calls) + V("averageACDOutgoingCallTime", 0) + "</xsi:monitoringStatus>");
-            a.Wrap = rnd.Next(2, 5);
-            SetState(a, "Wrap-Up", now);
+            Call call = agent.CurrentCall;
+            agent.CurrentCall = null;
+            call.CallCenter.ReleasedCalls++;
+            call.CallCenter.TotalTalk += now - call.AnsweredTime;
+            agent.CallsHandled++;
+            agent.TotalTalk += now - call.AnsweredTime;
+            Post(agent.Id, "Standard Call", "CallReleasedEvent", "<xsi:call>" + CallFields(call, now, "xsi:") + "</xsi:call>");
+            Post(agent.Id, "Call Center Agent Monitoring", "CallCenterAgentMonitoringEvent", "<xsi:monitoringStatus>" +
+                ValueElement("averageACDCallTime", agent.TotalTalk / agent.CallsHandled) + ValueElement("averageACDOutgoingCallTime", 0) +
+                "</xsi:monitoringStatus>");
+            agent.WrapUpTicksLeft = random.Next(2, 5);
+            SetState(agent, "Wrap-Up", now);
         }
 
-        void SetState(Agent a, string state, long now)
+        void SetState(Agent agent, string state, long now)
         {
-            a.State = state;
-            a.StateTime = now;
-            if (state == "Sign-In") a.SignInTime = now;
-            Post(a.Id, "Call Center Agent", "AgentStateEvent", "<xsi:agentStateInfo>" + StateInfo(a) + "</xsi:agentStateInfo>");
-            dirty.UnionWith(CallCentersOf(a));
+            agent.State = state;
+            agent.StateTime = now;
+            if (state == "Sign-In")
+                agent.SignInTime = now;
+            Post(agent.Id, "Call Center Agent", "AgentStateEvent", "<xsi:agentStateInfo>" + StateInfo(agent) + "</xsi:agentStateInfo>");
+            changedCallCenters.UnionWith(CallCentersOf(agent));
         }
 
-        IEnumerable<CallCenter> CallCentersOf(Agent a) { return CallCenters.Where(c => a.CallCenters.Contains(c.Id)); }
-
-        void Monitor(CallCenter cc)
+        IEnumerable<CallCenter> CallCentersOf(Agent agent)
         {
-            List<Agent> assigned = Agents.Where(a => a.CallCenters.Contains(cc.Id)).ToList();
-            List<Agent> staffed = assigned.Where(a => a.State != "Sign-Out").ToList();
-            long asa = cc.Answered == 0 ? 0 : cc.TotalWait / cc.Answered;
-            Post(cc.Id, "Call Center Monitoring", "CallCenterMonitoringEvent", "<xsi:monitoringStatus>" +
-                V("averageHandlingTime", cc.Released == 0 ? 0 : cc.TotalTalk / cc.Released) + V("expectedWaitTime", asa) +
-                V("averageSpeedOfAnswer", asa) + V("longestWaitTime", cc.Queue.Count == 0 ? 0 : Now() - cc.Queue.Min(c => c.Added)) +
-                V("numCallsInQueue", cc.Queue.Count) + X("numAgentsAssigned", assigned.Count) + X("numAgentsStaffed", staffed.Count) +
-                X("numStaffedAgentsIdle", staffed.Count(a => a.State == "Available" && a.Call == null)) +
-                X("numStaffedAgentsUnavailable", staffed.Count(a => a.State == "Unavailable")) + "</xsi:monitoringStatus>");
+            return CallCenters.Where(callCenter => agent.CallCenters.Contains(callCenter.Id));
+        }
+
+        void Monitor(CallCenter callCenter)
+        {
+            List<Agent> assigned = Agents.Where(agent => agent.CallCenters.Contains(callCenter.Id)).ToList();
+            List<Agent> staffed = assigned.Where(agent => agent.State != "Sign-Out").ToList();
+            long speedOfAnswer = callCenter.AnsweredCalls == 0 ? 0 : callCenter.TotalWait / callCenter.AnsweredCalls;
+            Post(callCenter.Id, "Call Center Monitoring", "CallCenterMonitoringEvent", "<xsi:monitoringStatus>" +
+                ValueElement("averageHandlingTime", callCenter.ReleasedCalls == 0 ? 0 : callCenter.TotalTalk / callCenter.ReleasedCalls) +
+                ValueElement("expectedWaitTime", speedOfAnswer) + ValueElement("averageSpeedOfAnswer", speedOfAnswer) +
+                ValueElement("longestWaitTime", callCenter.Queue.Count == 0 ? 0 : Now() - callCenter.Queue.Min(call => call.AddedTime)) +
+                ValueElement("numCallsInQueue", callCenter.Queue.Count) + Element("numAgentsAssigned", assigned.Count) +
+                Element("numAgentsStaffed", staffed.Count) +
+                Element("numStaffedAgentsIdle", staffed.Count(agent => agent.State == "Available" && agent.CurrentCall == null)) +
+                Element("numStaffedAgentsUnavailable", staffed.Count(agent => agent.State == "Unavailable")) + "</xsi:monitoringStatus>");
         }
         #endregion
 
         #region XML
-        static string X(string n, object v, string p = "xsi:") { return "<" + p + n + ">" + v + "</" + p + n + ">"; }
-        static string E(string n, object v) { return X(n, v, ""); }
-        static string V(string n, object v) { return X(n, X("value", v)); }
-        static string Doc(string root, string inner) { return HEADER + "<" + root + " xmlns=\"" + NS + "\">" + inner + "</" + root + ">"; }
-        static string Tag(XmlDocument d, string n) { XmlNodeList l = d.GetElementsByTagName(n); return l.Count > 0 ? l[0].InnerText : ""; }
-
-        static string StateInfo(Agent a)
+        /// <summary>An element in the xsi: prefix of events, or in the prefix given ("" in replies, which use the default namespace).</summary>
+        static string Element(string name, object value, string prefix = "xsi:")
         {
-            return X("state", a.State) + X("stateTimestamp", X("value", a.StateTime)) + X("signInTimestamp", a.SignInTime);
+            return "<" + prefix + name + ">" + value + "</" + prefix + name + ">";
         }
 
-        static string QueueEntry(Call c, long removed, string p)
+        static string PlainElement(string name, object value)
         {
-            return X("queueEntry", X("callId", c.QueueId, p) + X("extTrackingId", c.Tracking, p) +
-                X("remoteParty", X("address", c.Cli, p) + X("callType", "Network", p), p) + X("addTime", c.Added, p) +
-                (removed > 0 ? X("removeTime", removed, p) : ""), p);
+            return Element(name, value, "");
         }
 
-        static string CallFields(Call c, long released, string p)
+        /// <summary>A figure of a monitoring event, which the platform wraps in a value element.</summary>
+        static string ValueElement(string name, object value)
         {
-            return X("callId", c.LegId, p) + X("extTrackingId", c.Tracking, p) + X("personality", "Terminator", p) +
-                X("state", released > 0 ? "Released" : "Active", p) + X("remoteParty", X("address", c.Cli, p) + X("callType", "Network", p), p) +
-                X("startTime", c.Added, p) + X("answerTime", c.Answered, p) + (released > 0 ? X("releaseTime", released, p) : "") +
-                X("acdCallInfo", X("acdUserId", c.CC.Id, p) + X("acdName", c.CC.Name, p), p);
+            return Element(name, Element("value", value));
         }
 
-        /// <summary>Queues an event for every subscription on target and event type; Flush writes them. Called under L.</summary>
-        void Post(string target, string ev, string type, string data)
+        static string Document(string root, string inner)
         {
-            foreach (Sub s in subs.Where(x => x.Target == target && x.Event == ev))
+            return HEADER + "<" + root + " xmlns=\"" + NS + "\">" + inner + "</" + root + ">";
+        }
+
+        /// <summary>The text of the first element of that name, or "" when there is none.</summary>
+        static string FirstText(XmlDocument document, string name)
+        {
+            XmlNodeList found = document.GetElementsByTagName(name);
+            return found.Count > 0 ? found[0].InnerText : "";
+        }
+
+        static string StateInfo(Agent agent)
+        {
+            return Element("state", agent.State) + Element("stateTimestamp", Element("value", agent.StateTime)) +
+                Element("signInTimestamp", agent.SignInTime);
+        }
+
+        static string QueueEntry(Call call, long removed, string prefix)
+        {
+            return Element("queueEntry", Element("callId", call.QueueId, prefix) + Element("extTrackingId", call.Tracking, prefix) +
+                Element("remoteParty", Element("address", call.CallerAddress, prefix) + Element("callType", "Network", prefix), prefix) +
+                Element("addTime", call.AddedTime, prefix) + (removed > 0 ? Element("removeTime", removed, prefix) : ""), prefix);
+        }
+
+        static string CallFields(Call call, long released, string prefix)
+        {
+            return Element("callId", call.LegId, prefix) + Element("extTrackingId", call.Tracking, prefix) +
+                Element("personality", "Terminator", prefix) + Element("state", released > 0 ? "Released" : "Active", prefix) +
+                Element("remoteParty", Element("address", call.CallerAddress, prefix) + Element("callType", "Network", prefix), prefix) +
+                Element("startTime", call.AddedTime, prefix) + Element("answerTime", call.AnsweredTime, prefix) +
+                (released > 0 ? Element("releaseTime", released, prefix) : "") +
+                Element("acdCallInfo", Element("acdUserId", call.CallCenter.Id, prefix) + Element("acdName", call.CallCenter.Name, prefix), prefix);
+        }
+
+        /// <summary>Queues an event for every subscription on target and event type; Flush writes them. Called under StateLock.</summary>
+        void Post(string target, string eventName, string type, string data)
+        {
+            foreach (Subscription subscription in subscriptions.Where(each => each.Target == target && each.Event == eventName))
             {
-                Channel ch;
-                if (!channels.TryGetValue(s.SetId, out ch)) continue;
-                outq.Add(new KeyValuePair<Channel, string>(ch, HEADER + "<xsi:Event xmlns:xsi=\"" + NS +
+                Channel channel;
+                if (!channels.TryGetValue(subscription.SetId, out channel))
+                    continue;
+                outgoing.Add(new KeyValuePair<Channel, string>(channel, HEADER + "<xsi:Event xmlns:xsi=\"" + NS +
                     "\" xmlns:xsi1=\"http://www.w3.org/2001/XMLSchema-instance\" xsi1:type=\"xsi:SubscriptionEvent\">" +
-                    X("eventID", Guid.NewGuid()) + X("sequenceNumber", ++seq) + X("userId", s.Subscriber) +
-                    X("externalApplicationId", s.App) + X("subscriptionId", s.Id) + X("channelId", ch.Id) + X("targetId", target) +
+                    Element("eventID", Guid.NewGuid()) + Element("sequenceNumber", ++lastSequenceNumber) + Element("userId", subscription.Subscriber) +
+                    Element("externalApplicationId", subscription.Application) + Element("subscriptionId", subscription.Id) +
+                    Element("channelId", channel.Id) + Element("targetId", target) +
                     "<xsi:eventData xsi1:type=\"xsi:" + type + "\">" + data + "</xsi:eventData></xsi:Event>"));
             }
         }
 
         void Flush()
         {
-            lock (W)
+            lock (writeLock)
             {
-                List<KeyValuePair<Channel, string>> q;
-                lock (L) { q = outq; outq = new List<KeyValuePair<Channel, string>>(); }
-                foreach (KeyValuePair<Channel, string> m in q)
-                    try { Write(m.Key.S, m.Value); } catch (Exception) { }
+                List<KeyValuePair<Channel, string>> queued;
+                lock (StateLock)
+                {
+                    queued = outgoing;
+                    outgoing = new List<KeyValuePair<Channel, string>>();
+                }
+                foreach (KeyValuePair<Channel, string> message in queued)
+                {
+                    try
+                    {
+                        Write(message.Key.Stream, message.Value);
+                    }
+                    catch (Exception)
+                    {
+                    }
+                }
             }
         }
         #endregion
 
         #region HTTP
-        static void Write(Stream s, string text) { byte[] b = Encoding.ASCII.GetBytes(text); s.Write(b, 0, b.Length); }
-
-        static string ReadLine(Stream s)
+        static void Write(Stream stream, string text)
         {
-            StringBuilder sb = new StringBuilder();
-            int b;
-            while ((b = s.ReadByte()) != -1 && b != '\n')
-                if (b != '\r') sb.Append((char)b);
-            return b == -1 && sb.Length == 0 ? null : sb.ToString();
+            byte[] bytes = Encoding.ASCII.GetBytes(text);
+            stream.Write(bytes, 0, bytes.Length);
         }
 
-        static void Reply(Stream s, int code, string body)
+        static string ReadLine(Stream stream)
         {
-            Write(s, "HTTP/1.1 " + code + (code == 200 ? " OK" : code == 401 ? " Unauthorized" : " Not Found") + "\r\nDate: " +
+            StringBuilder line = new StringBuilder();
+            int read;
+            while ((read = stream.ReadByte()) != -1 && read != '\n')
+            {
+                if (read != '\r')
+                    line.Append((char)read);
+            }
+            return read == -1 && line.Length == 0 ? null : line.ToString();
+        }
+
+        static void Reply(Stream stream, int code, string body)
+        {
+            Write(stream, "HTTP/1.1 " + code + (code == 200 ? " OK" : code == 401 ? " Unauthorized" : " Not Found") + "\r\nDate: " +
                 DateTime.UtcNow.ToString("R") + "\r\n" + (code == 401 ? "WWW-Authenticate: Basic realm=\"XSI\"\r\n" : "") +
                 "Content-Type: application/xml;charset=UTF-8\r\nContent-Length: " + body.Length + "\r\n\r\n" + body);
         }
 
         /// <summary>One connection: HTTP/1.1 requests in turn; a channel request keeps the socket for events.</summary>
-        void Serve(TcpClient tc)
+        void Serve(TcpClient client)
         {
-            Stream s = tc.GetStream();
-            Channel ch = null;
+            Stream stream = client.GetStream();
+            Channel channel = null;
             try
             {
                 while (true)
                 {
                     string line;
-                    while ((line = ReadLine(s)) == "") { }
-                    if (line == null) break;
-                    string[] rl = line.Split(' ');
-                    Dictionary<string, string> h = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-                    while ((line = ReadLine(s)) != null && line != "")
-                        if (line.IndexOf(':') > 0) h[line.Substring(0, line.IndexOf(':')).Trim()] = line.Substring(line.IndexOf(':') + 1).Trim();
-                    string v;
-                    if (h.ContainsKey("Expect")) Write(s, "HTTP/1.1 100 Continue\r\n\r\n");
-                    byte[] body = new byte[h.TryGetValue("Content-Length", out v) ? int.Parse(v) : 0];
-                    for (int n = 0, r; n < body.Length; n += r)
-                        if ((r = s.Read(body, n, body.Length - n)) <= 0) return;
-                    string method = rl[0], path = rl[1].Split('?')[0], text = Encoding.ASCII.GetString(body);
-                    string[] p = path.Substring(path.IndexOf("/v2.0/") + 6).Split('/').Select(Uri.UnescapeDataString).ToArray();
-                    if (Verbose) Console.WriteLine(method + " " + rl[1]);
-                    if (!h.TryGetValue("Authorization", out v) || v != auth)
-                        Reply(s, 401, "");
+                    while ((line = ReadLine(stream)) == "")
+                    {
+                    }
+                    if (line == null)
+                        break;
+                    string[] requestLine = line.Split(' ');
+                    Dictionary<string, string> headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+                    while ((line = ReadLine(stream)) != null && line != "")
+                    {
+                        if (line.IndexOf(':') > 0)
+                            headers[line.Substring(0, line.IndexOf(':')).Trim()] = line.Substring(line.IndexOf(':') + 1).Trim();
+                    }
+                    string header;
+                    if (headers.ContainsKey("Expect"))
+                        Write(stream, "HTTP/1.1 100 Continue\r\n\r\n");
+                    byte[] body = new byte[headers.TryGetValue("Content-Length", out header) ? int.Parse(header) : 0];
+                    for (int done = 0, read; done < body.Length; done += read)
+                    {
+                        if ((read = stream.Read(body, done, body.Length - done)) <= 0)
+                            return;
+                    }
+                    string method = requestLine[0];
+                    string path = requestLine[1].Split('?')[0];
+                    string text = Encoding.ASCII.GetString(body);
+                    string[] parts = path.Substring(path.IndexOf("/v2.0/") + 6).Split('/').Select(Uri.UnescapeDataString).ToArray();
+                    if (Verbose)
+                        Console.WriteLine(method + " " + requestLine[1]);
+                    if (!headers.TryGetValue("Authorization", out header) || header != expectedAuthorization)
+                        Reply(stream, 401, "");
                     else if (method == "POST" && path.StartsWith("/com.dorlavex.async/") && path.EndsWith("/v2.0/channel"))
-                        ch = OpenChannel(s, text);
+                        channel = OpenChannel(stream, text);
                     else
                     {
                         int code = 200;
-                        string res;
-                        lock (L) res = Handle(method, p, text, ref code);
-                        Reply(s, code, res);
+                        string result;
+                        lock (StateLock)
+                            result = Handle(method, parts, text, ref code);
+                        Reply(stream, code, result);
                         Flush();
                     }
                 }
             }
-            catch (Exception) { }
+            catch (Exception)
+            {
+            }
             finally
             {
-                if (ch != null)
-                    lock (L) { Channel cur; if (channels.TryGetValue(ch.SetId, out cur) && cur == ch) channels.Remove(ch.SetId); }
-                tc.Close();
+                if (channel != null)
+                {
+                    lock (StateLock)
+                    {
+                        Channel current;
+                        if (channels.TryGetValue(channel.SetId, out current) && current == channel)
+                            channels.Remove(channel.SetId);
+                    }
+                }
+                client.Close();
             }
         }
 
-        Channel OpenChannel(Stream s, string body)
+        Channel OpenChannel(Stream stream, string body)
         {
-            XmlDocument d = new XmlDocument();
-            d.LoadXml(body);
-            Channel ch = new Channel { Id = Guid.NewGuid().ToString(), SetId = Tag(d, "channelSetId"), S = s };
-            lock (W)
+            XmlDocument document = new XmlDocument();
+            document.LoadXml(body);
+            Channel channel = new Channel { Id = Guid.NewGuid().ToString(), SetId = FirstText(document, "channelSetId"), Stream = stream };
+            lock (writeLock)
             {
-                Write(s, "HTTP/1.1 200 OK\r\nDate: " + DateTime.UtcNow.ToString("R") + "\r\nContent-Type: application/xml;charset=UTF-8\r\n\r\n" +
-                    Doc("Channel", E("channelId", ch.Id) + E("channelSetId", ch.SetId) + E("priority", 1) + E("weight", 100) + E("expires", 3600)));
+                Write(stream, "HTTP/1.1 200 OK\r\nDate: " + DateTime.UtcNow.ToString("R") + "\r\nContent-Type: application/xml;charset=UTF-8\r\n\r\n" +
+                    Document("Channel", PlainElement("channelId", channel.Id) + PlainElement("channelSetId", channel.SetId) +
+                    PlainElement("priority", 1) + PlainElement("weight", 100) + PlainElement("expires", 3600)));
                 // A newer channel of the same set replaces the old one, so events are never sent twice.
-                lock (L) channels[ch.SetId] = ch;
+                lock (StateLock)
+                    channels[channel.SetId] = channel;
             }
-            return ch;
+            return channel;
         }
 
-        /// <summary>The REST calls, answered from the state. p is the path after /v2.0/. Called under L.</summary>
-        string Handle(string m, string[] p, string body, ref int code)
+        /// <summary>The REST calls, answered from the state. parts is the path after /v2.0/. Called under StateLock.</summary>
+        string Handle(string method, string[] parts, string body, ref int code)
         {
-            string id = p.Length > 1 ? p[1] : "";
-            Agent a = Agents.Find(x => x.Id == id);
-            CallCenter cc = CallCenters.Find(x => x.Id == id);
-            bool onCall = a != null && a.Call != null && p.Length > 3 && a.Call.LegId == p[3];
-            Channel ch = channels.Values.FirstOrDefault(x => x.Id == id);
-            string key = m + " " + p[0] + (p.Length > 2 ? "/" + p[2] : "") + (p.Length > 3 ? "/" + (p[2] == "calls" ? "*" : p[3]) : "") +
-                (p.Length > 4 ? "/" + p[4] : "");
+            string id = parts.Length > 1 ? parts[1] : "";
+            Agent agent = Agents.Find(each => each.Id == id);
+            CallCenter callCenter = CallCenters.Find(each => each.Id == id);
+            bool onCall = agent != null && agent.CurrentCall != null && parts.Length > 3 && agent.CurrentCall.LegId == parts[3];
+            Channel channel = channels.Values.FirstOrDefault(each => each.Id == id);
+            // The path without its ids: "GET user/calls/*" for a call of a user, "PUT channel/heartbeat" and so on.
+            string key = method + " " + parts[0] + (parts.Length > 2 ? "/" + parts[2] : "") +
+                (parts.Length > 3 ? "/" + (parts[2] == "calls" ? "*" : parts[3]) : "") + (parts.Length > 4 ? "/" + parts[4] : "");
             switch (key)
             {
                 case "GET versions":
-                    return Doc("Versions", E("versionInfo", E("version", "v2.0")));
+                    return Document("Versions", PlainElement("versionInfo", PlainElement("version", "v2.0")));
                 case "GET user/directories/CallCenters":
-                    return Doc("CallCenters", string.Concat(CallCenters.Select(c => E("callCenter", c.Id))));
+                    return Document("CallCenters", string.Concat(CallCenters.Select(each => PlainElement("callCenter", each.Id))));
                 case "GET user/directories/Agents":
-                    return Doc("CallCenterAgents", string.Concat(CallCenters.Select(c => E("callCenter", E("serviceUserId", c.Id) +
-                        E("agentList", string.Concat(Agents.Where(x => x.CallCenters.Contains(c.Id)).Select(x => E("userDetails",
-                            E("userId", x.Id) + E("firstName", x.First) + E("lastName", x.Last) + E("extension", x.Ext)))))))));
+                    return Document("CallCenterAgents", string.Concat(CallCenters.Select(each => PlainElement("callCenter",
+                        PlainElement("serviceUserId", each.Id) + PlainElement("agentList", string.Concat(Agents
+                            .Where(member => member.CallCenters.Contains(each.Id))
+                            .Select(member => PlainElement("userDetails", PlainElement("userId", member.Id) +
+                                PlainElement("firstName", member.FirstName) + PlainElement("lastName", member.LastName) +
+                                PlainElement("extension", member.Extension)))))))));
                 case "GET user/profile":
-                    return Doc("Profile", E("userId", id) + E("countryCode", 44));
+                    return Document("Profile", PlainElement("userId", id) + PlainElement("countryCode", 44));
                 case "GET user/services/CallCenter":
-                    if (a == null) break;
-                    return Doc("CallCenter", E("agentACDState", a.State) + E("callCenterList", string.Concat(a.CallCenters.Select(c =>
-                        E("callCenterDetails", E("serviceUserId", c) + E("available", "true"))))));
+                    if (agent == null)
+                        break;
+                    return Document("CallCenter", PlainElement("agentACDState", agent.State) + PlainElement("callCenterList",
+                        string.Concat(agent.CallCenters.Select(each => PlainElement("callCenterDetails",
+                            PlainElement("serviceUserId", each) + PlainElement("available", "true"))))));
                 case "GET user/calls":
-                    return Doc("Calls", a != null && a.Call != null ? E("call", E("callId", a.Call.LegId) + E("extTrackingId", a.Call.Tracking)) : "");
+                    return Document("Calls", agent != null && agent.CurrentCall != null ? PlainElement("call",
+                        PlainElement("callId", agent.CurrentCall.LegId) + PlainElement("extTrackingId", agent.CurrentCall.Tracking)) : "");
                 case "GET user/calls/*":
-                    if (!onCall) break;
-                    return Doc("Call", CallFields(a.Call, 0, ""));
+                    if (!onCall)
+                        break;
+                    return Document("Call", CallFields(agent.CurrentCall, 0, ""));
                 case "PUT user/calls/*/Talk":
-                    if (!onCall) break;
+                    if (!onCall)
+                        break;
                     return "";
                 case "DELETE user/calls/*":
-                    if (!onCall) break;
-                    Release(a, Now());
+                    if (!onCall)
+                        break;
+                    Release(agent, Now());
                     return "";
                 case "POST user":
                     return Subscribe(body);
                 case "GET callcenter/profile":
-                    if (cc == null) break;
-                    return Doc("ACDProfile", E("serviceInstanceProfile", E("name", cc.Name)));
+                    if (callCenter == null)
+                        break;
+                    return Document("ACDProfile", PlainElement("serviceInstanceProfile", PlainElement("name", callCenter.Name)));
                 case "GET callcenter/profile/DispositionCodes":
-                    if (cc == null) break;
-                    return Doc("ACDCallDispostionCodes", E("dispositionCodes", string.Concat(cc.Codes.Select(c => E("dispositionCodeDetail",
-                        E("code", c.Split(':')[0]) + E("description", c.Split(':')[1]) + E("level", "Group"))))));
+                    if (callCenter == null)
+                        break;
+                    return Document("ACDCallDispostionCodes", PlainElement("dispositionCodes", string.Concat(callCenter.Codes.Select(each =>
+                        PlainElement("dispositionCodeDetail", PlainElement("code", each.Split(':')[0]) +
+                            PlainElement("description", each.Split(':')[1]) + PlainElement("level", "Group"))))));
                 case "GET callcenter/profile/Dnis":
-                    if (cc == null) break;
-                    return Doc("ACDDNIS", E("dnisInfoList", E("dnisInfo", E("name", cc.Name + "(Primary)"))));
+                    if (callCenter == null)
+                        break;
+                    return Document("ACDDNIS", PlainElement("dnisInfoList", PlainElement("dnisInfo", PlainElement("name", callCenter.Name + "(Primary)"))));
                 case "GET callcenter/calls":
-                    if (cc == null) break;
-                    return Doc("CallCenterQueueCalls", E("queueEntries", string.Concat(cc.Queue.Select(c => QueueEntry(c, 0, "")))));
+                    if (callCenter == null)
+                        break;
+                    return Document("CallCenterQueueCalls", PlainElement("queueEntries", string.Concat(callCenter.Queue.Select(each =>
+                        QueueEntry(each, 0, "")))));
                 case "PUT subscription":
-                    if (subs.Any(x => x.Id == id))
-                        return Doc("Subscription", E("subscriptionId", id) + E("expires", 3600));
+                    if (subscriptions.Any(each => each.Id == id))
+                        return Document("Subscription", PlainElement("subscriptionId", id) + PlainElement("expires", 3600));
                     code = 404;
-                    return Doc("ErrorInfo", E("summary", "Subscription not found") + E("errorCode", 110862));
+                    return Document("ErrorInfo", PlainElement("summary", "Subscription not found") + PlainElement("errorCode", 110862));
                 case "PUT channel":
-                    if (ch == null) break;
-                    return Doc("Channel", E("channelId", id) + E("expires", 3600));
+                    if (channel == null)
+                        break;
+                    return Document("Channel", PlainElement("channelId", id) + PlainElement("expires", 3600));
                 case "PUT channel/heartbeat":
-                    if (ch == null) break;
-                    outq.Add(new KeyValuePair<Channel, string>(ch, HEADER + "<ChannelHeartBeat xmlns=\"" + NS + "\"/>"));
+                    if (channel == null)
+                        break;
+                    outgoing.Add(new KeyValuePair<Channel, string>(channel, HEADER + "<ChannelHeartBeat xmlns=\"" + NS + "\"/>"));
                     return "";
                 case "POST channel":
                     return ""; // eventresponse
             }
             code = 404;
-            return Doc("ErrorInfo", E("summary", "Not found"));
+            return Document("ErrorInfo", PlainElement("summary", "Not found"));
         }
 
         /// <summary>A subscription made again for the same channel set, target and event replaces the old one.</summary>
         string Subscribe(string body)
         {
-            XmlDocument d = new XmlDocument();
-            d.LoadXml(body);
-            Sub s = new Sub { Id = Guid.NewGuid().ToString(), SetId = Tag(d, "channelSetId"), Target = Tag(d, "targetId"),
-                Event = Tag(d, "event"), Subscriber = Tag(d, "subscriberId"), App = Tag(d, "applicationId") };
-            subs.RemoveAll(x => x.SetId == s.SetId && x.Target == s.Target && x.Event == s.Event);
-            subs.Add(s);
-            Agent a = Agents.Find(x => x.Id == s.Target);
-            CallCenter cc = CallCenters.Find(x => x.Id == s.Target);
-            if (a != null && s.Event == "Call Center Agent")
-                Post(a.Id, s.Event, "AgentSubscriptionEvent", X("joinData", X("joinInfos", string.Concat(a.CallCenters.Select(c =>
-                    X("joinInfo", X("acdUserId", c) + X("available", "true")))))) + X("stateInfo", StateInfo(a)));
-            if (cc != null && s.Event == "Call Center Monitoring")
-                Monitor(cc);
-            return Doc("Subscription", E("subscriptionId", s.Id) + E("expires", 3600));
+            XmlDocument document = new XmlDocument();
+            document.LoadXml(body);
+            Subscription subscription = new Subscription { Id = Guid.NewGuid().ToString(), SetId = FirstText(document, "channelSetId"),
+                Target = FirstText(document, "targetId"), Event = FirstText(document, "event"),
+                Subscriber = FirstText(document, "subscriberId"), Application = FirstText(document, "applicationId") };
+            subscriptions.RemoveAll(each => each.SetId == subscription.SetId && each.Target == subscription.Target &&
+                each.Event == subscription.Event);
+            subscriptions.Add(subscription);
+            Agent agent = Agents.Find(each => each.Id == subscription.Target);
+            CallCenter callCenter = CallCenters.Find(each => each.Id == subscription.Target);
+            if (agent != null && subscription.Event == "Call Center Agent")
+            {
+                Post(agent.Id, subscription.Event, "AgentSubscriptionEvent", Element("joinData", Element("joinInfos",
+                    string.Concat(agent.CallCenters.Select(each => Element("joinInfo", Element("acdUserId", each) +
+                        Element("available", "true")))))) + Element("stateInfo", StateInfo(agent)));
+            }
+            if (callCenter != null && subscription.Event == "Call Center Monitoring")
+                Monitor(callCenter);
+            return Document("Subscription", PlainElement("subscriptionId", subscription.Id) + PlainElement("expires", 3600));
         }
         #endregion
     }
