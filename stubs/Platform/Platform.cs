@@ -2,14 +2,18 @@
 // 127.0.0.1 answers the XSI REST calls (Basic auth) and holds the event channels that DorlaVexIntf opens,
 // from its own state of call centres, agents and calls. A timer-driven simulation changes that state
 // (calls arrive, wait, are answered or abandoned, are released; agents change state) and every change
-// goes out as the matching event to the subscribed channels.
-// Usage: mono Platform.exe [port=80] [user=supervisor] [password=secret] [--tick MS] [--seed N]
+// goes out as the matching event to the subscribed channels. With --tls a second listener on port 443
+// serves the same calls and channels over TLS, with the certificate and key of a PFX (empty password).
+// Usage: mono Platform.exe [port=80] [user=supervisor] [password=secret] [--tick MS] [--seed N] [--tls FILE.pfx]
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Security;
 using System.Net.Sockets;
+using System.Security.Authentication;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Threading;
 using System.Xml;
@@ -72,16 +76,19 @@ namespace Platform
     {
         const string NS = "http://schema.dorlavex.com/xsi";
         const string HEADER = "<?xml version=\"1.0\" encoding=\"UTF-8\"?>";
+        public const int TlsPort = 443;
         public readonly object StateLock = new object();
         public List<CallCenter> CallCenters = new List<CallCenter>();
         public List<Agent> Agents = new List<Agent>();
         public bool Verbose;
+        // With a certificate (and its private key), Start also listens on TlsPort with TLS.
+        public X509Certificate2 Certificate;
         List<Subscription> subscriptions = new List<Subscription>();
         Dictionary<string, Channel> channels = new Dictionary<string, Channel>(); // by channelSetId
         List<KeyValuePair<Channel, string>> outgoing = new List<KeyValuePair<Channel, string>>();
         HashSet<CallCenter> changedCallCenters = new HashSet<CallCenter>();
         readonly object writeLock = new object(); // orders channel writes; taken before StateLock, never inside it
-        TcpListener listener;
+        TcpListener listener, tlsListener;
         volatile bool running;
         Random random;
         string expectedAuthorization;
@@ -114,20 +121,25 @@ namespace Platform
             List<string> positional = new List<string>();
             int tick = 1000;
             int seed = 1;
+            X509Certificate2 certificate = null;
             for (int i = 0; i < args.Length; i++)
             {
                 if (args[i] == "--tick")
                     tick = int.Parse(args[++i]);
                 else if (args[i] == "--seed")
                     seed = int.Parse(args[++i]);
+                else if (args[i] == "--tls")
+                    certificate = new X509Certificate2(args[++i], "");
                 else
                     positional.Add(args[i]);
             }
             Server server = new Server(positional.Count > 0 ? int.Parse(positional[0]) : 80, positional.Count > 1 ? positional[1] : "supervisor",
                 positional.Count > 2 ? positional[2] : "secret", tick, seed);
             server.Verbose = true;
+            server.Certificate = certificate;
             server.Start();
-            Console.WriteLine("Platform stand-in listening on 127.0.0.1:" + server.port + ", tick " + tick + " ms");
+            Console.WriteLine("Platform stand-in listening on 127.0.0.1:" + server.port + (certificate != null ? " and 127.0.0.1:" + TlsPort +
+                " (TLS, " + certificate.Subject + ")" : "") + ", tick " + tick + " ms");
             Thread.Sleep(Timeout.Infinite);
         }
 
@@ -136,7 +148,13 @@ namespace Platform
             listener = new TcpListener(IPAddress.Loopback, port);
             listener.Start();
             running = true;
-            Accept(listener);
+            Accept(listener, false);
+            if (Certificate != null)
+            {
+                tlsListener = new TcpListener(IPAddress.Loopback, TlsPort);
+                tlsListener.Start();
+                Accept(tlsListener, true);
+            }
             new Thread(() =>
             {
                 while (running)
@@ -148,7 +166,7 @@ namespace Platform
         }
 
         /// <summary>Serves each connection the listener accepts on a thread of its own, until Stop.</summary>
-        void Accept(TcpListener from)
+        void Accept(TcpListener from, bool secure)
         {
             new Thread(() =>
             {
@@ -157,7 +175,7 @@ namespace Platform
                     try
                     {
                         TcpClient client = from.AcceptTcpClient();
-                        new Thread(() => Serve(client)) { IsBackground = true }.Start();
+                        new Thread(() => Serve(client, secure)) { IsBackground = true }.Start();
                     }
                     catch (Exception)
                     {
@@ -170,6 +188,8 @@ namespace Platform
         {
             running = false;
             listener.Stop();
+            if (tlsListener != null)
+                tlsListener.Stop();
             lock (writeLock)
             {
                 lock (StateLock)
@@ -432,13 +452,22 @@ namespace Platform
                 "Content-Type: application/xml;charset=UTF-8\r\nContent-Length: " + body.Length + "\r\n\r\n" + body);
         }
 
-        /// <summary>One connection: HTTP/1.1 requests in turn; a channel request keeps the socket for events.</summary>
-        void Serve(TcpClient client)
+        /// <summary>
+        /// One connection: HTTP/1.1 requests in turn; a channel request keeps the socket for events. A secure
+        /// connection first takes the TLS handshake as server, then runs the same.
+        /// </summary>
+        void Serve(TcpClient client, bool secure)
         {
             Stream stream = client.GetStream();
             Channel channel = null;
             try
             {
+                if (secure)
+                {
+                    SslStream sslStream = new SslStream(stream, false);
+                    sslStream.AuthenticateAsServer(Certificate, false, SslProtocols.Tls12, false);
+                    stream = sslStream;
+                }
                 while (true)
                 {
                     string line;

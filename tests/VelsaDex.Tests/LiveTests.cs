@@ -1,9 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Security.Cryptography.X509Certificates;
 using System.Threading;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace VelsaDex.Tests
@@ -24,14 +27,14 @@ namespace VelsaDex.Tests
         List<string> disconnects = new List<string>();
         List<string> log = new List<string>();
 
-        DorlavexStatsSource Start(string password)
+        DorlavexStatsSource Start(string password, string host = "127.0.0.1", int port = 80)
         {
             Database.SetupDatabase(TestDirs.New());
             var src = new DorlavexStatsSource();
             src.Connected += d => { };
             src.Disconnected += d => { lock (disconnects) disconnects.Add(d); };
             src.EventLog += (t, d, r) => { lock (log) log.Add(d); };
-            src.Config = new WallboardHostSettings { Host = "127.0.0.1", Port = 80, Username = "supervisor", Password = password,
+            src.Config = new WallboardHostSettings { Host = host, Port = port, Username = "supervisor", Password = password,
                 DataDirectory = TestDirs.New() + Path.DirectorySeparatorChar };
             src.Start();
             return src;
@@ -151,6 +154,60 @@ namespace VelsaDex.Tests
                 Assert.Contains(src._DorlaVexIntf.CallCenters, c => c.Name == "Support");
             }
             finally { src.Dispose(); }
+        }
+
+        static void Run(string program, string arguments, string folder)
+        {
+            var start = new ProcessStartInfo(program, arguments) { WorkingDirectory = folder, UseShellExecute = false,
+                RedirectStandardOutput = true, RedirectStandardError = true };
+            using (Process process = Process.Start(start))
+            {
+                Task<string> errors = process.StandardError.ReadToEndAsync();
+                string output = process.StandardOutput.ReadToEnd();
+                process.WaitForExit();
+                Assert.True(process.ExitCode == 0, program + " " + arguments + ": " + output + errors.Result);
+            }
+        }
+
+        /// <summary>
+        /// The README's certificate for localhost, made with openssl and trusted with cert-sync --user. Mono keeps a
+        /// user's trusted certificates under XDG_CONFIG_HOME, which tests.runsettings points at the tests' own folder,
+        /// emptied first: the user's store is left alone and nothing from an earlier run counts.
+        /// </summary>
+        static string TrustedCertificate()
+        {
+            string config = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME") ?? "";
+            Assert.EndsWith("velsadex-tests/config", config);
+            if (Directory.Exists(Path.Combine(config, ".mono")))
+                Directory.Delete(Path.Combine(config, ".mono"), true);
+            string folder = TestDirs.New();
+            Run("openssl", "req -x509 -newkey rsa:2048 -nodes -keyout key.pem -out cert.pem -days 1 -subj /CN=localhost " +
+                "-addext subjectAltName=DNS:localhost", folder);
+            Run("openssl", "pkcs12 -export -in cert.pem -inkey key.pem -out platform.pfx -passout pass: " +
+                "-certpbe PBE-SHA1-3DES -keypbe PBE-SHA1-3DES -macalg sha1", folder);
+            Run("cert-sync", "--user cert.pem", folder);
+            return Path.Combine(folder, "platform.pfx");
+        }
+
+        [Fact]
+        public void BoardRunsOverTlsOnPort443()
+        {
+            // The stand-in's plain listener takes any free port here, the fixture's server holds port 80.
+            var server = new Platform.Server(0, "supervisor", "secret", 250, 7) { Certificate = new X509Certificate2(TrustedCertificate(), "") };
+            server.Start();
+            DorlavexStatsSource src = null;
+            try
+            {
+                src = Start("secret", "localhost", 443);
+                Assert.True(WaitFor(() => Loaded(src) && Answered(src) > 0, 60), string.Join(" | ", log));
+                Assert.Equal("", src.CurrentStats().ConnectionState);
+            }
+            finally
+            {
+                if (src != null)
+                    src.Dispose();
+                server.Stop();
+            }
         }
 
         [Fact]
