@@ -65,7 +65,16 @@ namespace VelsaDex
         public void ListenerCallback(IAsyncResult result)
         {
             HttpListener listener = (HttpListener)result.AsyncState;
-            HttpListenerContext context = listener.EndGetContext(result);
+            HttpListenerContext context;
+            try
+            {
+                context = listener.EndGetContext(result);
+            }
+            catch (Exception)
+            {
+                // Stopping the listener ends the pending accept this way; there is no request.
+                return;
+            }
             ThreadPool.QueueUserWorkItem(processRequest, context);
         }
 
@@ -294,7 +303,14 @@ namespace VelsaDex
             catch (Exception ex)
             {
                 Logger.Log("Process Request FIle : " + FileName + " Exception : " + ex.ToString());
-
+                // The response is still closed, so the client gets an answer instead of waiting.
+                try
+                {
+                    HttpListenerResponse response = ((HttpListenerContext)listenerContext).Response;
+                    response.StatusCode = ex is FileNotFoundException ? 404 : 500;
+                    response.Close();
+                }
+                catch (Exception) { }
             }
         }
 
@@ -414,7 +430,8 @@ namespace VelsaDex
 
 
         /// <summary>
-        /// Signals the accept loop and blocks until its thread has exited.
+        /// Signals the accept loop, blocks until its thread has exited, then stops the listener so
+        /// the port is released. Start listens again.
         /// </summary>
         public void Stop()
         {
@@ -425,6 +442,10 @@ namespace VelsaDex
 
             if (tServerThread != null)
                 tServerThread.Join();
+
+            // Start adds the prefix again. Cleared while stopped, it is not left registered twice.
+            listener.Stop();
+            listener.Prefixes.Clear();
 
             Logger.Log("Service Stopped");
         }

@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Net;
 using System.Net.Http;
@@ -26,18 +27,24 @@ namespace VelsaDex.Tests
             Assert.True(server.Start());
             try
             {
-                using (var client = new HttpClient())
+                using (var client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) })
                 {
                     string root = await client.GetStringAsync($"http://127.0.0.1:{port}/");
                     Assert.Contains("xhr.open(\"GET\", \"wallboard.html\", true);", root);
                     Assert.Contains(stats.Groups[0].Name, await client.GetStringAsync($"http://127.0.0.1:{port}/wallboard.html?t=1"));
                     Assert.Equal(HttpStatusCode.NotFound, (await client.GetAsync($"http://127.0.0.1:{port}/missing.html")).StatusCode);
+                    Assert.Equal(HttpStatusCode.NotFound, (await client.GetAsync($"http://127.0.0.1:{port}/missing.png")).StatusCode);
+                    Assert.True(server.Restart());
+                    Assert.Contains(stats.Groups[0].Name, await client.GetStringAsync($"http://127.0.0.1:{port}/wallboard.html"));
                 }
             }
             finally
             {
                 server.Stop();
             }
+            // Once stopped, the port no longer answers.
+            using (var client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) })
+                await Assert.ThrowsAsync<HttpRequestException>(() => client.GetAsync($"http://127.0.0.1:{port}/"));
         }
     }
 }
