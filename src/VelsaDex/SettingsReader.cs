@@ -153,8 +153,8 @@ namespace VelsaDex
                             // EventIp always starts equal to Host and is never stored in the file.
                             settings.EventIp = settings.Host;
                             if (host["XSIPort"] != null)
-                                settings.Port = Convert.ToInt16(host["XSIPort"].InnerText);
-                            settings.WebserverPort = Convert.ToInt16(host["WebPort"].InnerText);
+                                settings.Port = Convert.ToInt32(host["XSIPort"].InnerText);
+                            settings.WebserverPort = Convert.ToInt32(host["WebPort"].InnerText);
                             settings.Layout = host["Layout"].InnerText;
                             if (host["CustomHTTPLayout"] != null)
                                 settings.CustomHTTPLayout = host["CustomHTTPLayout"].InnerText;

@@ -14,7 +14,7 @@ namespace VelsaDex.Tests
             reader.APIKey = "api-secret";
             reader.WebUsername = "web";
             reader.WebPassword = "web-secret";
-            var host = new WallboardHostSettings { Name = "Main", Host = "127.0.0.1", Port = 80, Username = "sup", Password = "host-secret" };
+            var host = new WallboardHostSettings { Name = "Main", Host = "127.0.0.1", Port = 80, Username = "sup", Password = "host-secret", WebserverPort = 40000 };
             reader.Hosts.Add(host);
             reader.ActiveHost = host;
             Assert.True(reader.SaveSettings());
@@ -30,6 +30,7 @@ namespace VelsaDex.Tests
             Assert.Same(loaded, back.ActiveHost);
             Assert.Equal("host-secret", loaded.Password);
             Assert.Equal(80, loaded.Port);
+            Assert.Equal(40000, loaded.WebserverPort);
         }
     }
 }
