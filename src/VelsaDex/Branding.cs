@@ -107,11 +107,11 @@ namespace VelsaDex
             Info.FileName = System.Windows.Forms.Application.ExecutablePath;
 
             // A fresh GUID name avoids clashing with an icon an existing shortcut still uses, and
-            // needs no quoting.
+            // needs no quoting. Without a branded icon the program's own icon is written.
             String SafeFileName = Guid.NewGuid().ToString() + ".ico";
             using (var fileStream = new FileStream(BrandingCache + "\\" + SafeFileName, FileMode.Create))
             {
-                appIcon.Save(fileStream);
+                (appIcon ?? Icon.ExtractAssociatedIcon(Info.FileName)).Save(fileStream);
             }
             Info.Arguments = string.Format("updateshortcut {0} {1} {2}", QuoteArgument(OldAppName), QuoteArgument(AppName), SafeFileName);
             // Verb takes effect only with shell execute.

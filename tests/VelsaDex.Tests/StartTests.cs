@@ -83,5 +83,17 @@ namespace VelsaDex.Tests
             Assert.Contains("GoWallboard.exe", lnk);
             Assert.Contains("board.ico", lnk);
         }
+
+        [Fact]
+        public void ShortcutUpdateWithoutABrandedIconWritesTheProgramIcon()
+        {
+            // The branding download fails, so appIcon stays null.
+            Branding.appIcon = null;
+            DateTime before = DateTime.Now.AddSeconds(-1);
+            Branding.UpdateShortcuts("http://127.0.0.1:1/branding");
+            FileInfo icon = Assert.Single(new DirectoryInfo(Branding.BrandingCache).GetFiles("*.ico"), f => f.LastWriteTime >= before);
+            Assert.NotEqual(0, icon.Length);
+            icon.Delete();
+        }
     }
 }
