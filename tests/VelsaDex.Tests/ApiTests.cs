@@ -74,6 +74,17 @@ namespace VelsaDex.Tests
         }
 
         [Fact]
+        public void HourlyStatsOfAPastDayRunToItsLastHour()
+        {
+            Database.SetupDatabase(TestDirs.New());
+            string day = Uri.EscapeDataString(DateTime.Today.AddDays(-1).ToString("s"));
+            var centres = (JArray)Json(Get("Historical/GetCallCenterHourlyStats?CallCenterIds=cc9&StartHour=23&Date=" + day));
+            Assert.Equal(23, (int)Assert.Single(centres)["Hour"]);
+            var agents = (JArray)Json(Get("Historical/GetAgentHourlyStats?AgentIds=a9&StartHour=23&Date=" + day));
+            Assert.Equal(23, (int)Assert.Single(agents)["Hour"]);
+        }
+
+        [Fact]
         public void WrongOrMissingKeyGets401()
         {
             Assert.Equal(HttpStatusCode.Unauthorized, Get("Live/GetCallCenters", "key-2").StatusCode);

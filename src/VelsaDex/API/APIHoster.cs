@@ -186,7 +186,8 @@ namespace VelsaDex.API
             try
             {
                 string[] grps = CallCenterIds.Split(',');
-                for (int hour=StartHour; hour <= Math.Min( DateTime.Now.Hour, EndHour); hour++)
+                // A past day runs to EndHour; today stops at the current hour.
+                for (int hour=StartHour; hour <= Math.Min( Date.Date < DateTime.Today ? 23 : DateTime.Now.Hour, EndHour); hour++)
                 {
                     DateTime dt = new DateTime(Date.Year, Date.Month, Date.Day, hour, 0, 0);
                     JObject entry = new JObject();
@@ -247,7 +248,8 @@ namespace VelsaDex.API
             try
             {
                 string[] agents = AgentIds.Split(',');
-                for (int hour = StartHour; hour <= Math.Min(DateTime.Now.Hour, EndHour); hour++)
+                // A past day runs to EndHour; today stops at the current hour.
+                for (int hour = StartHour; hour <= Math.Min(Date.Date < DateTime.Today ? 23 : DateTime.Now.Hour, EndHour); hour++)
                 {
                     DateTime dt = new DateTime(Date.Year, Date.Month, Date.Day, hour, 0, 0);
                     JObject entry = new JObject();
