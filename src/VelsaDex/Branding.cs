@@ -247,7 +247,12 @@ namespace VelsaDex
                     Byte[] bitmapData = Convert.FromBase64String((string)jObj[Name]["value"]);
                     using (System.IO.MemoryStream streamBitmap = new System.IO.MemoryStream(bitmapData))
                     {
-                        return Image.FromStream(streamBitmap);
+                        // GDI+ may read the stream again when the image is drawn or saved, so a copy
+                        // that does not need it is returned.
+                        using (Image img = Image.FromStream(streamBitmap))
+                        {
+                            return new Bitmap(img);
+                        }
                     }
                 }
             }
