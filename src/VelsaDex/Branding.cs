@@ -124,9 +124,11 @@ namespace VelsaDex
 
             try
             {
-                System.Diagnostics.Process proc = System.Diagnostics.Process.Start(Info);
-                // Blocks until the helper has finished rebuilding the shortcuts.
-                proc.WaitForExit();
+                using (System.Diagnostics.Process proc = System.Diagnostics.Process.Start(Info))
+                {
+                    // Blocks until the helper has finished rebuilding the shortcuts.
+                    proc.WaitForExit();
+                }
             }
             catch (System.ComponentModel.Win32Exception) { } // do nothing
         }

@@ -39,9 +39,12 @@ namespace VelsaDex
             {
                 try
                 {
-                    XmlReader objReader = XmlReader.Create(LayoutFile, set);
                     XmlDocument doc = new XmlDocument();
-                    doc.Load(objReader);
+                    // The reader is closed even when the file does not load.
+                    using (XmlReader objReader = XmlReader.Create(LayoutFile, set))
+                    {
+                        doc.Load(objReader);
+                    }
 
                     // alright, lets process this stuff
                     XmlNodeList WallboardLayoutNodes =
@@ -62,9 +65,6 @@ namespace VelsaDex
 
                         Layouts.Add(WallboardLayout);
                     }
-
-                    // close teh xml reader
-                    objReader.Close();
 
                     return true;
                 }

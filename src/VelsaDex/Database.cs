@@ -487,8 +487,10 @@ namespace VelsaDex
                         sql = sql.TrimEnd(',');
                         sql += ")";
 
-                        SQLiteCommand command = new SQLiteCommand(sql, con);
-                        command.ExecuteNonQuery();
+                        using (SQLiteCommand command = new SQLiteCommand(sql, con))
+                        {
+                            command.ExecuteNonQuery();
+                        }
 
                     }
 
@@ -591,8 +593,10 @@ namespace VelsaDex
                         sql = sql.TrimEnd(',');
                         sql += ")";
 
-                        SQLiteCommand command = new SQLiteCommand(sql, con);
-                        command.ExecuteNonQuery();
+                        using (SQLiteCommand command = new SQLiteCommand(sql, con))
+                        {
+                            command.ExecuteNonQuery();
+                        }
 
                     }
                     con.Close();

@@ -8,6 +8,7 @@ namespace VelsaDex
     class Logger
     {
         private static string _LoggingDirectory = "";
+        private static readonly object _WriteLock = new object();
         public static bool Enabled = true;
 
         /// <summary>
@@ -27,13 +28,17 @@ namespace VelsaDex
                     _LoggingDirectory = GetLoggingDirectory();
 
                 string lineEntry = String.Format("{0:HH:mm:ss} ", System.DateTime.Now) + "- " + logEntry;
-                System.IO.FileStream fs = new System.IO.FileStream(GetLogName(), FileMode.OpenOrCreate, FileAccess.Write, FileShare.ReadWrite);
-                byte[] msg = System.Text.Encoding.ASCII.GetBytes(lineEntry.ToCharArray());
-                byte[] crlf = System.Text.Encoding.ASCII.GetBytes(Environment.NewLine.ToCharArray());
-                fs.Seek(0, SeekOrigin.End);
-                fs.Write(msg, 0, msg.Length);
-                fs.Write(crlf, 0, crlf.Length);
-                fs.Close();
+                // One writer at a time, so two entries never seek to the same end and overwrite
+                // each other.
+                lock (_WriteLock)
+                using (System.IO.FileStream fs = new System.IO.FileStream(GetLogName(), FileMode.OpenOrCreate, FileAccess.Write, FileShare.ReadWrite))
+                {
+                    byte[] msg = System.Text.Encoding.ASCII.GetBytes(lineEntry.ToCharArray());
+                    byte[] crlf = System.Text.Encoding.ASCII.GetBytes(Environment.NewLine.ToCharArray());
+                    fs.Seek(0, SeekOrigin.End);
+                    fs.Write(msg, 0, msg.Length);
+                    fs.Write(crlf, 0, crlf.Length);
+                }
             }
             catch (Exception ex)
             {
@@ -118,6 +123,7 @@ namespace VelsaDex
     {
         public string LogName;
         private string _LoggingDirectory;
+        private static readonly object _WriteLock = new object();
         public bool Enabled = true;
 
         /// <summary>
@@ -145,13 +151,17 @@ namespace VelsaDex
                 string logEntry = ReplaceCRLF(Event);
 
                 string lineEntry = String.Format("{0:HH:mm:ss} ", System.DateTime.Now) + "- " + logEntry;
-                System.IO.FileStream fs = new System.IO.FileStream(GetLogName(), FileMode.OpenOrCreate, FileAccess.Write, FileShare.ReadWrite);
-                byte[] msg = System.Text.Encoding.ASCII.GetBytes(lineEntry.ToCharArray());
-                byte[] crlf = System.Text.Encoding.ASCII.GetBytes(Environment.NewLine.ToCharArray());
-                fs.Seek(0, SeekOrigin.End);
-                fs.Write(msg, 0, msg.Length);
-                fs.Write(crlf, 0, crlf.Length);
-                fs.Close();
+                // One writer at a time, so two entries never seek to the same end and overwrite
+                // each other.
+                lock (_WriteLock)
+                using (System.IO.FileStream fs = new System.IO.FileStream(GetLogName(), FileMode.OpenOrCreate, FileAccess.Write, FileShare.ReadWrite))
+                {
+                    byte[] msg = System.Text.Encoding.ASCII.GetBytes(lineEntry.ToCharArray());
+                    byte[] crlf = System.Text.Encoding.ASCII.GetBytes(Environment.NewLine.ToCharArray());
+                    fs.Seek(0, SeekOrigin.End);
+                    fs.Write(msg, 0, msg.Length);
+                    fs.Write(crlf, 0, crlf.Length);
+                }
             }
             catch (Exception ex)
             {

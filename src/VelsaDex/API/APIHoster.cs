@@ -513,7 +513,7 @@ namespace VelsaDex.API
                 foreach (Group g in stats.Groups)
                 {
                     // test each group if agent not found yet.
-                    theAgent = g.Agents.Find(x => x.Name == AgentId);
+                    theAgent = g.Agents.Find(x => x.UserId == AgentId);
                     if (theAgent != null)
                     {
                         break; // break out of loop
