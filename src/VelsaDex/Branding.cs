@@ -107,11 +107,11 @@ namespace VelsaDex
             Info.FileName = System.Windows.Forms.Application.ExecutablePath;
 
             // A fresh GUID name avoids clashing with an icon an existing shortcut still uses, and
-            // needs no quoting.
+            // needs no quoting. Without a branded icon the program's own icon is written.
             String SafeFileName = Guid.NewGuid().ToString() + ".ico";
             using (var fileStream = new FileStream(BrandingCache + "\\" + SafeFileName, FileMode.Create))
             {
-                appIcon.Save(fileStream);
+                (appIcon ?? Icon.ExtractAssociatedIcon(Info.FileName)).Save(fileStream);
             }
             Info.Arguments = string.Format("updateshortcut {0} {1} {2}", QuoteArgument(OldAppName), QuoteArgument(AppName), SafeFileName);
             // Verb takes effect only with shell execute.
@@ -124,9 +124,11 @@ namespace VelsaDex
 
             try
             {
-                System.Diagnostics.Process proc = System.Diagnostics.Process.Start(Info);
-                // Blocks until the helper has finished rebuilding the shortcuts.
-                proc.WaitForExit();
+                using (System.Diagnostics.Process proc = System.Diagnostics.Process.Start(Info))
+                {
+                    // Blocks until the helper has finished rebuilding the shortcuts.
+                    proc.WaitForExit();
+                }
             }
             catch (System.ComponentModel.Win32Exception) { } // do nothing
         }
@@ -247,7 +249,12 @@ namespace VelsaDex
                     Byte[] bitmapData = Convert.FromBase64String((string)jObj[Name]["value"]);
                     using (System.IO.MemoryStream streamBitmap = new System.IO.MemoryStream(bitmapData))
                     {
-                        return Image.FromStream(streamBitmap);
+                        // GDI+ may read the stream again when the image is drawn or saved, so a copy
+                        // that does not need it is returned.
+                        using (Image img = Image.FromStream(streamBitmap))
+                        {
+                            return new Bitmap(img);
+                        }
                     }
                 }
             }
