@@ -83,7 +83,7 @@ namespace VelsaDex
             textBoxUsername.Text = _Host.Username;
             textBoxPassword.Text = _Host.Password;
             textBoxPort.Text = _Host.WebserverPort.ToString();
-            if (_Host.Port == 443) checkBoxUseHTTPS.Checked = true;
+            checkBoxUseHTTPS.Checked = _Host.Port == 443;
             checkBoxXSIUsernameFix.Checked = _Host.XSIUsernameFix;
             // Empty paths get their defaults written into _Host itself, not only into the text
             // boxes.
@@ -298,7 +298,7 @@ namespace VelsaDex
         {
             if (!ValidateForm()) return;
 
-            if (_Host.Host != textBoxHost.Text) _Host.CredentialsChanged = true;
+            if (_Host.Host != (Branding.RestrictedHost == "" ? textBoxHost.Text.Trim() : (string)textBoxHost.Tag)) _Host.CredentialsChanged = true;
             if (_Host.Username != textBoxUsername.Text) _Host.CredentialsChanged = true;
             if (_Host.Password != textBoxPassword.Text) _Host.CredentialsChanged = true;
             if (_Host.WebserverPort != Convert.ToInt32(textBoxPort.Text) )
@@ -488,11 +488,12 @@ namespace VelsaDex
 
         /// <summary>
         /// This also fires when PopulateFormFromHost sets the text; for a new source each edit
-        /// reruns the provider lookup and overwrites the paths and username fix shown.
+        /// reruns the provider lookup and overwrites the paths and username fix shown. An existing
+        /// source keeps its server until Save, so Cancel leaves it and Save sees the change.
         /// </summary>
         private void textBoxHost_TextChanged(object sender, EventArgs e)
         {
-            if (Branding.RestrictedHost == "") _Host.Host = textBoxHost.Text;
+            if (Branding.RestrictedHost == "" && _NewHost) _Host.Host = textBoxHost.Text;
             if (_NewHost)
             {
                 Utilities.CheckProviderHostSettings(_Host);
@@ -621,8 +622,21 @@ namespace VelsaDex
 
                 WebClient wc = new WebClient();
                 wc.Headers.Add("Authorization", "Bearer " + accessToken);
-                // Unlike the token request, a failure here is not caught by this method.
-                string sparkPerson = wc.DownloadString("https://" + DNS + "/v1/people/me");
+                // A failed profile request leaves the username unchanged, as a failed token
+                // request leaves the tokens.
+                string sparkPerson;
+                try
+                {
+                    sparkPerson = wc.DownloadString("https://" + DNS + "/v1/people/me");
+                }
+                catch (WebException)
+                {
+                    return;
+                }
+                finally
+                {
+                    wc.Dispose();
+                }
                 JObject jobjectP = JObject.Parse(sparkPerson);
 
                 // The account's first email becomes the username.

@@ -174,14 +174,15 @@ namespace VelsaDex.Tests
         }
 
         /// <summary>
-        /// Runs the action on the first open form of type T once a modal dialog shows it.
+        /// Runs the action on the first open form of type T (and, if given, of that class name)
+        /// once a modal dialog shows it.
         /// </summary>
-        static void WhenShown<T>(Action<T> action) where T : Form
+        static void WhenShown<T>(Action<T> action, string className = null) where T : Form
         {
             var timer = new System.Windows.Forms.Timer { Interval = 50 };
             timer.Tick += (s, e) =>
             {
-                T f = Application.OpenForms.OfType<T>().FirstOrDefault(x => x.Visible);
+                T f = Application.OpenForms.OfType<T>().FirstOrDefault(x => x.Visible && (className == null || x.GetType().Name == className));
                 if (f == null) return;
                 timer.Stop();
                 action(f);
@@ -264,6 +265,34 @@ namespace VelsaDex.Tests
                 main.Dispose();
             });
         }
+
+        [Fact]
+        public void HostSettingsShowThePortAndTakeAnEditedServerOnlyOnSave()
+        {
+            UIThread.Run(() =>
+            {
+                var layouts = new List<WallboardLayout> { new WallboardLayoutSystem { Id = "Layout1", DisplayName = "Layout1" } };
+                var host = new WallboardHostSettings { Name = "Sales", Host = "xsp.example", Port = 80, Username = "supervisor", Password = "secret", Layout = "Layout1" };
+                var f = new frmHostConfig(ref host, layouts, "VDX-1000");
+                f.Show();
+                Assert.False(Find<CheckBox>(f, "checkBoxUseHTTPS").Checked);
+                Find<TextBox>(f, "textBoxHost").Text = "xsp2.example";
+                Find<Button>(f, "btnCancel").PerformClick();
+                Assert.Equal("xsp.example", host.Host);
+
+                f = new frmHostConfig(ref host, layouts, "VDX-1000");
+                f.Show();
+                Find<TextBox>(f, "textBoxHost").Text = "xsp2.example";
+                // The restart notice is a message box.
+                WhenShown<Form>(m => m.Close(), "MessageBoxForm");
+                Find<Button>(f, "btnSave").PerformClick();
+                Assert.True(host.CredentialsChanged);
+                Assert.Equal("xsp2.example", host.Host);
+                Assert.Equal(80, host.Port);
+                f.Dispose();
+            });
+        }
+
     }
 
     [Collection("Database")]
@@ -290,6 +319,7 @@ namespace VelsaDex.Tests
                 f.Dispose();
             });
         }
+
     }
 
     /// <summary>
