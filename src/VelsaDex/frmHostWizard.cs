@@ -395,6 +395,7 @@ namespace VelsaDex
                 }
                 this.DialogResult = DialogResult.OK;
                 Close();
+                return;
             }
 
             if (tabControlPages.SelectedIndex < tabControlPages.TabPages.Count)
@@ -606,10 +607,18 @@ namespace VelsaDex
         private void btnTestAgentSubs_Click(object sender, EventArgs e)
         {
             bTestSubsPassed = false;
+            AnySubErrors = false;
 
             WallboardHostSettings Host = new WallboardHostSettings();
             PopulateHostFromWizard(Host);
             textBoxSubErrors.Text = "Connecting";
+            // A rerun ends the previous run's interface as closing the form does.
+            if (aIntfTestAgentSubs != null)
+            {
+                aIntfTestAgentSubs.EventLog -= aIntfTestAgentSubs_EventLog;
+                aIntfTestAgentSubs.Disconnect();
+                aIntfTestAgentSubs.Dispose();
+            }
             aIntfTestAgentSubs = new DorlaVexIntf();
             aIntfTestAgentSubs.Config = Host;
             // The log handler is attached after connecting but before subscribing, so every

@@ -320,6 +320,29 @@ namespace VelsaDex.Tests
             });
         }
 
+        [Fact]
+        public void WizardSubscriptionTestPassesWhenRunAgainAfterAFailure()
+        {
+            Translation.Init("en");
+            UIThread.Run(() =>
+            {
+                var host = new WallboardHostSettings { Host = "127.0.0.1", Port = 80, Username = "supervisor", Password = "secret" };
+                var f = new frmHostWizard(ref host, new List<WallboardLayout>(), "VDX-1000");
+                f.Show();
+                ((TabControl)f.Controls.Find("tabControlPages", true).Single()).SelectedIndex = 2;
+                Label result = (Label)f.Controls.Find("lblTest3", true).Single();
+                // An earlier run saw a subscription fail.
+                typeof(frmHostWizard).GetMethod("aIntfTestAgentSubs_EventLog", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(f, new object[] { "Subscription", "Registering Subscription Failed Call Center Agent", "" });
+                Assert.Equal("Failed", result.Text);
+
+                ((Button)f.Controls.Find("btnTestAgentSubs", true).Single()).PerformClick();
+                DateTime end = DateTime.Now.AddSeconds(10);
+                while (result.Text != "Passed" && DateTime.Now < end) { Application.DoEvents(); Thread.Sleep(20); }
+                Assert.Equal("Passed", result.Text);
+                f.Close();
+            });
+        }
     }
 
     /// <summary>
