@@ -690,8 +690,8 @@ namespace VelsaDex
 
 		/// <summary>
 		/// For system layouts, the name is expanded to a path in SystemLayouts. A generator whose
-		/// file name equals HTMLFile is reused; otherwise a new one is created and kept in
-		/// lGeneratorList.
+		/// file (its full path for a system layout, its file name otherwise) equals HTMLFile is
+		/// reused; otherwise a new one is created and kept in lGeneratorList.
 		/// </summary>
 		private HTMLGeneratorCustomHTML GetCustomHTMLGenerator(string HTMLFile, bool IsSystem = false, bool IsStatic = false)
 		{
@@ -702,7 +702,7 @@ namespace VelsaDex
             List<HTMLGenerator> gGeneratorTypes = lGeneratorList.FindAll(x => x.GetType() == typeof(HTMLGeneratorCustomHTML));
             foreach(HTMLGeneratorCustomHTML sg in gGeneratorTypes)
             {
-                if (Path.GetFileName(sg.HTMLFile) == HTMLFile)
+                if ((IsSystem ? sg.HTMLFile : Path.GetFileName(sg.HTMLFile)) == HTMLFile)
                 {
                     g = sg;
                     break;
@@ -810,6 +810,8 @@ namespace VelsaDex
 
         private void tmrLayoutChanger_Tick(object sender, EventArgs e)
         {
+            // The active host can be removed in the configuration dialog while the rotation runs.
+            if (_SettingsReader.ActiveHost == null) return;
             WallboardLayout aLayout = null;
             if (_SettingsReader.ActiveHost.Layout.Contains(","))
             {
@@ -1039,11 +1041,11 @@ namespace VelsaDex
 
 		/// <summary>
 		/// Regenerates the page, reloads it and makes sure the refresh timer runs. It does nothing
-		/// when no host is active.
+		/// when no host is active, or no layout or stats source has been set up yet.
 		/// </summary>
 		private void ForceUpdate()
 		{
-            if (_SettingsReader.ActiveHost != null)
+            if (_SettingsReader.ActiveHost != null && _HTMLGenerator != null && _StatsSource != null)
             {
                 _HTMLGenerator.Generate(_StatsSource.CurrentStats(), ShowDescriptions, _SettingsReader.ActiveHost.DataDirectory);
                 webBrowser.Navigate("http://localhost:" + _SettingsReader.ActiveHost.WebserverPort.ToString() + "/wallboard.html");
@@ -1301,7 +1303,9 @@ namespace VelsaDex
 
 		private void toolStripComboBoxLayoutSelector_DropDownItemClicked(object sender, ToolStripItemClickedEventArgs e)
 		{
-            // Choosing from the drop-down also replaces any rotation list with one Id.
+            // Choosing from the drop-down also replaces any rotation list with one Id. With no host
+            // there is no layout to set.
+            if (_SettingsReader.ActiveHost == null) return;
             _SettingsReader.ActiveHost.Layout = ((WallboardLayout)e.ClickedItem.Tag).Id;
             toolStripComboBoxLayoutSelector.Text = ((WallboardLayout)e.ClickedItem.Tag).DisplayName;
 
@@ -1311,7 +1315,7 @@ namespace VelsaDex
         private void useLegacyLayoutsToolStripMenuItem_CheckStateChanged(object sender, EventArgs e)
         {
             _UseLegacyLayouts = useLegacyLayoutsToolStripMenuItem.Checked;
-            SetActiveGenerator();
+            if (_SettingsReader.ActiveHost != null) SetActiveGenerator();
         }
 
         private void changeProductIdToolStripMenuItem_Click(object sender, EventArgs e)

@@ -293,6 +293,32 @@ namespace VelsaDex.Tests
             });
         }
 
+        [Fact]
+        public void MainWindowReusesLayoutGeneratorsAndWaitsForAHostAndALayout()
+        {
+            UIThread.Run(() =>
+            {
+                BindingFlags flags = BindingFlags.NonPublic | BindingFlags.Instance;
+                var main = new frmMain();
+                var settings = (SettingsReader)typeof(frmMain).GetField("_SettingsReader", flags).GetValue(main);
+                // With no host, a layout picked from the drop-down is ignored.
+                settings.ActiveHost = null;
+                var item = new ToolStripMenuItem { Text = "Layout2", Tag = new WallboardLayoutSystem { Id = "Layout2", HTMLId = "Layout2", DisplayName = "Layout2" } };
+                ((ToolStripDropDownButton)typeof(frmMain).GetField("toolStripComboBoxLayoutSelector", flags).GetValue(main)).DropDownItems.Add(item);
+                item.PerformClick();
+
+                // A host but no layout or source yet, as when the licence check refused the start.
+                settings.ActiveHost = new WallboardHostSettings { Name = "Sales", DataDirectory = TestDirs.New() + Path.DirectorySeparatorChar };
+                typeof(frmMain).GetMethod("ForceUpdate", flags).Invoke(main, null);
+
+                // Each rotation tick asks for the system layout again by name.
+                MethodInfo get = typeof(frmMain).GetMethod("GetCustomHTMLGenerator", flags);
+                object first = get.Invoke(main, new object[] { "Layout1", true, false });
+                Assert.Same(first, get.Invoke(main, new object[] { "Layout1", true, false }));
+                Assert.Single((List<HTMLGenerator>)typeof(frmMain).GetField("lGeneratorList", flags).GetValue(main));
+                main.Dispose();
+            });
+        }
     }
 
     [Collection("Database")]
