@@ -174,14 +174,15 @@ namespace VelsaDex.Tests
         }
 
         /// <summary>
-        /// Runs the action on the first open form of type T once a modal dialog shows it.
+        /// Runs the action on the first open form of type T (and, if given, of that class name)
+        /// once a modal dialog shows it.
         /// </summary>
-        static void WhenShown<T>(Action<T> action) where T : Form
+        static void WhenShown<T>(Action<T> action, string className = null) where T : Form
         {
             var timer = new System.Windows.Forms.Timer { Interval = 50 };
             timer.Tick += (s, e) =>
             {
-                T f = Application.OpenForms.OfType<T>().FirstOrDefault(x => x.Visible);
+                T f = Application.OpenForms.OfType<T>().FirstOrDefault(x => x.Visible && (className == null || x.GetType().Name == className));
                 if (f == null) return;
                 timer.Stop();
                 action(f);
@@ -264,6 +265,60 @@ namespace VelsaDex.Tests
                 main.Dispose();
             });
         }
+
+        [Fact]
+        public void HostSettingsShowThePortAndTakeAnEditedServerOnlyOnSave()
+        {
+            UIThread.Run(() =>
+            {
+                var layouts = new List<WallboardLayout> { new WallboardLayoutSystem { Id = "Layout1", DisplayName = "Layout1" } };
+                var host = new WallboardHostSettings { Name = "Sales", Host = "xsp.example", Port = 80, Username = "supervisor", Password = "secret", Layout = "Layout1" };
+                var f = new frmHostConfig(ref host, layouts, "VDX-1000");
+                f.Show();
+                Assert.False(Find<CheckBox>(f, "checkBoxUseHTTPS").Checked);
+                Find<TextBox>(f, "textBoxHost").Text = "xsp2.example";
+                Find<Button>(f, "btnCancel").PerformClick();
+                Assert.Equal("xsp.example", host.Host);
+
+                f = new frmHostConfig(ref host, layouts, "VDX-1000");
+                f.Show();
+                Find<TextBox>(f, "textBoxHost").Text = "xsp2.example";
+                // The restart notice is a message box.
+                WhenShown<Form>(m => m.Close(), "MessageBoxForm");
+                Find<Button>(f, "btnSave").PerformClick();
+                Assert.True(host.CredentialsChanged);
+                Assert.Equal("xsp2.example", host.Host);
+                Assert.Equal(80, host.Port);
+                f.Dispose();
+            });
+        }
+
+        [Fact]
+        public void MainWindowReusesLayoutGeneratorsAndWaitsForAHostAndALayout()
+        {
+            UIThread.Run(() =>
+            {
+                BindingFlags flags = BindingFlags.NonPublic | BindingFlags.Instance;
+                var main = new frmMain();
+                var settings = (SettingsReader)typeof(frmMain).GetField("_SettingsReader", flags).GetValue(main);
+                // With no host, a layout picked from the drop-down is ignored.
+                settings.ActiveHost = null;
+                var item = new ToolStripMenuItem { Text = "Layout2", Tag = new WallboardLayoutSystem { Id = "Layout2", HTMLId = "Layout2", DisplayName = "Layout2" } };
+                ((ToolStripDropDownButton)typeof(frmMain).GetField("toolStripComboBoxLayoutSelector", flags).GetValue(main)).DropDownItems.Add(item);
+                item.PerformClick();
+
+                // A host but no layout or source yet, as when the licence check refused the start.
+                settings.ActiveHost = new WallboardHostSettings { Name = "Sales", DataDirectory = TestDirs.New() + Path.DirectorySeparatorChar };
+                typeof(frmMain).GetMethod("ForceUpdate", flags).Invoke(main, null);
+
+                // Each rotation tick asks for the system layout again by name.
+                MethodInfo get = typeof(frmMain).GetMethod("GetCustomHTMLGenerator", flags);
+                object first = get.Invoke(main, new object[] { "Layout1", true, false });
+                Assert.Same(first, get.Invoke(main, new object[] { "Layout1", true, false }));
+                Assert.Single((List<HTMLGenerator>)typeof(frmMain).GetField("lGeneratorList", flags).GetValue(main));
+                main.Dispose();
+            });
+        }
     }
 
     [Collection("Database")]
@@ -288,6 +343,30 @@ namespace VelsaDex.Tests
                 ((Button)f.Controls.Find("btnOK", true).Single()).PerformClick();
                 Assert.Equal("Support,Billing", host.FilterCallCenters);
                 f.Dispose();
+            });
+        }
+
+        [Fact]
+        public void WizardSubscriptionTestPassesWhenRunAgainAfterAFailure()
+        {
+            Translation.Init("en");
+            UIThread.Run(() =>
+            {
+                var host = new WallboardHostSettings { Host = "127.0.0.1", Port = 80, Username = "supervisor", Password = "secret" };
+                var f = new frmHostWizard(ref host, new List<WallboardLayout>(), "VDX-1000");
+                f.Show();
+                ((TabControl)f.Controls.Find("tabControlPages", true).Single()).SelectedIndex = 2;
+                Label result = (Label)f.Controls.Find("lblTest3", true).Single();
+                // An earlier run saw a subscription fail.
+                typeof(frmHostWizard).GetMethod("aIntfTestAgentSubs_EventLog", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(f, new object[] { "Subscription", "Registering Subscription Failed Call Center Agent", "" });
+                Assert.Equal("Failed", result.Text);
+
+                ((Button)f.Controls.Find("btnTestAgentSubs", true).Single()).PerformClick();
+                DateTime end = DateTime.Now.AddSeconds(10);
+                while (result.Text != "Passed" && DateTime.Now < end) { Application.DoEvents(); Thread.Sleep(20); }
+                Assert.Equal("Passed", result.Text);
+                f.Close();
             });
         }
     }
