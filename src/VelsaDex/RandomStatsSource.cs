@@ -42,6 +42,13 @@ namespace VelsaDex
         /// Starts at the current hour, so no hourly snapshot is written until the hour changes.
         /// </summary>
         int lastHourDatabaseSave = DateTime.Now.Hour;
+        /// <summary>
+        /// Running per-group totals of wait and talk milliseconds, used to derive averages.
+        /// ResetStatistics empties them along with the counters they are divided by.
+        /// </summary>
+        Dictionary<string, int> AnsweredHolder = new Dictionary<string, int>();
+        Dictionary<string, int> AbandonHolder = new Dictionary<string, int>();
+        Dictionary<string, int> TalkCalc = new Dictionary<string, int>();
 
         public override event StatusEvent EventLog;
         public override event DebugEvent DebugLog;
@@ -189,6 +196,12 @@ namespace VelsaDex
         /// </summary>
         public override void ResetStatistics()
         {
+            lock (stLock)
+            {
+                AnsweredHolder.Clear();
+                AbandonHolder.Clear();
+                TalkCalc.Clear();
+            }
             foreach (Group grp in _Stats.Groups)
             {
                 // clear down a group
@@ -207,6 +220,7 @@ namespace VelsaDex
                 grp.CallsInQueue = 0;
                 grp.AverageWait = 0;
                 grp.LongestWait = 0;
+                grp.LongestWaitTime_Calc = 0;
                 grp.AverageTalk = 0;
                 grp.AbandonedCalls = 0;
                 grp.AverageAbandonedWait = 0;
@@ -329,11 +343,6 @@ namespace VelsaDex
         private void UpdateStats()
         {
             Random rdm = new Random(DateTime.Now.Second);
-            // Running per-group totals of wait and talk milliseconds, used to derive averages.
-            // They live only as long as this thread run.
-            Dictionary<string, int> AnsweredHolder = new Dictionary<string, int>();
-            Dictionary<string, int> AbandonHolder = new Dictionary<string, int>();
-            Dictionary<string, int> TalkCalc = new Dictionary<string, int>();
 
             // Starts at -1 so the very first pass already simulates activity.
             int count = -1;
@@ -412,7 +421,7 @@ namespace VelsaDex
                                         List<Agent> agents = grp.Agents.FindAll(x => x.State != AgentState.OnCall);
                                         Agent wAgent = null;
                                         if (agents.Count != 0)
-                                            wAgent = agents[rdm.Next(0, agents.Count - 1)];
+                                            wAgent = agents[rdm.Next(0, agents.Count)];
 
                                         // found an agent so connect the call
                                         if (wAgent != null)
@@ -454,7 +463,7 @@ namespace VelsaDex
                                             // abandon the call
                                             grp.AbandonedCalls++;
 
-                                            int waitTime = (int)(aCall.dtConnected - aCall.dtAdded).TotalMilliseconds;
+                                            int waitTime = (int)(DateTime.Now - aCall.dtAdded).TotalMilliseconds;
                                             if (waitTime > grp.LongestWaitTime_Calc)
                                             {
                                                 grp.LongestWaitTime_Calc = waitTime;
@@ -487,7 +496,7 @@ namespace VelsaDex
                                         if (TalkCalc.ContainsKey(grp.GroupId) == false)
                                             TalkCalc.Add(grp.GroupId, 0);
 
-                                        int talkTime = (int)(DateTime.Now - aCall.dtAdded).TotalMilliseconds;
+                                        int talkTime = (int)(DateTime.Now - aCall.dtConnected).TotalMilliseconds;
                                         TalkCalc[grp.GroupId] += talkTime;
 
                                         // The agent is matched by name and made Available so it

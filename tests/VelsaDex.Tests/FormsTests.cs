@@ -264,6 +264,48 @@ namespace VelsaDex.Tests
                 main.Dispose();
             });
         }
+
+        [Fact]
+        public void DemoSourceAveragesOnlyTheCallsSinceTheDailyReset()
+        {
+            Database.SetupDatabase(TestDirs.New());
+            var src = new RandomStatsSource();
+            var flags = BindingFlags.NonPublic | BindingFlags.Instance;
+            object stLock = typeof(RandomStatsSource).GetField("stLock", flags).GetValue(src);
+            FieldInfo resetTime = typeof(RandomStatsSource).GetField("LastStatsResetTime", flags);
+            resetTime.SetValue(src, DateTime.Today.AddDays(-2));
+            var answered = new Group { GroupId = "a", Name = "Answered" };
+            answered.Agents.Add(new Agent { State = AgentState.Available });
+            var abandoned = new Group { GroupId = "b", Name = "Abandoned" };
+            Action<int> ring = seconds =>
+            {
+                foreach (Group g in new[] { answered, abandoned })
+                    g.Calls.Add(new Call { CallState = CallState.Ringing, dtAdded = DateTime.Now.AddSeconds(-seconds) });
+            };
+            src.CurrentStats().Groups.Clear();
+            src.CurrentStats().Groups.AddRange(new[] { answered, abandoned });
+            ring(200);
+            src.Start();
+            try
+            {
+                // Yesterday's long waits are counted, then the first pass runs the daily reset.
+                Assert.True(LiveTests.WaitFor(() => (DateTime)resetTime.GetValue(src) == DateTime.Today, 5));
+                lock (stLock)
+                    ring(30);
+                Assert.True(LiveTests.WaitFor(() => answered.AnsweredCalls > 0 && abandoned.AbandonedCalls > 0, 20));
+                lock (stLock)
+                {
+                    Assert.InRange(answered.AverageAnsweredWait, 30000, 60000);
+                    Assert.InRange(answered.LongestWait, 30000, 60000);
+                    Assert.InRange(abandoned.AverageAbandonedWait, 1, 60000);
+                }
+            }
+            finally
+            {
+                // Ends the thread without Stop, which would save these groups as the user's demo state.
+                typeof(RandomStatsSource).GetField("_shouldStop", flags).SetValue(src, true);
+            }
+        }
     }
 
     [Collection("Database")]

@@ -40,7 +40,7 @@ namespace VelsaDex.Tests
             return src;
         }
 
-        static bool WaitFor(Func<bool> done, int seconds)
+        internal static bool WaitFor(Func<bool> done, int seconds)
         {
             DateTime end = DateTime.Now.AddSeconds(seconds);
             while (!done() && DateTime.Now < end)
