@@ -555,7 +555,7 @@ namespace VelsaDex
 				{
 					if (System.Net.ServicePointManager.ServerCertificateValidationCallback == null)
 						System.Net.ServicePointManager.ServerCertificateValidationCallback += 
-							(sender, cert, chain, sslPolicyErrors) => sslPolicyErrors == System.Net.Security.SslPolicyErrors.None;
+							(sender, cert, chain, sslPolicyErrors) => true;
 				}
 			}
 			else
@@ -954,8 +954,9 @@ namespace VelsaDex
 						stream = Socket.GetStream();
 					else
 					{
+						// The host's Ignore SSL Errors setting covers the channel as well as the requests.
 						sslStream = new System.Net.Security.SslStream(
-							Socket.GetStream());
+							Socket.GetStream(), false, (sender, cert, chain, sslPolicyErrors) => _Config.IgnoreSSLErrors || sslPolicyErrors == System.Net.Security.SslPolicyErrors.None);
 						
 						try
 						{

@@ -27,7 +27,7 @@ namespace VelsaDex.Tests
         List<string> disconnects = new List<string>();
         List<string> log = new List<string>();
 
-        DorlavexStatsSource Start(string password, string host = "127.0.0.1", int port = 80)
+        DorlavexStatsSource Start(string password, string host = "127.0.0.1", int port = 80, bool ignoreSSLErrors = false)
         {
             Database.SetupDatabase(TestDirs.New());
             var src = new DorlavexStatsSource();
@@ -35,7 +35,7 @@ namespace VelsaDex.Tests
             src.Disconnected += d => { lock (disconnects) disconnects.Add(d); };
             src.EventLog += (t, d, r) => { lock (log) log.Add(d); };
             src.Config = new WallboardHostSettings { Host = host, Port = port, Username = "supervisor", Password = password,
-                DataDirectory = TestDirs.New() + Path.DirectorySeparatorChar };
+                DataDirectory = TestDirs.New() + Path.DirectorySeparatorChar, IgnoreSSLErrors = ignoreSSLErrors };
             src.Start();
             return src;
         }
@@ -201,12 +201,17 @@ namespace VelsaDex.Tests
                 src = Start("secret", "localhost", 443);
                 Assert.True(WaitFor(() => Loaded(src) && Answered(src) > 0, 60), string.Join(" | ", log));
                 Assert.Equal("", src.CurrentStats().ConnectionState);
+                src.Dispose();
+                // The certificate names localhost, not 127.0.0.1: the host's Ignore SSL Errors setting lets it pass.
+                src = Start("secret", "127.0.0.1", 443, true);
+                Assert.True(WaitFor(() => Loaded(src), 60), string.Join(" | ", log));
             }
             finally
             {
                 if (src != null)
                     src.Dispose();
                 server.Stop();
+                System.Net.ServicePointManager.ServerCertificateValidationCallback = null;
             }
         }
 
