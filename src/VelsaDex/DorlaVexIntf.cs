@@ -770,8 +770,13 @@ namespace VelsaDex
 				if (s == System.Net.HttpStatusCode.Found) {
 					wReq = (HttpWebRequest)WebRequest.Create(r);
 					wReq.Method = sMethod;
-					wReq.Credentials = credentials;
+					if (_Config.Webex)
+						wReq.Headers.Add("Authorization", "Bearer " + _Config.accessToken);
+					else
+						wReq.Credentials = credentials;
+					wReq.AllowAutoRedirect = false;
 					wReq.CookieContainer = this._Cookies;
+					wReq.Headers.Add("x-overrideHost", _Config.EventIp);
 					_CurrentHost = wReq.RequestUri.Host;
 					if (sMethod == "PUT" || sMethod == "POST") {
 						postData = wReq.GetRequestStream();

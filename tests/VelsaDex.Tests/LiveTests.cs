@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using System.Security.Cryptography.X509Certificates;
 using System.Threading;
@@ -229,6 +231,37 @@ namespace VelsaDex.Tests
                 Assert.Equal("Sales", (string)Database.GetCallCenter("sales@tenant.example", DateTime.Now)["Name"]);
             }
             finally { src.Dispose(); }
+        }
+
+        [Fact]
+        public void WebexRequestKeepsItsTokenAcrossARedirect()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            var listener = new HttpListener();
+            listener.Prefixes.Add($"http://127.0.0.1:{port}/");
+            listener.Start();
+            try
+            {
+                // A platform that redirects the request to /moved, which answers only with the token and the override header.
+                Task.Run(() =>
+                {
+                    for (int i = 0; i < 2; i++)
+                    {
+                        HttpListenerContext c = listener.GetContext();
+                        if (c.Request.Url.AbsolutePath == "/calls")
+                            c.Response.Redirect($"http://127.0.0.1:{port}/moved");
+                        else
+                            c.Response.StatusCode = c.Request.Headers["Authorization"] == "Bearer token-1" && c.Request.Headers["x-overrideHost"] == "127.0.0.1" ? 200 : 401;
+                        c.Response.Close();
+                    }
+                });
+                var intf = new DorlaVexIntf { Config = new WallboardHostSettings { Host = "127.0.0.1", Webex = true, accessToken = "token-1", EventIp = "127.0.0.1", DebugLogging = false } };
+                Assert.True(intf.XsiRequest("GET", $"http://127.0.0.1:{port}/calls", "", new CookieContainer()).Success);
+            }
+            finally { listener.Stop(); }
         }
     }
 }
