@@ -317,6 +317,7 @@ namespace VelsaDex
 			{
 				Logger.Log("Exception joining Hearbeat thread " + ex.Message);
 			}
+			CRMIntegrationWrapper.ContactEvent -= new CRMIntegrationWrapper.ContactEventDelegate(_CRM_ContactEvent);
 			if (_Config != null)
 				SaveStats();
 		}
@@ -362,10 +363,11 @@ namespace VelsaDex
 				{
 					if (System.IO.File.Exists(_Config.DataDirectory + C_CALLCENTRE_FILE))
 					{
-						System.IO.TextReader tr = new System.IO.StreamReader(_Config.DataDirectory + C_CALLCENTRE_FILE);
-						System.Xml.Serialization.XmlSerializer ser = new System.Xml.Serialization.XmlSerializer(this._CallCenters.GetType());
-						this._CallCenters = (List<VelsaDex>)ser.Deserialize(tr);
-						tr.Close();
+						using (System.IO.TextReader tr = new System.IO.StreamReader(_Config.DataDirectory + C_CALLCENTRE_FILE))
+						{
+							System.Xml.Serialization.XmlSerializer ser = new System.Xml.Serialization.XmlSerializer(this._CallCenters.GetType());
+							this._CallCenters = (List<VelsaDex>)ser.Deserialize(tr);
+						}
 					}
 				}
 				
@@ -375,10 +377,11 @@ namespace VelsaDex
 					{
 						if (System.IO.File.Exists(_Config.DataDirectory + C_AGENTS_FILE))
 						{
-							System.IO.TextReader tr = new System.IO.StreamReader(_Config.DataDirectory + C_AGENTS_FILE);
-							System.Xml.Serialization.XmlSerializer ser = new System.Xml.Serialization.XmlSerializer(this._Agents.GetType());
-							this._Agents = (List<DorlaVexAgent>)ser.Deserialize(tr);
-							tr.Close();
+							using (System.IO.TextReader tr = new System.IO.StreamReader(_Config.DataDirectory + C_AGENTS_FILE))
+							{
+								System.Xml.Serialization.XmlSerializer ser = new System.Xml.Serialization.XmlSerializer(this._Agents.GetType());
+								this._Agents = (List<DorlaVexAgent>)ser.Deserialize(tr);
+							}
 						}
 					}
 				}
@@ -426,7 +429,11 @@ namespace VelsaDex
 					nsmgr.AddNamespace("ns", "http://schema.dorlavex.com/xsi");
 					String RecvACDState = xDoc.SelectSingleNode("//ns:CallCenter//ns:agentACDState", nsmgr).InnerText;
 					
-					DorlaVexAgent Agent = _Agents.Find(delegate(DorlaVexAgent x) {return x.UserID == AgentUserId;});
+					DorlaVexAgent Agent;
+					lock (_Agents)
+					{
+						Agent = _Agents.Find(delegate(DorlaVexAgent x) {return x.UserID == AgentUserId;});
+					}
 					if (Agent != null)
 					{
 					    lock(Agent)
@@ -464,17 +471,19 @@ namespace VelsaDex
 				{
 					lock (_CallCenters)
 					{
-						System.IO.TextWriter tw = new System.IO.StreamWriter(_Config.DataDirectory + C_CALLCENTRE_FILE);
-						System.Xml.Serialization.XmlSerializer ser = new System.Xml.Serialization.XmlSerializer(this._CallCenters.GetType());
-						ser.Serialize(tw, this._CallCenters);
-						tw.Close();
+						using (System.IO.TextWriter tw = new System.IO.StreamWriter(_Config.DataDirectory + C_CALLCENTRE_FILE))
+						{
+							System.Xml.Serialization.XmlSerializer ser = new System.Xml.Serialization.XmlSerializer(this._CallCenters.GetType());
+							ser.Serialize(tw, this._CallCenters);
+						}
 					}
 					lock (_Agents)
 					{
-						System.IO.TextWriter tw = new System.IO.StreamWriter(_Config.DataDirectory + C_AGENTS_FILE);
-						System.Xml.Serialization.XmlSerializer ser = new System.Xml.Serialization.XmlSerializer(this._Agents.GetType());
-						ser.Serialize(tw, this._Agents);
-						tw.Close();					
+						using (System.IO.TextWriter tw = new System.IO.StreamWriter(_Config.DataDirectory + C_AGENTS_FILE))
+						{
+							System.Xml.Serialization.XmlSerializer ser = new System.Xml.Serialization.XmlSerializer(this._Agents.GetType());
+							ser.Serialize(tw, this._Agents);
+						}
 					}
 				}
 				catch (Exception ex)
@@ -850,6 +859,8 @@ namespace VelsaDex
 					Status = System.Net.HttpStatusCode.NoContent;
 				
 				Redirect = "";
+				if (ex.Response != null)
+					ex.Response.Close();
 				return ErrorMessage;
 			}
 			
@@ -972,6 +983,7 @@ namespace VelsaDex
 							// A TLS authentication failure stops the loop for good instead of
 							// retrying.
 							_shouldStop = true;
+							Socket.Close();
 							StatusEvent("Network", "Failed to connect to Dorlavex server, SSL authentication problem " + AuthExcept.Message, "");
 							DisconnectedEvent("Failed to connect to Dorlavex server, SSL authentication problem.");
 							return;
@@ -2803,7 +2815,10 @@ namespace VelsaDex
 		{
 			int Count = 0;
 			List<String> subscriptions = new List<string>();
-			subscriptions.AddRange(_SubscriptionIds);
+			lock (_SubscriptionIds)
+			{
+				subscriptions.AddRange(_SubscriptionIds);
+			}
 			foreach (String s in subscriptions)
 			{
 				UpdateSubscription(s);
@@ -3275,11 +3290,14 @@ namespace VelsaDex
 							{
 								String CallCenter = ccNode.InnerText;
 								
-								DorlaVexAgentCallCenterStats CCStats = new DorlaVexAgentCallCenterStats();
+								DorlaVexAgentCallCenterStats CCStats = Agent.AgentCallCenterDetails.Find(delegate(DorlaVexAgentCallCenterStats x) {return x.CallCenterID == CallCenter;});
+								if (CCStats == null)
+								{
+									CCStats = new DorlaVexAgentCallCenterStats();
+									Agent.AgentCallCenterDetails.Add(CCStats);
+								}
 								CCStats.CallCenterID = CallCenter;
 								CCStats.Available = true;
-								
-								Agent.AgentCallCenterDetails.Add(CCStats);
 								
 								GetAgentCalls(Agent);
 							}

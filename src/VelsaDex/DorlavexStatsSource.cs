@@ -52,7 +52,7 @@ namespace VelsaDex
             get { return _Config; }
             // Emptying the groups stops figures built under the old settings from being shown. The
             // next pass of UpdateStats rebuilds them under the new Config.
-            set { _Config = value; _DorlaVexIntf.Config = _Config; _Stats.Groups.Clear(); }
+            set { _Config = value; _DorlaVexIntf.Config = _Config; lock (stLock) _Stats.Groups.Clear(); }
 
         }
 
@@ -141,10 +141,14 @@ namespace VelsaDex
         public override void Stop()
         {
             // Stop does not end the polling thread. With the lists emptied, each pass yields no
-            // groups until the interface fills them again.
-            _Stats.Groups.Clear();
-            _DorlaVexIntf.Agents.Clear();
-            _DorlaVexIntf.CallCenters.Clear();
+            // groups until the interface fills them again. stLock keeps a pass from reading them
+            // meanwhile.
+            lock (stLock)
+            {
+                _Stats.Groups.Clear();
+                _DorlaVexIntf.Agents.Clear();
+                _DorlaVexIntf.CallCenters.Clear();
+            }
             _DorlaVexIntf.Disconnect();
         }
 
@@ -206,9 +210,12 @@ namespace VelsaDex
             _DorlaVexIntf.Disconnect();
             _Config = Config;
             _DorlaVexIntf.Config = _Config;
-            _Stats.Groups.Clear();
-            _DorlaVexIntf.Agents.Clear();
-            _DorlaVexIntf.CallCenters.Clear();
+            lock (stLock)
+            {
+                _Stats.Groups.Clear();
+                _DorlaVexIntf.Agents.Clear();
+                _DorlaVexIntf.CallCenters.Clear();
+            }
             // The flag is reset after Disconnect and before Reconnect, the same order
             // RestartSource uses.
             _DorlaVexIntf.ResetShuttingDownFlag();
@@ -226,6 +233,7 @@ namespace VelsaDex
             _ShutdownEvent.Set();
             if (UpdateThread != null)
                 UpdateThread.Join();
+            _ShutdownEvent.Close();
             _DorlaVexIntf.Dispose();
             _DorlaVexIntf = null;
         }
