@@ -317,6 +317,7 @@ namespace VelsaDex
 			{
 				Logger.Log("Exception joining Hearbeat thread " + ex.Message);
 			}
+			CRMIntegrationWrapper.ContactEvent -= new CRMIntegrationWrapper.ContactEventDelegate(_CRM_ContactEvent);
 			if (_Config != null)
 				SaveStats();
 		}
@@ -362,10 +363,11 @@ namespace VelsaDex
 				{
 					if (System.IO.File.Exists(_Config.DataDirectory + C_CALLCENTRE_FILE))
 					{
-						System.IO.TextReader tr = new System.IO.StreamReader(_Config.DataDirectory + C_CALLCENTRE_FILE);
-						System.Xml.Serialization.XmlSerializer ser = new System.Xml.Serialization.XmlSerializer(this._CallCenters.GetType());
-						this._CallCenters = (List<VelsaDex>)ser.Deserialize(tr);
-						tr.Close();
+						using (System.IO.TextReader tr = new System.IO.StreamReader(_Config.DataDirectory + C_CALLCENTRE_FILE))
+						{
+							System.Xml.Serialization.XmlSerializer ser = new System.Xml.Serialization.XmlSerializer(this._CallCenters.GetType());
+							this._CallCenters = (List<VelsaDex>)ser.Deserialize(tr);
+						}
 					}
 				}
 				
@@ -375,10 +377,11 @@ namespace VelsaDex
 					{
 						if (System.IO.File.Exists(_Config.DataDirectory + C_AGENTS_FILE))
 						{
-							System.IO.TextReader tr = new System.IO.StreamReader(_Config.DataDirectory + C_AGENTS_FILE);
-							System.Xml.Serialization.XmlSerializer ser = new System.Xml.Serialization.XmlSerializer(this._Agents.GetType());
-							this._Agents = (List<DorlaVexAgent>)ser.Deserialize(tr);
-							tr.Close();
+							using (System.IO.TextReader tr = new System.IO.StreamReader(_Config.DataDirectory + C_AGENTS_FILE))
+							{
+								System.Xml.Serialization.XmlSerializer ser = new System.Xml.Serialization.XmlSerializer(this._Agents.GetType());
+								this._Agents = (List<DorlaVexAgent>)ser.Deserialize(tr);
+							}
 						}
 					}
 				}
@@ -426,7 +429,11 @@ namespace VelsaDex
 					nsmgr.AddNamespace("ns", "http://schema.dorlavex.com/xsi");
 					String RecvACDState = xDoc.SelectSingleNode("//ns:CallCenter//ns:agentACDState", nsmgr).InnerText;
 					
-					DorlaVexAgent Agent = _Agents.Find(delegate(DorlaVexAgent x) {return x.UserID == AgentUserId;});
+					DorlaVexAgent Agent;
+					lock (_Agents)
+					{
+						Agent = _Agents.Find(delegate(DorlaVexAgent x) {return x.UserID == AgentUserId;});
+					}
 					if (Agent != null)
 					{
 					    lock(Agent)
@@ -464,17 +471,19 @@ namespace VelsaDex
 				{
 					lock (_CallCenters)
 					{
-						System.IO.TextWriter tw = new System.IO.StreamWriter(_Config.DataDirectory + C_CALLCENTRE_FILE);
-						System.Xml.Serialization.XmlSerializer ser = new System.Xml.Serialization.XmlSerializer(this._CallCenters.GetType());
-						ser.Serialize(tw, this._CallCenters);
-						tw.Close();
+						using (System.IO.TextWriter tw = new System.IO.StreamWriter(_Config.DataDirectory + C_CALLCENTRE_FILE))
+						{
+							System.Xml.Serialization.XmlSerializer ser = new System.Xml.Serialization.XmlSerializer(this._CallCenters.GetType());
+							ser.Serialize(tw, this._CallCenters);
+						}
 					}
 					lock (_Agents)
 					{
-						System.IO.TextWriter tw = new System.IO.StreamWriter(_Config.DataDirectory + C_AGENTS_FILE);
-						System.Xml.Serialization.XmlSerializer ser = new System.Xml.Serialization.XmlSerializer(this._Agents.GetType());
-						ser.Serialize(tw, this._Agents);
-						tw.Close();					
+						using (System.IO.TextWriter tw = new System.IO.StreamWriter(_Config.DataDirectory + C_AGENTS_FILE))
+						{
+							System.Xml.Serialization.XmlSerializer ser = new System.Xml.Serialization.XmlSerializer(this._Agents.GetType());
+							ser.Serialize(tw, this._Agents);
+						}
 					}
 				}
 				catch (Exception ex)
@@ -555,7 +564,7 @@ namespace VelsaDex
 				{
 					if (System.Net.ServicePointManager.ServerCertificateValidationCallback == null)
 						System.Net.ServicePointManager.ServerCertificateValidationCallback += 
-							(sender, cert, chain, sslPolicyErrors) => sslPolicyErrors == System.Net.Security.SslPolicyErrors.None;
+							(sender, cert, chain, sslPolicyErrors) => true;
 				}
 			}
 			else
@@ -770,8 +779,13 @@ namespace VelsaDex
 				if (s == System.Net.HttpStatusCode.Found) {
 					wReq = (HttpWebRequest)WebRequest.Create(r);
 					wReq.Method = sMethod;
-					wReq.Credentials = credentials;
+					if (_Config.Webex)
+						wReq.Headers.Add("Authorization", "Bearer " + _Config.accessToken);
+					else
+						wReq.Credentials = credentials;
+					wReq.AllowAutoRedirect = false;
 					wReq.CookieContainer = this._Cookies;
+					wReq.Headers.Add("x-overrideHost", _Config.EventIp);
 					_CurrentHost = wReq.RequestUri.Host;
 					if (sMethod == "PUT" || sMethod == "POST") {
 						postData = wReq.GetRequestStream();
@@ -845,6 +859,8 @@ namespace VelsaDex
 					Status = System.Net.HttpStatusCode.NoContent;
 				
 				Redirect = "";
+				if (ex.Response != null)
+					ex.Response.Close();
 				return ErrorMessage;
 			}
 			
@@ -954,8 +970,9 @@ namespace VelsaDex
 						stream = Socket.GetStream();
 					else
 					{
+						// The host's Ignore SSL Errors setting covers the channel as well as the requests.
 						sslStream = new System.Net.Security.SslStream(
-							Socket.GetStream());
+							Socket.GetStream(), false, (sender, cert, chain, sslPolicyErrors) => _Config.IgnoreSSLErrors || sslPolicyErrors == System.Net.Security.SslPolicyErrors.None);
 						
 						try
 						{
@@ -966,6 +983,7 @@ namespace VelsaDex
 							// A TLS authentication failure stops the loop for good instead of
 							// retrying.
 							_shouldStop = true;
+							Socket.Close();
 							StatusEvent("Network", "Failed to connect to Dorlavex server, SSL authentication problem " + AuthExcept.Message, "");
 							DisconnectedEvent("Failed to connect to Dorlavex server, SSL authentication problem.");
 							return;
@@ -2797,7 +2815,10 @@ namespace VelsaDex
 		{
 			int Count = 0;
 			List<String> subscriptions = new List<string>();
-			subscriptions.AddRange(_SubscriptionIds);
+			lock (_SubscriptionIds)
+			{
+				subscriptions.AddRange(_SubscriptionIds);
+			}
 			foreach (String s in subscriptions)
 			{
 				UpdateSubscription(s);
@@ -3269,11 +3290,14 @@ namespace VelsaDex
 							{
 								String CallCenter = ccNode.InnerText;
 								
-								DorlaVexAgentCallCenterStats CCStats = new DorlaVexAgentCallCenterStats();
+								DorlaVexAgentCallCenterStats CCStats = Agent.AgentCallCenterDetails.Find(delegate(DorlaVexAgentCallCenterStats x) {return x.CallCenterID == CallCenter;});
+								if (CCStats == null)
+								{
+									CCStats = new DorlaVexAgentCallCenterStats();
+									Agent.AgentCallCenterDetails.Add(CCStats);
+								}
 								CCStats.CallCenterID = CallCenter;
 								CCStats.Available = true;
-								
-								Agent.AgentCallCenterDetails.Add(CCStats);
 								
 								GetAgentCalls(Agent);
 							}

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using System.Security.Cryptography.X509Certificates;
 using System.Threading;
@@ -27,7 +29,7 @@ namespace VelsaDex.Tests
         List<string> disconnects = new List<string>();
         List<string> log = new List<string>();
 
-        DorlavexStatsSource Start(string password, string host = "127.0.0.1", int port = 80)
+        DorlavexStatsSource Start(string password, string host = "127.0.0.1", int port = 80, bool ignoreSSLErrors = false)
         {
             Database.SetupDatabase(TestDirs.New());
             var src = new DorlavexStatsSource();
@@ -35,12 +37,12 @@ namespace VelsaDex.Tests
             src.Disconnected += d => { lock (disconnects) disconnects.Add(d); };
             src.EventLog += (t, d, r) => { lock (log) log.Add(d); };
             src.Config = new WallboardHostSettings { Host = host, Port = port, Username = "supervisor", Password = password,
-                DataDirectory = TestDirs.New() + Path.DirectorySeparatorChar };
+                DataDirectory = TestDirs.New() + Path.DirectorySeparatorChar, IgnoreSSLErrors = ignoreSSLErrors };
             src.Start();
             return src;
         }
 
-        static bool WaitFor(Func<bool> done, int seconds)
+        internal static bool WaitFor(Func<bool> done, int seconds)
         {
             DateTime end = DateTime.Now.AddSeconds(seconds);
             while (!done() && DateTime.Now < end)
@@ -201,12 +203,17 @@ namespace VelsaDex.Tests
                 src = Start("secret", "localhost", 443);
                 Assert.True(WaitFor(() => Loaded(src) && Answered(src) > 0, 60), string.Join(" | ", log));
                 Assert.Equal("", src.CurrentStats().ConnectionState);
+                src.Dispose();
+                // The certificate names localhost, not 127.0.0.1: the host's Ignore SSL Errors setting lets it pass.
+                src = Start("secret", "127.0.0.1", 443, true);
+                Assert.True(WaitFor(() => Loaded(src), 60), string.Join(" | ", log));
             }
             finally
             {
                 if (src != null)
                     src.Dispose();
                 server.Stop();
+                System.Net.ServicePointManager.ServerCertificateValidationCallback = null;
             }
         }
 
@@ -224,6 +231,37 @@ namespace VelsaDex.Tests
                 Assert.Equal("Sales", (string)Database.GetCallCenter("sales@tenant.example", DateTime.Now)["Name"]);
             }
             finally { src.Dispose(); }
+        }
+
+        [Fact]
+        public void WebexRequestKeepsItsTokenAcrossARedirect()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            var listener = new HttpListener();
+            listener.Prefixes.Add($"http://127.0.0.1:{port}/");
+            listener.Start();
+            try
+            {
+                // A platform that redirects the request to /moved, which answers only with the token and the override header.
+                Task.Run(() =>
+                {
+                    for (int i = 0; i < 2; i++)
+                    {
+                        HttpListenerContext c = listener.GetContext();
+                        if (c.Request.Url.AbsolutePath == "/calls")
+                            c.Response.Redirect($"http://127.0.0.1:{port}/moved");
+                        else
+                            c.Response.StatusCode = c.Request.Headers["Authorization"] == "Bearer token-1" && c.Request.Headers["x-overrideHost"] == "127.0.0.1" ? 200 : 401;
+                        c.Response.Close();
+                    }
+                });
+                var intf = new DorlaVexIntf { Config = new WallboardHostSettings { Host = "127.0.0.1", Webex = true, accessToken = "token-1", EventIp = "127.0.0.1", DebugLogging = false } };
+                Assert.True(intf.XsiRequest("GET", $"http://127.0.0.1:{port}/calls", "", new CookieContainer()).Success);
+            }
+            finally { listener.Stop(); }
         }
     }
 }
