@@ -169,10 +169,10 @@ namespace VelsaDex
         private bool _ShowDescription;
         /// <summary>
         /// Created means the next LineChart pass starts a background build. The status is
-        /// HistoricalLoading while the build runs and Normal afterwards. The background task writes
-        /// this field.
+        /// HistoricalLoading from the start of the build and Normal once it ends, failed or not.
+        /// The background task writes Normal.
         /// </summary>
-        public ChartCacheStatus ChartStatus = ChartCacheStatus.Created;
+        public volatile ChartCacheStatus ChartStatus = ChartCacheStatus.Created;
         /// <summary>
         /// One entry per chart tag position and group. Entries are only ever added.
         /// </summary>
@@ -1900,17 +1900,28 @@ namespace VelsaDex
                                             taghead.InnerHtml = string.Format("<div style=\"width: {0}px; height: {1}px;  display:table-cell; vertical-align:middle; text-align:center; background-color: {2};\" ><img  src='/ajax-loader_greybg.gif'></div>", ChartWidth, ChartHeight, "#E2E2E2");
                                         }
                                     }
-                                    // The first pass starts a background build that fills
-                                    // lChartCache through these same node objects, so the page
-                                    // written this cycle may still show the placeholder. Once the
-                                    // status is Normal, charts are rendered inline from the cache
-                                    // on every pass.
+                                    // The first pass starts one background build that fills
+                                    // lChartCache from a copy of these nodes, so the page written
+                                    // this cycle shows the placeholder. The status is set before
+                                    // the build starts, so later groups and passes start no second
+                                    // one. Once the status is Normal, charts are rendered inline
+                                    // from the cache on every pass; lChartCache is locked while a
+                                    // build uses it.
                                     if (ChartStatus == ChartCacheStatus.Created)
                                     {
+                                        ChartStatus = ChartCacheStatus.HistoricalLoading;
+                                        HtmlNodeCollection objHNC_BuildNodes = CloneChildrenOnlyFromNode(ChildFragNode2).SelectNodes("//" + TAG_LineChart.ToLower());
                                         var t = Task.Run(async () =>
                                         {
-                                            ChartStatus = ChartCacheStatus.HistoricalLoading;
-                                            PopulateCharts(objHNC_SVGCharts_Nodes, _Group, iGroupCountToDisplay);
+                                            try
+                                            {
+                                                lock (lChartCache)
+                                                    PopulateCharts(objHNC_BuildNodes, _Group, iGroupCountToDisplay);
+                                            }
+                                            catch (Exception x)
+                                            {
+                                                _Logger.Log("LineCharts - Exception " + x.Message);
+                                            }
                                             ChartStatus = ChartCacheStatus.Normal;
                                         }
                                         );
@@ -1918,7 +1929,8 @@ namespace VelsaDex
                                     }
                                     else if (ChartStatus == ChartCacheStatus.Normal)
                                     {
-                                        PopulateCharts(objHNC_SVGCharts_Nodes, _Group, iGroupCountToDisplay);
+                                        lock (lChartCache)
+                                            PopulateCharts(objHNC_SVGCharts_Nodes, _Group, iGroupCountToDisplay);
                                     }
                                 }
                             }

@@ -142,5 +142,37 @@ namespace VelsaDex.Tests
             // The stored 38 answered calls stretch the value axis past 30.
             Assert.Contains(">30</text>", html);
         }
+
+        [Fact]
+        public void LineChartBuildStartsOnceForSeveralGroups()
+        {
+            string dir = TestDirs.New();
+            Database.SetupDatabase(dir);
+            Database.LastHourSaved = DateTime.Now.Hour;
+            string template = Path.Combine(dir, "chart.html");
+            File.WriteAllText(template, "<html><body><CallCenters><CallCenter><LineChart Variable=\"AnsweredCalls\" ObjectType=\"CallCenter\" ChartType=\"Line\" ChartWidth=\"400\" ChartHeight=\"200\" ChartBackgroundColor=\"#FFFFFF\" ChartForegroundColor=\"#000000\" VariableLabel=\"Answered\"></LineChart></CallCenter></CallCenters></body></html>");
+            var generator = new HTMLGeneratorCustomHTML(new WallboardHostSettings { DataDirectory = dir }, template, true);
+            var stats = Snapshot();
+
+            // With the thread pool held, the background build cannot begin during the pass; it
+            // must already count as started, so the second group and the next pass start none.
+            var hold = new ManualResetEventSlim();
+            for (int i = 0; i < 200; i++)
+                ThreadPool.QueueUserWorkItem(_ => hold.Wait());
+            try
+            {
+                Assert.Contains("ajax-loader_greybg.gif", Render(generator, stats));
+                Assert.Equal(ChartCacheStatus.HistoricalLoading, generator.ChartStatus);
+            }
+            finally
+            {
+                hold.Set();
+            }
+            for (int i = 0; i < 100 && generator.ChartStatus != ChartCacheStatus.Normal; i++)
+                Thread.Sleep(100);
+            string html = Render(generator, stats);
+            Assert.Contains(">Sales</text>", html);
+            Assert.Contains(">Support</text>", html);
+        }
     }
 }
