@@ -10,8 +10,8 @@ namespace VelsaDex
 		public static Bitmap cropAtRect(Bitmap b, Rectangle r)
 		{
 			Bitmap nb = new Bitmap(r.Width, r.Height);
-			Graphics g = Graphics.FromImage(nb);
-			g.DrawImage(b, -r.X, -r.Y);
+			using (Graphics g = Graphics.FromImage(nb))
+				g.DrawImage(b, -r.X, -r.Y);
             return nb;
 		}
 	}

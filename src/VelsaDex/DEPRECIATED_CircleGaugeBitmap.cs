@@ -185,9 +185,8 @@ namespace VelsaDex
 					{
 						case GaugeType.SemiCircle: 
 							// A semi-circle keeps only the top half of the drawn image.
-							var cropImg = BitmapUtil.cropAtRect(img as Bitmap, new Rectangle(0, 0, img.Width, img.Height/2));
-							cropImg.Save(Filename, ImageFormat.Png);
-							cropImg.Dispose();
+							using (var cropImg = BitmapUtil.cropAtRect(img as Bitmap, new Rectangle(0, 0, img.Width, img.Height/2)))
+								cropImg.Save(Filename, ImageFormat.Png);
 							img.Dispose();
 						break;
 							
@@ -200,6 +199,7 @@ namespace VelsaDex
 				}
 				catch
 				{
+					img.Dispose();
 					return false;
 				}
 			}
