@@ -1107,7 +1107,7 @@ namespace VelsaDex
                                                 double dFontSizeRep = 1.5;
                                                 if (iGroupCountToDisplay > 2) dFontSizeRep = 1;
                                                 if (iGroupCountToDisplay > 4) dFontSizeRep = .7;
-                                                objHN_WithAttr.SetAttributeValue("font-size", dFontSizeRep.ToString() + "em");
+                                                objHN_WithAttr.SetAttributeValue("font-size", dFontSizeRep.ToString(System.Globalization.CultureInfo.InvariantCulture) + "em");
                                                 break;
                                         }
                                     }

@@ -92,18 +92,18 @@ namespace VelsaDex
             if (NoCallCenters > 2) d = 13 / NoCallCenters;
 
             // Values longer than 4 characters lose 2em so they fit the cell. With 1 or 2 groups,
-            // 7em becomes 5em; with 5 groups, 2em becomes 0 and the next line raises it to 1em. A
-            // null StatValue throws here.
+            // 7em becomes 5em; with 5 groups, 2em becomes 0 (and 1em with 7 or more becomes -1)
+            // and the next line raises it to 1em. A null StatValue throws here.
             if (StatValue.Length > 4) d = d - 2;
 
-            if (d == 0) d = 1;
+            if (d <= 0) d = 1;
 
             sReturn += "<span style=\"text-align: center;font-family: sans-serif; font-weight: bold;font-size: " + d +"em;\">" + StatValue + "</span>";
             // Label size is 1.5em for up to 2 groups, 1em for 3 or 4, and 0.7em for 5 or more.
             double d1 = 1.5;
             if (NoCallCenters > 2) d1 = 1;
             if (NoCallCenters > 4) d1 = 0.7;
-            sReturn += "<br><span style=\"text-align: center;font-family: sans-serif; font-weight: bold;font-size: " + d1 + "em;\">" + StatName + "</span>";
+            sReturn += "<br><span style=\"text-align: center;font-family: sans-serif; font-weight: bold;font-size: " + d1.ToString(System.Globalization.CultureInfo.InvariantCulture) + "em;\">" + StatName + "</span>";
             sReturn += "</div>";
             sReturn += "</td>";
             return sReturn;
@@ -140,8 +140,8 @@ namespace VelsaDex
                 sReturn += "<tr>";
 
                 // The division is done on integers, so 3 groups give 33%. An empty Groups list
-                // throws DivideByZeroException, which Generate logs.
-                double GroupWidth = 100 / WallboardStats.Groups.Count;
+                // divides by 1 and gives an empty row.
+                double GroupWidth = 100 / Math.Max(WallboardStats.Groups.Count, 1);
                 int pcentWidth = (int)Math.Round(GroupWidth);
 
                 foreach (Group g in WallboardStats.Groups)
@@ -190,8 +190,8 @@ namespace VelsaDex
                     // as 38.
                     string sBgCol3 = GetGradedColour(Convert.ToInt32(abandonPercentage * 100), 100);
                     // Shows the same ratio as text. The 0% format multiplies by 100 and rounds, so
-                    // 3 of 8 shows 38%. This panel carries the same label as the count panel.
-                    sReturn += StatPanel(string.Format("{0:0%}", abandonPercentage), Translation.QT("Abandoned Calls", false, "", ""), sBgCol3, WallboardStats.Groups.Count);
+                    // 3 of 8 shows 38%.
+                    sReturn += StatPanel(string.Format("{0:0%}", abandonPercentage), Translation.QT("Abandoned Calls(%)", false, "", ""), sBgCol3, WallboardStats.Groups.Count);
                     sReturn += "</tr>";
 
                     sReturn += "<tr height=\"50%\">";
@@ -255,7 +255,7 @@ namespace VelsaDex
                     }
 
                     sReturn += "</table>";
-                    sReturn += "<div>";
+                    sReturn += "</div>";
                     sReturn += "</td></tr>";
 
 

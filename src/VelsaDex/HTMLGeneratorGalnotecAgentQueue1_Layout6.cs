@@ -99,7 +99,7 @@ namespace VelsaDex
             // Label size is 2em for up to 2 groups, 1em for 3 or 4, and 0.7em for 5 or more.
             if (NoCallCenters > 2) d1 = 1;
             if (NoCallCenters > 4) d1 = 0.7;
-            sReturn += "<br><span style=\"text-align: center;font-family: sans-serif; font-weight: bold;font-size: " + d1 + "em;\">" + StatName + "</span>";
+            sReturn += "<br><span style=\"text-align: center;font-family: sans-serif; font-weight: bold;font-size: " + d1.ToString(System.Globalization.CultureInfo.InvariantCulture) + "em;\">" + StatName + "</span>";
             sReturn += "</div>";
             sReturn += "</td>";
             return sReturn;
@@ -139,8 +139,8 @@ namespace VelsaDex
 
                 // The division is done on integers before the conversion to double, so Math.Round
                 // has nothing to round: 3 groups give 33% and 7 give 14%. An empty Groups list
-                // throws DivideByZeroException, which Generate logs.
-                double GroupWidth = 100 / WallboardStats.Groups.Count;
+                // divides by 1 and gives an empty row.
+                double GroupWidth = 100 / Math.Max(WallboardStats.Groups.Count, 1);
                 int pcentWidth = (int)Math.Round(GroupWidth);
 
                 foreach (Group g in WallboardStats.Groups)
@@ -250,7 +250,7 @@ namespace VelsaDex
                     }
 
                     sReturn += "</table>";
-                    sReturn += "<div>";
+                    sReturn += "</div>";
                     sReturn += "</td></tr>";
 
 

@@ -92,7 +92,7 @@ namespace VelsaDex
 
                 string html = "";
 
-                html += "<table class=\"table_no_boarders\" width=\"100%\" height=\"100%\" cellspacing=\"0\" cellpadding=\"0\">";
+                html += "<table class=\"table_no_borders\" width=\"100%\" height=\"100%\" cellspacing=\"0\" cellpadding=\"0\">";
                 html += "<tr>";
 
                 // The extra column holds the row labels. 3 groups give 100/4 = 25% per column, by

@@ -83,7 +83,7 @@ namespace VelsaDex
 
             string sReturn = "";
 
-            sReturn += "<Table class=\"table_no_boarders\" width=\"100%\" height=\"100%\" cellspacing=\"0\" cellpadding=\"0\">";
+            sReturn += "<Table class=\"table_no_borders\" width=\"100%\" height=\"100%\" cellspacing=\"0\" cellpadding=\"0\">";
 
             sReturn += "<tr>";
 

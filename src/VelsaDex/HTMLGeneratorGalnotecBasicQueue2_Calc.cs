@@ -109,12 +109,13 @@ namespace VelsaDex
             _Stat = _Stat + "<div class=\"cell_spacing\">";
 
             double iStatFontSize = 6;
-            // Integer division: 3 groups → 4em, 5 → 2em, 7 or more → 1em. A value longer than four
-            // characters gets half that size.
+            // Integer division: 3 groups → 4em, 5 → 2em, 7 or more → 1em (0 from 14 groups is
+            // raised to 1em). A value longer than four characters gets half that size.
             if (NoCallCenters > 2) iStatFontSize = 13 / NoCallCenters;
+            if (iStatFontSize == 0) iStatFontSize = 1;
             if (StatValue.Length > 4) iStatFontSize = iStatFontSize / 2;
             
-            _Stat = _Stat + "<span style=\"text-align: center;font-family: sans-serif; font-weight: bold;font-size: " + iStatFontSize.ToString() + "em; Color:"+ fontColor + "\">" + StatValue + "</span>";
+            _Stat = _Stat + "<span style=\"text-align: center;font-family: sans-serif; font-weight: bold;font-size: " + iStatFontSize.ToString(System.Globalization.CultureInfo.InvariantCulture) + "em; Color:"+ fontColor + "\">" + StatValue + "</span>";
 
             double iStatNameFont = 1;
 
@@ -122,7 +123,7 @@ namespace VelsaDex
             if (NoCallCenters > 2) iStatNameFont = 0.7;
             if (NoCallCenters > 4) iStatNameFont = 0.5;
 
-            _Stat = _Stat + "<br><span style=\"text-align: center;font-family: sans-serif; font-weight: bold;font-size: " + iStatNameFont.ToString() + "em; Color:" + fontColor + "\">" + StatName + "</span>";
+            _Stat = _Stat + "<br><span style=\"text-align: center;font-family: sans-serif; font-weight: bold;font-size: " + iStatNameFont.ToString(System.Globalization.CultureInfo.InvariantCulture) + "em; Color:" + fontColor + "\">" + StatName + "</span>";
 
             _Stat = _Stat + "</div>";
             _Stat = _Stat + "</td>";
@@ -144,9 +145,9 @@ namespace VelsaDex
             {
                 string rt = "";
 
-                rt = rt + "<table class=\"table_no_boarders\" style=\"background-color:" + C_MAIN_BACKGROUND + ";\" width=\"100%\" height=\"100%\" cellspacing=\"15\" cellpadding=\"0\">";
+                rt = rt + "<table class=\"table_no_borders\" style=\"background-color:" + C_MAIN_BACKGROUND + ";\" width=\"100%\" height=\"100%\" cellspacing=\"15\" cellpadding=\"0\">";
 
-                double dBlockSize = 100 / WallboardStats.Groups.Count;
+                double dBlockSize = 100 / Math.Max(WallboardStats.Groups.Count, 1);
                 int iBlockSize = (int)Math.Round(dBlockSize);
 
                 int gp=0;

@@ -146,13 +146,15 @@ namespace VelsaDex
             double fStatSize = 6;
             // 13 / NoCallCenters is integer division, done before the result is stored in the
             // double. So 3 groups give 4em, 4 give 3em, 5 and 6 give 2em, and 7 to 13 give 1em.
+            // From 14 groups the result is 0, which is raised to 1em.
             if (NoCallCenters > 2) fStatSize = 13 / NoCallCenters;
+            if (fStatSize == 0) fStatSize = 1;
 
             // Values longer than 4 characters, such as a formatted time, are halved. For example,
             // 6em becomes 3em.
             if (StatValue.Length > 4) fStatSize /= 2;
 
-            sResult += "<span style=\"text-align: center;font-family: sans-serif; font-weight: bold;font-size: " + fStatSize.ToString() + "em; Color:" + fontColor + "\">" + StatValue + "</span>";
+            sResult += "<span style=\"text-align: center;font-family: sans-serif; font-weight: bold;font-size: " + fStatSize.ToString(System.Globalization.CultureInfo.InvariantCulture) + "em; Color:" + fontColor + "\">" + StatValue + "</span>";
 
             double fStatNameSize = 1.0;
             // The later check wins. More than 4 call centres gives 0.5em.
@@ -160,7 +162,7 @@ namespace VelsaDex
             if (NoCallCenters > 4) fStatNameSize = 0.5;
 
             sResult += "<br>";
-            sResult += "<span style=\"text-align: center;font-family: sans-serif; font-weight: bold;font-size: " + fStatNameSize.ToString() + "em; Color:" + fontColor + "\">" + StatName + "</span>";
+            sResult += "<span style=\"text-align: center;font-family: sans-serif; font-weight: bold;font-size: " + fStatNameSize.ToString(System.Globalization.CultureInfo.InvariantCulture) + "em; Color:" + fontColor + "\">" + StatName + "</span>";
 
             sResult += "</div>";
 
@@ -289,9 +291,9 @@ namespace VelsaDex
             if (CheckWallboardStatus(WallboardStats))
             {
                 String table = "";
-                table += "<table class=\"table_no_boarders\" style=\"background-color:" + C_MAIN_BACKGROUND + ";\" width=\"100%\" height=\"100%\" cellspacing=\"0\" cellpadding=\"0\">";
+                table += "<table class=\"table_no_borders\" style=\"background-color:" + C_MAIN_BACKGROUND + ";\" width=\"100%\" height=\"100%\" cellspacing=\"0\" cellpadding=\"0\">";
 
-                double gHeight = 100 / WallboardStats.Groups.Count;
+                double gHeight = 100 / Math.Max(WallboardStats.Groups.Count, 1);
                 int gHeightInt = (int)Math.Round(gHeight);
 
                 int i = 0;
@@ -309,7 +311,7 @@ namespace VelsaDex
 
                     table += "<tr width=\"100%\">";
                     table += "<td width=\"50%\">";
-                    table += "<table class=\"table_no_boarders\" style=\"background-color:" + C_MAIN_BACKGROUND + ";\" width=\"100%\" height=\"100%\" cellspacing=\"15\" cellpadding=\"0\">";   //  Outer Table 
+                    table += "<table class=\"table_no_borders\" style=\"background-color:" + C_MAIN_BACKGROUND + ";\" width=\"100%\" height=\"100%\" cellspacing=\"15\" cellpadding=\"0\">";   //  Outer Table 
 
 
 

@@ -123,11 +123,13 @@ namespace VelsaDex
 
             double iStatFontSize = 6;
             // 13 / NoCallCenters is integer division: 3 groups → 4em, 4 → 3em, 5 → 2em, 7 or more
-            // → 1em. A value longer than four characters, such as "12:34", gets half that size.
+            // → 1em (0 from 14 groups is raised to 1em). A value longer than four characters, such
+            // as "12:34", gets half that size.
             if (NoCallCenters > 2) iStatFontSize = 13 / NoCallCenters;
+            if (iStatFontSize == 0) iStatFontSize = 1;
             if (StatValue.Length > 4) iStatFontSize = iStatFontSize / 2;
 
-            _Stat = _Stat + "<span style=\"text-align: center;font-family: sans-serif; font-weight: bold;font-size: " + iStatFontSize.ToString() + "em; Color:" + fontColor + "\">" + StatValue + "</span>";
+            _Stat = _Stat + "<span style=\"text-align: center;font-family: sans-serif; font-weight: bold;font-size: " + iStatFontSize.ToString(System.Globalization.CultureInfo.InvariantCulture) + "em; Color:" + fontColor + "\">" + StatValue + "</span>";
 
             double iStatNameFont = 1;
 
@@ -135,7 +137,7 @@ namespace VelsaDex
             if (NoCallCenters > 2) iStatNameFont = 0.7;
             if (NoCallCenters > 4) iStatNameFont = 0.5;
 
-            _Stat = _Stat + "<br><span style=\"text-align: center;font-family: sans-serif; font-weight: bold;font-size: " + iStatNameFont.ToString() + "em; Color:" + fontColor + "\">" + StatName + "</span>";
+            _Stat = _Stat + "<br><span style=\"text-align: center;font-family: sans-serif; font-weight: bold;font-size: " + iStatNameFont.ToString(System.Globalization.CultureInfo.InvariantCulture) + "em; Color:" + fontColor + "\">" + StatName + "</span>";
 
             _Stat = _Stat + "</div>";
             _Stat = _Stat + "</td>";
@@ -210,12 +212,13 @@ namespace VelsaDex
             _Return = _Return + "</td>";
 
             _Return = _Return + "</tr>";
-            // Closes the extra wrapper opened for multiple groups, before the final table close.
+            // With multiple groups, closes the inner table and the wrapper's cell and row; the
+            // final close then ends the wrapper table.
             if (iGroupCount > 1)
             {
+                _Return = _Return + "</table>";
                 _Return = _Return + "</td>";
                 _Return = _Return + "</tr>";
-                _Return = _Return + "</table>";
             }
 
             _Return = _Return + "</table>";
@@ -233,9 +236,9 @@ namespace VelsaDex
             {
                 string rt = "";
 
-                rt = rt + "<table class=\"table_no_boarders\" style=\"background-color:" + C_MAIN_BACKGROUND + ";\" width=\"100%\" height=\"100%\" cellspacing=\"0\" cellpadding=\"0\">";
+                rt = rt + "<table class=\"table_no_borders\" style=\"background-color:" + C_MAIN_BACKGROUND + ";\" width=\"100%\" height=\"100%\" cellspacing=\"0\" cellpadding=\"0\">";
 
-                double dBlockSize = 100 / WallboardStats.Groups.Count;
+                double dBlockSize = 100 / Math.Max(WallboardStats.Groups.Count, 1);
                 int iBlockSize = (int)Math.Round(dBlockSize);
 
                 int gp = 0;
@@ -250,7 +253,7 @@ namespace VelsaDex
 
                     rt = rt + "<tr width=\"100%\">";
                     rt = rt + "<td width=\"50%\">";
-                    rt = rt + "<table class=\"table_no_boarders\" style=\"background-color:" + C_MAIN_BACKGROUND + ";\" width=\"100%\" height=\"100%\" cellspacing=\"15\" cellpadding=\"0\">";
+                    rt = rt + "<table class=\"table_no_borders\" style=\"background-color:" + C_MAIN_BACKGROUND + ";\" width=\"100%\" height=\"100%\" cellspacing=\"15\" cellpadding=\"0\">";
 
                     rt = rt + "<tr>";
                     rt = rt + "<td>";

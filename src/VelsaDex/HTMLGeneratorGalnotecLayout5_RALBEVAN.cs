@@ -242,8 +242,8 @@ namespace VelsaDex
                 string sReturn = "";
 
                 // Integer division as in the other layout; an empty Groups list that passes the
-                // status check throws, and Generate logs it.
-                double dWidthPercent = 100 / WallboardStats.Groups.Count;
+                // status check divides by 1 and shows no groups.
+                double dWidthPercent = 100 / Math.Max(WallboardStats.Groups.Count, 1);
                 int iWidth = (int)Math.Round(dWidthPercent);
 
                 int i = 0;

@@ -470,9 +470,9 @@ namespace VelsaDex {
                 string sReturn = "";
 
                 // Integer division happens before the double conversion, e.g. 3 groups gives 33,
-                // not 33.33. An empty Groups list that passes the status check throws here;
-                // Generate catches it, logs it and writes no new page.
-                double dWidthPercent = 100 / WallboardStats.Groups.Count;
+                // not 33.33. An empty Groups list that passes the status check divides by 1
+                // here and shows no groups.
+                double dWidthPercent = 100 / System.Math.Max(WallboardStats.Groups.Count, 1);
                 int iWidth = (int)System.Math.Round(dWidthPercent);
 
                 int i = 0;

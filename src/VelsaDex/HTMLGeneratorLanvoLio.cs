@@ -255,7 +255,7 @@ namespace VelsaDex
                     }
 
                     html += "</table>";
-                    html += "</tr></td>";
+                    html += "</td></tr>";
 
 
 
@@ -279,7 +279,7 @@ namespace VelsaDex
                     html += "<td width=\"50%\" title=\"Average Queue Wait\" bgcolor=\"" + WaitTimeColour + "\">" + FormatTime(Group.AverageWait, false) + description + "</td>";
                     html += "</tr>";
                     html += "</table>";
-                    html += "</tr></td>";
+                    html += "</td></tr>";
 
                     //Abandoned
                     html += "<tr height=\"10%\"><td>";
@@ -311,7 +311,7 @@ namespace VelsaDex
                     html += "<td width=\"50%\" title=\"Answered Average Wait\" bgcolor=\"" + AnsweredWaitColour + "\">" + FormatTime(Group.AverageAnsweredWait, false) + description + "</td>";
                     html += "</tr>";
                     html += "</table>";
-                    html += "</tr></td>";
+                    html += "</td></tr>";
 
                     html += "</table>";
 

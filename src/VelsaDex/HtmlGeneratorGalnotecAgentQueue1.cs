@@ -114,9 +114,10 @@ namespace VelsaDex
                 // This is integer division. 3 groups give 13/3 = 4em, and 6 groups give 2em.
                 if (NoCallCenters > 2) sizeStatValue = 13 / NoCallCenters;
                 // Values longer than four characters, such as a formatted time, lose 2em. 3 groups
-                // with "12:34" give 2em. 6 groups give 0, which the next line raises to 1em.
+                // with "12:34" give 2em. 6 groups give 0 and 7 or more give -1, which the next
+                // line raises to 1em.
                 if (StatValue.Length > 4) sizeStatValue = sizeStatValue - 2;
-                if (sizeStatValue == 0) sizeStatValue = 1;
+                if (sizeStatValue <= 0) sizeStatValue = 1;
                 html += "<span style=\"text-align: center;font-family: sans-serif; font-weight: bold;font-size: " + sizeStatValue.ToString() + "em;\">" + StatValue + "</span>";
             
             //Stat Name
@@ -124,7 +125,7 @@ namespace VelsaDex
                 // The name is 1.5em for up to 2 groups, 1em for 3 or 4, and 0.7em above that.
                 if(NoCallCenters > 2) sizeStatName = 1;
                 if (NoCallCenters > 4) sizeStatName = 0.7;
-            html += "<br><span style=\"text-align: center;font-family: sans-serif; font-weight: bold;font-size: " + sizeStatName.ToString() + "em;\">" + StatName + "</span>";
+            html += "<br><span style=\"text-align: center;font-family: sans-serif; font-weight: bold;font-size: " + sizeStatName.ToString(System.Globalization.CultureInfo.InvariantCulture) + "em;\">" + StatName + "</span>";
 
             html += "</div>";
             html += "</td>";
@@ -172,9 +173,9 @@ namespace VelsaDex
                 html += "<table class=\"table_no_borders\" width=\"100%\" height=\"100%\"  cellspacing=\"0\" cellpadding=\"0\">";
                 html += "<tr>";
                 
-                // Integer division, so 3 groups give 33 per column. Groups must be non-empty here.
-                // With none, this throws, and Generate logs it without writing a page.
-                double tdWidth = 100 / WallboardStats.Groups.Count;
+                // Integer division, so 3 groups give 33 per column. With no groups it divides by 1
+                // and the row stays empty.
+                double tdWidth = 100 / Math.Max(WallboardStats.Groups.Count, 1);
                 int tdWidthInt = (int)Math.Round(tdWidth);
 
                 foreach (var Group in WallboardStats.Groups)
@@ -218,7 +219,7 @@ namespace VelsaDex
                     // The rate is graded as a whole percent out of 100. 0.06 becomes 6, which is
                     // displayed as "6%".
                     var AbandonedRateColour = GetGradedColour(System.Convert.ToInt32(PercentAbandoned * 100), 100);
-                    html += StatPanel(String.Format("{0:0%}", PercentAbandoned), "Abandoned Calls", AbandonedRateColour, WallboardStats.Groups.Count);
+                    html += StatPanel(String.Format("{0:0%}", PercentAbandoned), "Abandoned Calls(%)", AbandonedRateColour, WallboardStats.Groups.Count);
                     html += "</tr>";
 
 
@@ -282,7 +283,7 @@ namespace VelsaDex
 
                     html += "</table>";
 
-                    html += "<div>";
+                    html += "</div>";
                     html += "</td></tr>";
 
                     html += "</table>";
