@@ -272,9 +272,9 @@ namespace VelsaDex
 
             if (iGroupCount > 1)
             {
+                table += "</table>";
                 table += "</td>";
                 table += "</tr>";
-                table += "</table>";
             }
             table += "</table>";
 
