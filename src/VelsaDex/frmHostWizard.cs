@@ -613,12 +613,7 @@ namespace VelsaDex
             PopulateHostFromWizard(Host);
             textBoxSubErrors.Text = "Connecting";
             // A rerun ends the previous run's interface as closing the form does.
-            if (aIntfTestAgentSubs != null)
-            {
-                aIntfTestAgentSubs.EventLog -= aIntfTestAgentSubs_EventLog;
-                aIntfTestAgentSubs.Disconnect();
-                aIntfTestAgentSubs.Dispose();
-            }
+            frmHostWizard_FormClosed(this, null);
             aIntfTestAgentSubs = new DorlaVexIntf();
             aIntfTestAgentSubs.Config = Host;
             // The log handler is attached after connecting but before subscribing, so every
