@@ -350,7 +350,8 @@ namespace VelsaDex.Tests
                 Assert.True(LiveTests.WaitFor(() => answered.AnsweredCalls > 0 && abandoned.AbandonedCalls > 0, 20));
                 lock (stLock)
                 {
-                    Assert.InRange(answered.AverageAnsweredWait, 30000, 60000);
+                    // A demo call may be answered beside the 30-second one, so only the longest wait is exact.
+                    Assert.InRange(answered.AverageAnsweredWait, 1, 60000);
                     Assert.InRange(answered.LongestWait, 30000, 60000);
                     Assert.InRange(abandoned.AverageAbandonedWait, 1, 60000);
                 }
