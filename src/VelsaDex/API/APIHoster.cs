@@ -255,19 +255,19 @@ namespace VelsaDex.API
                     JObject entry = new JObject();
                     entry["Hour"] = hour;
                     entry["Date"] = dt;
-                    JArray cArray = new JArray();
+                    JArray agentEntries = new JArray();
                     foreach (string AgentId in agents)
                     {
                         if (AgentId.Trim() != "")
                         {
-                            JObject callCenter = new JObject();
-                            callCenter["AgentId"] = AgentId;
+                            JObject agentEntry = new JObject();
+                            agentEntry["AgentId"] = AgentId;
                             JObject hourly = Database.GetAgentHourlyDifference(AgentId, dt);
-                            callCenter["AgentStats"] = hourly;
-                            cArray.Add(callCenter);
+                            agentEntry["AgentStats"] = hourly;
+                            agentEntries.Add(agentEntry);
                         }
                     }
-                    entry["Agents"] = cArray;
+                    entry["Agents"] = agentEntries;
                     res.Add(entry);
                 }
             }
@@ -354,12 +354,12 @@ namespace VelsaDex.API
             {
                 foreach (Agent a in g.Agents)
                 {
-                    JObject aCC = new JObject();
-                    aCC.Add(new JProperty("Name", a.Name));
-                    aCC.Add(new JProperty("UserId", a.UserId));
+                    JObject agentEntry = new JObject();
+                    agentEntry.Add(new JProperty("Name", a.Name));
+                    agentEntry.Add(new JProperty("UserId", a.UserId));
                     // No duplicates.
-                    if (res.FirstOrDefault(j => j.ToString().Equals(aCC.ToString())) == null)
-                        res.Add(aCC);
+                    if (res.FirstOrDefault(j => j.ToString().Equals(agentEntry.ToString())) == null)
+                        res.Add(agentEntry);
                 }
             }
             return res;
@@ -438,10 +438,10 @@ namespace VelsaDex.API
                 {
                     foreach (Agent a in theCC.Agents)
                     {
-                        JObject aCC = new JObject();
-                        aCC.Add(new JProperty("Name", a.Name));
-                        aCC.Add(new JProperty("UserId", a.UserId));
-                        res.Add(aCC);
+                        JObject agentEntry = new JObject();
+                        agentEntry.Add(new JProperty("Name", a.Name));
+                        agentEntry.Add(new JProperty("UserId", a.UserId));
+                        res.Add(agentEntry);
                     }
                 }
                 else
