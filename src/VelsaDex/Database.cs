@@ -331,9 +331,6 @@ namespace VelsaDex
 
                         if(idx != -1)
                         {
-                            //2019-08-20T08
-                            string datesource = insert.Substring(idx, 19);
-
                             //08:00:50
                             string timesource = insert.Substring(idx+11, 8);
                             // The 11 characters skipped are "yyyy-MM-ddT", which leaves the
