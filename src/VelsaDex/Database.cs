@@ -419,7 +419,7 @@ namespace VelsaDex
                 {
                     con.Open();
 
-                    foreach (var x in _CallCenters)
+                    foreach (var callCenter in _CallCenters)
                     {
                         sql = "INSERT INTO call_center_stats (";
                         int debug_count = 0;
@@ -457,8 +457,8 @@ namespace VelsaDex
                                 {
                                     // Single quotes are doubled to keep the SQL literal closed. A
                                     // null member throws on ToString, which fails the whole save.
-                                    sql += string.Format("'{0}',", field.GetValue(x).ToString().Replace("'", "''"));
-                                    debug += debug_count.ToString() + " " + field.Name + "  = " + field.GetValue(x).ToString().Replace("'", "''") + Environment.NewLine;
+                                    sql += string.Format("'{0}',", field.GetValue(callCenter).ToString().Replace("'", "''"));
+                                    debug += debug_count.ToString() + " " + field.Name + "  = " + field.GetValue(callCenter).ToString().Replace("'", "''") + Environment.NewLine;
                                     debug_count++;
                                 }
                                 else if (sqltype == "REAL")
@@ -466,14 +466,14 @@ namespace VelsaDex
                                     // Invariant culture keeps the decimal point a '.'; a ',' would
                                     // split the number into two SQL values. "0.##" keeps at most
                                     // two decimals, so 12.3456 is written as 12.35 and 3 as 3.
-                                    sql += string.Format(CultureInfo.InvariantCulture, "{0:0.##},", field.GetValue(x));
-                                    debug += debug_count.ToString() + " " + field.Name + "  = " + field.GetValue(x)?.ToString() + Environment.NewLine;
+                                    sql += string.Format(CultureInfo.InvariantCulture, "{0:0.##},", field.GetValue(callCenter));
+                                    debug += debug_count.ToString() + " " + field.Name + "  = " + field.GetValue(callCenter)?.ToString() + Environment.NewLine;
                                     debug_count++;
                                 }
                                 else
                                 {
-                                    sql += string.Format("{0},", field.GetValue(x));
-                                    debug += debug_count.ToString() + " " + field.Name + "  = " + field.GetValue(x)?.ToString() + Environment.NewLine;
+                                    sql += string.Format("{0},", field.GetValue(callCenter));
+                                    debug += debug_count.ToString() + " " + field.Name + "  = " + field.GetValue(callCenter)?.ToString() + Environment.NewLine;
                                     debug_count++;
                                 }
                                     
@@ -519,7 +519,7 @@ namespace VelsaDex
                 {
                     con.Open();
 
-                    foreach (var x in _Agents)
+                    foreach (var agent in _Agents)
                     {
                         sql = "INSERT INTO agent_stats (";
 
@@ -551,8 +551,8 @@ namespace VelsaDex
                             string sqltype = GetSQLType(field.FieldType);
                             if (sqltype != "")
                             {
-                                if (sqltype == "TEXT") sql += string.Format("'{0}',", field.GetValue(x).ToString().Replace("'", "''"));
-                                else sql += string.Format("{0},", field.GetValue(x));
+                                if (sqltype == "TEXT") sql += string.Format("'{0}',", field.GetValue(agent).ToString().Replace("'", "''"));
+                                else sql += string.Format("{0},", field.GetValue(agent));
                             }
                         }
                         foreach (var prop in typeof(DorlaVexAgent).GetProperties())
@@ -563,15 +563,15 @@ namespace VelsaDex
 
                                 if (sqltype == "TEXT")
                                 {
-                                    sql += string.Format("'{0}',", prop.GetValue(x).ToString().Replace("'", "''"));
+                                    sql += string.Format("'{0}',", prop.GetValue(agent).ToString().Replace("'", "''"));
                                 }
                                 else if (sqltype == "REAL")
                                 {
-                                    sql += string.Format(CultureInfo.InvariantCulture, "{0:0.##},", prop.GetValue(x));
+                                    sql += string.Format(CultureInfo.InvariantCulture, "{0:0.##},", prop.GetValue(agent));
                                 }
                                 else
                                 {
-                                    sql += string.Format("{0},", prop.GetValue(x));
+                                    sql += string.Format("{0},", prop.GetValue(agent));
                                 }
                             }
                         }
@@ -580,7 +580,7 @@ namespace VelsaDex
                         // ACD calls give "Q1=3,Q2=5", and an agent in no queue gets an empty
                         // string.
                         string ACDCallsEachQueue = "";
-                        foreach (var cc in x.AgentCallCenterDetails)
+                        foreach (var cc in agent.AgentCallCenterDetails)
                         {
                             ACDCallsEachQueue += string.Format("{0}={1},", cc.CallCenterID, cc.ACDCalls);
                         }
