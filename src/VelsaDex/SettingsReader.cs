@@ -291,8 +291,6 @@ namespace VelsaDex
 
             try
             {
-                System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
-
                 using (XmlWriter xWriter = XmlWriter.Create(fileName))
                 {
 
