@@ -75,7 +75,7 @@ namespace VelsaDex
                         // ShowDescriptions and FullScreen have no null check, so a file without
                         // either element throws here and the load returns false. The lowercasing
                         // matches the "True"/"False" that bool.ToString writes.
-                        ShowDescriptions = doc.SelectSingleNode(@"/WallboardSettings/Configuration/ShowDescriptions").InnerText.ToString().ToLower() == "true" ? true : false;
+                        ShowDescriptions = doc.SelectSingleNode(@"/WallboardSettings/Configuration/ShowDescriptions").InnerText.ToLower() == "true" ? true : false;
                         FullScreen = doc.SelectSingleNode(@"/WallboardSettings/Configuration/FullScreen").InnerText.ToLower() == "true" ? true : false;
 
                         if (doc.SelectSingleNode(@"/WallboardSettings/Configuration/Language") != null)
@@ -130,9 +130,9 @@ namespace VelsaDex
                             // This is a case-sensitive match on "true", so any other text,
                             // including "True", reads as false. SimulationMode is read the same
                             // way.
-                            bool activeHost = host["Active"].InnerText.ToString() == "true" ? true : false;
+                            bool activeHost = host["Active"].InnerText == "true" ? true : false;
                             if (host["SimulationMode"] != null)
-                                settings.SimulationMode = host["SimulationMode"].InnerText.ToString() == "true" ? true : false;
+                                settings.SimulationMode = host["SimulationMode"].InnerText == "true" ? true : false;
                             settings.Username = host["Username"].InnerText;
                             // Added here to support new method of storing passwords in an encrypted manner 
 
