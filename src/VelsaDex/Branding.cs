@@ -290,8 +290,7 @@ namespace VelsaDex
                     Byte[] bitmapData = Convert.FromBase64String((string)jObj[Name]["value"]);
                     using (MemoryStream streamBmp = new MemoryStream(bitmapData))
                     {
-                        System.Drawing.Icon img = new System.Drawing.Icon(streamBmp);
-                        return img;
+                        return new System.Drawing.Icon(streamBmp);
                     }
                 }
             }
