@@ -47,14 +47,14 @@ namespace VelsaDex
         /// </summary>
         static public object CreateNetObjectFrom(string sAssembly, string Class)
         {
-            Assembly _assembly = null;
+            Assembly assembly = null;
 
             if (!File.Exists(sAssembly))
                 return null;
 
-            _assembly = Assembly.LoadFile(sAssembly);
+            assembly = Assembly.LoadFile(sAssembly);
 
-            return _assembly.CreateInstance(Class, true);
+            return assembly.CreateInstance(Class, true);
         }
 
         /// <summary>
