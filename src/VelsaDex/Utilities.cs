@@ -83,10 +83,10 @@ namespace VelsaDex
 #pragma warning disable CA1416 // Windows only API
 
             ProcessStartInfo psi = new ProcessStartInfo();
-            var fileNameAndLoc = System.Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\GalnotecWallboard\Logs\";
+            var logDirectory = System.Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\GalnotecWallboard\Logs\";
 
             psi.FileName = "cmd.exe";
-            psi.Arguments = " /C " + Path.Combine(System.Environment.SystemDirectory, "netsh.exe") + " http add urlacl url=http://*:" + Port.ToString() + "/ sddl=D:(A;;GX;;;S-1-1-0) >> \"" + fileNameAndLoc + "wallboarduac.log\"";
+            psi.Arguments = " /C " + Path.Combine(System.Environment.SystemDirectory, "netsh.exe") + " http add urlacl url=http://*:" + Port.ToString() + "/ sddl=D:(A;;GX;;;S-1-1-0) >> \"" + logDirectory + "wallboarduac.log\"";
             psi.UseShellExecute = true;
             psi.Verb = "runas";
             psi.CreateNoWindow = true;
