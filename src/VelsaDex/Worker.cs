@@ -171,8 +171,8 @@ namespace VelsaDex
                 string strFile = "";
                 if (FileName.Contains("?"))
                 {
-                    int iq = FileName.IndexOf('?');
-                    strFile = FileName.Substring(0, iq);
+                    int queryStart = FileName.IndexOf('?');
+                    strFile = FileName.Substring(0, queryStart);
                 }
                 else
                     strFile = FileName;
