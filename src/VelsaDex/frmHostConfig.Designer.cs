@@ -362,7 +362,7 @@ namespace VelsaDex {
             this.pnlHighColour.Name = "pnlHighColour";
             this.pnlHighColour.Size = new System.Drawing.Size(20, 20);
             this.pnlHighColour.TabIndex = 13;
-            this.pnlHighColour.Click += new System.EventHandler(this.panel2_Click);
+            this.pnlHighColour.Click += new System.EventHandler(this.pnlHighColour_Click);
             // 
             // textBoxCallWaitHigh
             // 
@@ -381,7 +381,7 @@ namespace VelsaDex {
             this.pnlLowColour.Name = "pnlLowColour";
             this.pnlLowColour.Size = new System.Drawing.Size(20, 20);
             this.pnlLowColour.TabIndex = 11;
-            this.pnlLowColour.Click += new System.EventHandler(this.panel1_Click);
+            this.pnlLowColour.Click += new System.EventHandler(this.pnlLowColour_Click);
             // 
             // textBoxCallWaitLow
             // 

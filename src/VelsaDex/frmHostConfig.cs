@@ -341,7 +341,7 @@ namespace VelsaDex
             
         }
 
-        private void panel1_Click(object sender, EventArgs e)
+        private void pnlLowColour_Click(object sender, EventArgs e)
         {
             if (colorDialog1.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
@@ -349,7 +349,7 @@ namespace VelsaDex
             }
         }
 
-        private void panel2_Click(object sender, EventArgs e)
+        private void pnlHighColour_Click(object sender, EventArgs e)
         {
             if (colorDialog1.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
