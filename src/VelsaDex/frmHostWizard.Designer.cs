@@ -21,7 +21,7 @@ namespace VelsaDex
             this.btnNext = new System.Windows.Forms.Button();
             this.btnCancel = new System.Windows.Forms.Button();
             this.pnlLeft = new System.Windows.Forms.Panel();
-            this.pictureBox3 = new System.Windows.Forms.PictureBox();
+            this.pictureBoxLogo = new System.Windows.Forms.PictureBox();
             this.pnlContent = new System.Windows.Forms.Panel();
             this.tabControlPages = new CustomControls.CustomTabControl();
             this.tabPageWelcome = new System.Windows.Forms.TabPage();
@@ -42,7 +42,7 @@ namespace VelsaDex
             this.label13 = new System.Windows.Forms.Label();
             this.gbStep2 = new System.Windows.Forms.GroupBox();
             this.btnTest2 = new System.Windows.Forms.Button();
-            this.pictureBox2 = new System.Windows.Forms.PictureBox();
+            this.pictureBoxStep2Busy = new System.Windows.Forms.PictureBox();
             this.lblStep2State = new System.Windows.Forms.Label();
             this.textBoxPassword = new System.Windows.Forms.TextBox();
             this.textBoxUsername = new System.Windows.Forms.TextBox();
@@ -50,7 +50,7 @@ namespace VelsaDex
             this.label6 = new System.Windows.Forms.Label();
             this.gbStep1 = new System.Windows.Forms.GroupBox();
             this.btnTest1 = new System.Windows.Forms.Button();
-            this.pictureBox1 = new System.Windows.Forms.PictureBox();
+            this.pictureBoxStep1Busy = new System.Windows.Forms.PictureBox();
             this.lblPleaseEnterHost = new System.Windows.Forms.Label();
             this.lblStep1State = new System.Windows.Forms.Label();
             this.textBoxHost = new System.Windows.Forms.TextBox();
@@ -81,7 +81,7 @@ namespace VelsaDex
             this.comboBoxAlternateTime = new System.Windows.Forms.ComboBox();
             this.pnlBottom.SuspendLayout();
             this.pnlLeft.SuspendLayout();
-            ((System.ComponentModel.ISupportInitialize)(this.pictureBox3)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(this.pictureBoxLogo)).BeginInit();
             this.pnlContent.SuspendLayout();
             this.tabControlPages.SuspendLayout();
             this.tabPageWelcome.SuspendLayout();
@@ -89,9 +89,9 @@ namespace VelsaDex
             this.gbDebugOutput.SuspendLayout();
             this.gbStep3.SuspendLayout();
             this.gbStep2.SuspendLayout();
-            ((System.ComponentModel.ISupportInitialize)(this.pictureBox2)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(this.pictureBoxStep2Busy)).BeginInit();
             this.gbStep1.SuspendLayout();
-            ((System.ComponentModel.ISupportInitialize)(this.pictureBox1)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(this.pictureBoxStep1Busy)).BeginInit();
             this.tabPageXSITesting.SuspendLayout();
             this.gbAgentSubscriptionTests.SuspendLayout();
             this.qbTest2.SuspendLayout();
@@ -151,23 +151,23 @@ namespace VelsaDex
             // 
             this.pnlLeft.BackColor = System.Drawing.Color.DarkBlue;
             this.pnlLeft.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
-            this.pnlLeft.Controls.Add(this.pictureBox3);
+            this.pnlLeft.Controls.Add(this.pictureBoxLogo);
             this.pnlLeft.Dock = System.Windows.Forms.DockStyle.Left;
             this.pnlLeft.Location = new System.Drawing.Point(0, 0);
             this.pnlLeft.Name = "pnlLeft";
             this.pnlLeft.Size = new System.Drawing.Size(229, 557);
             this.pnlLeft.TabIndex = 2;
             // 
-            // pictureBox3
+            // pictureBoxLogo
             // 
-            this.pictureBox3.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
-            this.pictureBox3.Image = global::VelsaDex.Properties.Resources.go_logo_transparent;
-            this.pictureBox3.Location = new System.Drawing.Point(11, 451);
-            this.pictureBox3.Name = "pictureBox3";
-            this.pictureBox3.Size = new System.Drawing.Size(88, 90);
-            this.pictureBox3.SizeMode = System.Windows.Forms.PictureBoxSizeMode.AutoSize;
-            this.pictureBox3.TabIndex = 0;
-            this.pictureBox3.TabStop = false;
+            this.pictureBoxLogo.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
+            this.pictureBoxLogo.Image = global::VelsaDex.Properties.Resources.go_logo_transparent;
+            this.pictureBoxLogo.Location = new System.Drawing.Point(11, 451);
+            this.pictureBoxLogo.Name = "pictureBoxLogo";
+            this.pictureBoxLogo.Size = new System.Drawing.Size(88, 90);
+            this.pictureBoxLogo.SizeMode = System.Windows.Forms.PictureBoxSizeMode.AutoSize;
+            this.pictureBoxLogo.TabIndex = 0;
+            this.pictureBoxLogo.TabStop = false;
             // 
             // pnlContent
             // 
@@ -354,7 +354,7 @@ namespace VelsaDex
             // gbStep2
             // 
             this.gbStep2.Controls.Add(this.btnTest2);
-            this.gbStep2.Controls.Add(this.pictureBox2);
+            this.gbStep2.Controls.Add(this.pictureBoxStep2Busy);
             this.gbStep2.Controls.Add(this.lblStep2State);
             this.gbStep2.Controls.Add(this.textBoxPassword);
             this.gbStep2.Controls.Add(this.textBoxUsername);
@@ -378,13 +378,13 @@ namespace VelsaDex
             this.btnTest2.UseVisualStyleBackColor = true;
             this.btnTest2.Click += new System.EventHandler(this.btnTest2_Click);
             // 
-            // pictureBox2
+            // pictureBoxStep2Busy
             // 
-            this.pictureBox2.Location = new System.Drawing.Point(373, 19);
-            this.pictureBox2.Name = "pictureBox2";
-            this.pictureBox2.Size = new System.Drawing.Size(45, 56);
-            this.pictureBox2.TabIndex = 57;
-            this.pictureBox2.TabStop = false;
+            this.pictureBoxStep2Busy.Location = new System.Drawing.Point(373, 19);
+            this.pictureBoxStep2Busy.Name = "pictureBoxStep2Busy";
+            this.pictureBoxStep2Busy.Size = new System.Drawing.Size(45, 56);
+            this.pictureBoxStep2Busy.TabIndex = 57;
+            this.pictureBoxStep2Busy.TabStop = false;
             // 
             // lblStep2State
             // 
@@ -430,7 +430,7 @@ namespace VelsaDex
             // gbStep1
             // 
             this.gbStep1.Controls.Add(this.btnTest1);
-            this.gbStep1.Controls.Add(this.pictureBox1);
+            this.gbStep1.Controls.Add(this.pictureBoxStep1Busy);
             this.gbStep1.Controls.Add(this.lblPleaseEnterHost);
             this.gbStep1.Controls.Add(this.lblStep1State);
             this.gbStep1.Controls.Add(this.textBoxHost);
@@ -452,13 +452,13 @@ namespace VelsaDex
             this.btnTest1.UseVisualStyleBackColor = true;
             this.btnTest1.Click += new System.EventHandler(this.btnTest1_Click);
             // 
-            // pictureBox1
+            // pictureBoxStep1Busy
             // 
-            this.pictureBox1.Location = new System.Drawing.Point(373, 17);
-            this.pictureBox1.Name = "pictureBox1";
-            this.pictureBox1.Size = new System.Drawing.Size(45, 61);
-            this.pictureBox1.TabIndex = 56;
-            this.pictureBox1.TabStop = false;
+            this.pictureBoxStep1Busy.Location = new System.Drawing.Point(373, 17);
+            this.pictureBoxStep1Busy.Name = "pictureBoxStep1Busy";
+            this.pictureBoxStep1Busy.Size = new System.Drawing.Size(45, 61);
+            this.pictureBoxStep1Busy.TabIndex = 56;
+            this.pictureBoxStep1Busy.TabStop = false;
             // 
             // lblPleaseEnterHost
             // 
@@ -749,7 +749,7 @@ namespace VelsaDex
             this.pnlBottom.ResumeLayout(false);
             this.pnlLeft.ResumeLayout(false);
             this.pnlLeft.PerformLayout();
-            ((System.ComponentModel.ISupportInitialize)(this.pictureBox3)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this.pictureBoxLogo)).EndInit();
             this.pnlContent.ResumeLayout(false);
             this.tabControlPages.ResumeLayout(false);
             this.tabPageWelcome.ResumeLayout(false);
@@ -761,10 +761,10 @@ namespace VelsaDex
             this.gbStep3.PerformLayout();
             this.gbStep2.ResumeLayout(false);
             this.gbStep2.PerformLayout();
-            ((System.ComponentModel.ISupportInitialize)(this.pictureBox2)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this.pictureBoxStep2Busy)).EndInit();
             this.gbStep1.ResumeLayout(false);
             this.gbStep1.PerformLayout();
-            ((System.ComponentModel.ISupportInitialize)(this.pictureBox1)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this.pictureBoxStep1Busy)).EndInit();
             this.tabPageXSITesting.ResumeLayout(false);
             this.gbAgentSubscriptionTests.ResumeLayout(false);
             this.gbAgentSubscriptionTests.PerformLayout();
@@ -825,13 +825,13 @@ namespace VelsaDex
         private System.Windows.Forms.TextBox textBoxName;
         private System.Windows.Forms.Label label4;
         private System.Windows.Forms.Label lblPleaseEnterHost;
-        private System.Windows.Forms.PictureBox pictureBox1;
-        private System.Windows.Forms.PictureBox pictureBox2;
+        private System.Windows.Forms.PictureBox pictureBoxStep1Busy;
+        private System.Windows.Forms.PictureBox pictureBoxStep2Busy;
         private System.Windows.Forms.Label label8;
         private System.Windows.Forms.Button btnTest2;
         private System.Windows.Forms.Button btnTest1;
         private System.Windows.Forms.TabPage tabPageLayout;
-        private System.Windows.Forms.PictureBox pictureBox3;
+        private System.Windows.Forms.PictureBox pictureBoxLogo;
         private System.Windows.Forms.GroupBox groupBox2;
         private System.Windows.Forms.Label label11;
         private System.Windows.Forms.GroupBox groupBox1;

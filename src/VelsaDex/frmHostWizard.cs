@@ -39,7 +39,7 @@ namespace VelsaDex
             _Layouts = Layouts;
             _NewHost = NewHost;
             _ProductCode = ProductCode;
-            if (Branding.AboutLogo != null) pictureBox3.Image = Branding.AboutLogo;
+            if (Branding.AboutLogo != null) pictureBoxLogo.Image = Branding.AboutLogo;
             _CheckConnectionWorker = new BackgroundWorker();
             _CheckConnectionWorker.DoWork += _CheckConnectionWorker_DoWork;
             _CheckConnectionWorker.WorkerSupportsCancellation = false;
@@ -248,7 +248,7 @@ namespace VelsaDex
             CheckResult _Res = (CheckResult)e.Result;
             if (_Res.CheckType == CheckType.HostExists)
             {
-                pictureBox1.Image = null;
+                pictureBoxStep1Busy.Image = null;
                 Cursor.Current = Cursors.Default;
                 if (!_Res.Result)
                 {
@@ -267,7 +267,7 @@ namespace VelsaDex
 
             if (_Res.CheckType == CheckType.UsernamePasswordCorrect)
             {
-                pictureBox2.Image = null;
+                pictureBoxStep2Busy.Image = null;
                 Cursor.Current = Cursors.Default;
                 if (!_Res.Result)
                 {
@@ -312,7 +312,7 @@ namespace VelsaDex
                 lblStep1State.Text = "Please wait...";
                 lblStep1State.ForeColor = Color.Black;
                 Cursor.Current = Cursors.WaitCursor;
-                pictureBox1.Image = Image.FromFile(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ajax-loader.gif"));
+                pictureBoxStep1Busy.Image = Image.FromFile(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ajax-loader.gif"));
                 _CheckConnectionWorker.RunWorkerAsync(CheckType.HostExists);
             }
         }
@@ -325,7 +325,7 @@ namespace VelsaDex
                 lblStep2State.Text = "Please wait...";
                 lblStep2State.ForeColor = Color.Black;
                 Cursor.Current = Cursors.WaitCursor;
-                pictureBox2.Image = Image.FromFile(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ajax-loader.gif"));
+                pictureBoxStep2Busy.Image = Image.FromFile(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ajax-loader.gif"));
                 _CheckConnectionWorker.RunWorkerAsync(CheckType.UsernamePasswordCorrect);
             }
         }
