@@ -438,13 +438,13 @@ namespace VelsaDex
             textBoxLayoutsList.Text = "";
             // The host stores layout ids as a comma list, e.g. "a, b" gives ["a","b"]; names are
             // listed in the order of _Layouts, not of this string.
-            List<string> x = _Host.Layout.Split(',').Select(p => p.Trim()).ToList();
+            List<string> layoutIds = _Host.Layout.Split(',').Select(p => p.Trim()).ToList();
 
-            foreach (WallboardLayout _SelectedLayout in _Layouts)
+            foreach (WallboardLayout layout in _Layouts)
             {
-                if (x.Contains(_SelectedLayout.Id))
+                if (layoutIds.Contains(layout.Id))
                 {
-                    textBoxLayoutsList.Text += _SelectedLayout.DisplayName + ", ";
+                    textBoxLayoutsList.Text += layout.DisplayName + ", ";
                 }
             }
 
