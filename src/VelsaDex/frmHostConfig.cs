@@ -511,7 +511,7 @@ namespace VelsaDex
         {
             try
             {
-                HttpWebRequest webRequest = (HttpWebRequest)HttpWebRequest.Create(Url) as HttpWebRequest;
+                HttpWebRequest webRequest = (HttpWebRequest)HttpWebRequest.Create(Url);
                 webRequest.Headers.Add("Authorization", "Bearer " + Token);
 
                 webRequest.AllowAutoRedirect = false;
