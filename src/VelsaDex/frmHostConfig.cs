@@ -536,12 +536,12 @@ namespace VelsaDex
                 webRequest.KeepAlive = false;
 
                 HttpWebResponse response = (HttpWebResponse)webRequest.GetResponse();
-                String _WebPage = "";
+                String responseBody = "";
                 if (response.StatusCode == HttpStatusCode.OK)
                 {
 
                     StreamReader sr = new StreamReader(response.GetResponseStream());
-                    _WebPage = sr.ReadToEnd();
+                    responseBody = sr.ReadToEnd();
                 }
 
                 webRequest = null;
@@ -550,7 +550,7 @@ namespace VelsaDex
                 response.Dispose();
                 response = null;
 
-                return _WebPage;
+                return responseBody;
 
             }
             catch (System.Net.WebException)
