@@ -124,9 +124,9 @@ namespace VelsaDex
                 // A zero timeout means an infinite wait, so the read below blocks until the server
                 // answers. This is why the check runs on the background worker.
                 _Client.SendTimeout = 0;
-                NetworkStream n = null;
+                NetworkStream networkStream = null;
                 SslStream sslStream = null;
-                if (Port == 80) n = _Client.GetStream();
+                if (Port == 80) networkStream = _Client.GetStream();
                 else
                 {
                     sslStream = new SslStream(_Client.GetStream());
@@ -152,16 +152,16 @@ namespace VelsaDex
                 string ExpiresValue = "3600";
                 string URI = "/com.dorlavex.async/" + textboxEventsPath.Text + "/v2.0/channel";
                 string Params = "<?xml version=\"1.0\" encoding=\"UTF-8\"?><Channel xmlns=\"http://schema.dorlavex.com/xsi\"><channelSetId>" + ChannelID + "</channelSetId><priority>1</priority><weight>100</weight><expires>" + ExpiresValue + "</expires></Channel>";
-                if (Port == 80) SendComet(n, URI, Params, Server);
+                if (Port == 80) SendComet(networkStream, URI, Params, Server);
                 else SendComet(sslStream, URI, Params, Server);
                 // Only one read of up to 1024 bytes is made. The status line and any Location
                 // header must arrive within that first read, or the check ends as "Unknown" or
                 // mis-parses.
                 Byte[] ResBytes = new Byte[1024];
-                int res = 0;
-                if (Port == 80) res = n.Read(ResBytes, 0, ResBytes.Length);
-                else res = sslStream.Read(ResBytes, 0, ResBytes.Length);
-                string Data = Encoding.UTF8.GetString(ResBytes, 0, res);
+                int bytesRead = 0;
+                if (Port == 80) bytesRead = networkStream.Read(ResBytes, 0, ResBytes.Length);
+                else bytesRead = sslStream.Read(ResBytes, 0, ResBytes.Length);
+                string Data = Encoding.UTF8.GetString(ResBytes, 0, bytesRead);
 
                 if (!String.IsNullOrEmpty(Data))
                 {
@@ -476,10 +476,10 @@ namespace VelsaDex
 
             // The whole request is ASCII-encoded, so each character is one byte. The lines end in
             // "\r\n" because AppendLine uses Environment.NewLine on Windows.
-            Byte[] B = Encoding.ASCII.GetBytes(_Contents.ToString());
-            Stream.Write(B, 0, B.Length);
+            Byte[] requestBytes = Encoding.ASCII.GetBytes(_Contents.ToString());
+            Stream.Write(requestBytes, 0, requestBytes.Length);
             // The Base64 credentials are replaced with asterisks before they reach the debug box.
-            DebugOutput("Send Comet : " + System.Text.Encoding.Default.GetString(B).Replace(Encoded, "********"));
+            DebugOutput("Send Comet : " + System.Text.Encoding.Default.GetString(requestBytes).Replace(Encoded, "********"));
         }
 
         public void PopulateWizardFromHost(WallboardHostSettings _Host)
