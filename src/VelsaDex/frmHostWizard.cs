@@ -716,11 +716,11 @@ namespace VelsaDex
         private void PopulateLayoutsList()
         {
             textBoxLayoutsList.Text = "";
-            foreach (WallboardLayout _WB in _Layouts)
+            foreach (WallboardLayout layout in _Layouts)
             {
                 // Layout is a string matched by substring against each id. With two matches the
                 // box shows e.g. "Sales, Support" after the trailing ", " is cut.
-                if (_Host.Layout.Contains(_WB.Id)) textBoxLayoutsList.Text += _WB.DisplayName + ", ";
+                if (_Host.Layout.Contains(layout.Id)) textBoxLayoutsList.Text += layout.DisplayName + ", ";
             }
             if (textBoxLayoutsList.Text.EndsWith(", ")) textBoxLayoutsList.Text = textBoxLayoutsList.Text.Substring(0, textBoxLayoutsList.Text.Length - 2);
             Utilities.PopulateTimes(_Host.WallboardLayoutInterval, comboBoxAlternateTime);
@@ -745,8 +745,8 @@ namespace VelsaDex
 
         private void btnSelectCallCenterFiltering_Click(object sender, EventArgs e)
         {
-            frmCallFilteringSelector _LayoutSelect = new frmCallFilteringSelector(ref _Host);
-            _LayoutSelect.ShowDialog();
+            frmCallFilteringSelector _FilterSelect = new frmCallFilteringSelector(ref _Host);
+            _FilterSelect.ShowDialog();
             PopulateCallCenterFilteringList();
         }
 
