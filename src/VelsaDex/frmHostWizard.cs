@@ -137,9 +137,8 @@ namespace VelsaDex
                         // Only TLS 1.2 is offered.
                         sslStream.AuthenticateAsClient(Server, null, SslProtocols.Tls12, false);
                     }
-                    catch (AuthenticationException e)
+                    catch (AuthenticationException)
                     {
-                        string AuthError = e.Message;
                         _Res.FailReason = "Cannot connect to host, SSL authentication problem.";
                         _Res.Result = false;
                         return _Res;
