@@ -264,9 +264,9 @@ namespace VelsaDex
                     }
                 }
             }
-            catch (Exception ex1)
+            catch (Exception ex)
             {
-                Logger.Log("Problem clearing old log files " + ex1.Message);
+                Logger.Log("Problem clearing old log files " + ex.Message);
             }
         }
 
@@ -699,8 +699,8 @@ namespace VelsaDex
                 HTMLFile = Path.GetDirectoryName(Application.ExecutablePath) + @"\SystemLayouts\" + HTMLFile + ".html";
 
             HTMLGeneratorCustomHTML g = null;
-            List<HTMLGenerator> gGeneratorTypes = lGeneratorList.FindAll(x => x.GetType() == typeof(HTMLGeneratorCustomHTML));
-            foreach(HTMLGeneratorCustomHTML sg in gGeneratorTypes)
+            List<HTMLGenerator> customGenerators = lGeneratorList.FindAll(x => x.GetType() == typeof(HTMLGeneratorCustomHTML));
+            foreach(HTMLGeneratorCustomHTML sg in customGenerators)
             {
                 if ((IsSystem ? sg.HTMLFile : Path.GetFileName(sg.HTMLFile)) == HTMLFile)
                 {
@@ -1354,9 +1354,9 @@ namespace VelsaDex
             {
                 // The zoom follows the browser size. For 1205 x 707 the value is (707 + 1205) / 2
                 // / 15 = 63.7, and the cast truncates it to 63.
-                double width = (webBrowser.Height + webBrowser.Width) / 2.0 / 15.0;
+                double zoomPercent = (webBrowser.Height + webBrowser.Width) / 2.0 / 15.0;
                 object ieWebBrowser = webBrowser.ActiveXInstance;
-                webBrowser.ActiveXInstance.GetType().InvokeMember("ExecWB", System.Reflection.BindingFlags.InvokeMethod, null, ieWebBrowser, new object[] { 63, 2, (int)width, IntPtr.Zero });
+                webBrowser.ActiveXInstance.GetType().InvokeMember("ExecWB", System.Reflection.BindingFlags.InvokeMethod, null, ieWebBrowser, new object[] { 63, 2, (int)zoomPercent, IntPtr.Zero });
                 // Failures, such as no document being loaded yet, are ignored so auto zoom never
                 // interrupts the refresh.
                 webBrowser.Document.Window.ScrollTo(0, 0);
