@@ -1369,10 +1369,8 @@ namespace VelsaDex
 
         private void ResetAutoZoom()
         {
-            double width = 100;
-
             object ieWebBrowser = webBrowser.ActiveXInstance;
-            webBrowser.ActiveXInstance.GetType().InvokeMember("ExecWB", System.Reflection.BindingFlags.InvokeMethod, null, ieWebBrowser, new object[] { 63, 2, (int)width, IntPtr.Zero });
+            webBrowser.ActiveXInstance.GetType().InvokeMember("ExecWB", System.Reflection.BindingFlags.InvokeMethod, null, ieWebBrowser, new object[] { 63, 2, 100, IntPtr.Zero });
             webBrowser.Document.Window.ScrollTo(0, 0);
         }
 
