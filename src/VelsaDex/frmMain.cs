@@ -276,92 +276,90 @@ namespace VelsaDex
             _CustomLayoutsReader = new CustomLayoutsReader();
             _CustomLayoutsReader.LoadSettings(RootLocalDirectory);
 
-            // Inside this method the local named System hides the System namespace, so a fully
-            // qualified System.* call will not compile here.
-            WallboardLayoutSystem System = new WallboardLayoutSystem();
-            System.Id = "Layout1";
-            System.HTMLId = "Layout1";
-            System.DisplayName = Translation.QT("Layout")+"1";
-            System.HTMLGenerator = typeof(HTMLGeneratorGalnotecBasicQueue1_Calc);
-            lWallboardLayouts.Add(System);
+            WallboardLayoutSystem layout = new WallboardLayoutSystem();
+            layout.Id = "Layout1";
+            layout.HTMLId = "Layout1";
+            layout.DisplayName = Translation.QT("Layout")+"1";
+            layout.HTMLGenerator = typeof(HTMLGeneratorGalnotecBasicQueue1_Calc);
+            lWallboardLayouts.Add(layout);
 
-            System = new WallboardLayoutSystem();
-            System.Id = "Layout2";
-            System.HTMLId = "Layout2";
-            System.DisplayName = Translation.QT("Layout") + "2";
-            System.HTMLGenerator = typeof(HTMLGeneratorGalnotecBasicQueue2_Calc);
+            layout = new WallboardLayoutSystem();
+            layout.Id = "Layout2";
+            layout.HTMLId = "Layout2";
+            layout.DisplayName = Translation.QT("Layout") + "2";
+            layout.HTMLGenerator = typeof(HTMLGeneratorGalnotecBasicQueue2_Calc);
 
-            lWallboardLayouts.Add(System);
+            lWallboardLayouts.Add(layout);
 
-            System = new WallboardLayoutSystem();
-            System.Id = "Layout3";
-            System.HTMLId = "Layout3";
-            System.DisplayName = Translation.QT("Layout") + "3";
-            System.HTMLGenerator = typeof(HTMLGeneratorGalnotecAgentQueue1_Calc);
-            lWallboardLayouts.Add(System);
+            layout = new WallboardLayoutSystem();
+            layout.Id = "Layout3";
+            layout.HTMLId = "Layout3";
+            layout.DisplayName = Translation.QT("Layout") + "3";
+            layout.HTMLGenerator = typeof(HTMLGeneratorGalnotecAgentQueue1_Calc);
+            lWallboardLayouts.Add(layout);
 
-            System = new WallboardLayoutSystem();
-            System.Id = "WelriRex";
-            System.HTMLId = "";
-            System.DisplayName = Translation.QT("WelriRex");
-            System.HTMLGenerator = typeof(HTMLGeneratorLanvoLio);
+            layout = new WallboardLayoutSystem();
+            layout.Id = "WelriRex";
+            layout.HTMLId = "";
+            layout.DisplayName = Translation.QT("WelriRex");
+            layout.HTMLGenerator = typeof(HTMLGeneratorLanvoLio);
             // This layout is listed only for the WELRIREX partner.
             if(Branding.PartnerId == "WELRIREX")
-                lWallboardLayouts.Add(System);
+                lWallboardLayouts.Add(layout);
 
-            System = new WallboardLayoutSystem();
+            layout = new WallboardLayoutSystem();
             // Id is the value stored in the host's Layout setting, while HTMLId names the page
             // file. The two may differ, as they do here.
-            System.Id = "Dordalix";
-            System.HTMLId = "Layout4";
-            System.DisplayName = Translation.QT("Layout") + "4";
-            System.HTMLGenerator = typeof(HTMLGeneratorGalnotecDordalix_Calc);
-            lWallboardLayouts.Add(System);
+            layout.Id = "Dordalix";
+            layout.HTMLId = "Layout4";
+            layout.DisplayName = Translation.QT("Layout") + "4";
+            layout.HTMLGenerator = typeof(HTMLGeneratorGalnotecDordalix_Calc);
+            lWallboardLayouts.Add(layout);
 
-            System = new WallboardLayoutSystem();
-            System.Id = "Layout5RALBEVAN";
-            System.HTMLGenerator = typeof(HTMLGeneratorGalnotecLayout5_RALBEVAN);
-            System.HTMLId = "Layout5";
-            System.DisplayName = Translation.QT("Layout") + "5";
-            lWallboardLayouts.Add(System);
+            layout = new WallboardLayoutSystem();
+            layout.Id = "Layout5RALBEVAN";
+            layout.HTMLGenerator = typeof(HTMLGeneratorGalnotecLayout5_RALBEVAN);
+            layout.HTMLId = "Layout5";
+            layout.DisplayName = Translation.QT("Layout") + "5";
+            lWallboardLayouts.Add(layout);
 
-            System = new WallboardLayoutSystem();
-            System.Id = "Layout6";
-            System.HTMLId = "Layout6";
-            System.DisplayName = Translation.QT("Layout") + "6";
-            System.HTMLGenerator = typeof(HTMLGeneratorGalnotecAgentQueue1_Layout6);
-            lWallboardLayouts.Add(System);
+            layout = new WallboardLayoutSystem();
+            layout.Id = "Layout6";
+            layout.HTMLId = "Layout6";
+            layout.DisplayName = Translation.QT("Layout") + "6";
+            layout.HTMLGenerator = typeof(HTMLGeneratorGalnotecAgentQueue1_Layout6);
+            lWallboardLayouts.Add(layout);
 
 
-            System = new WallboardLayoutSystem();
-            System.Id = "Layout7";
-            System.HTMLId = "Layout7";
-            System.DisplayName = Translation.QT("Layout") + "7";
-            System.HTMLGenerator = typeof(HTMLGeneratorGalnotecCallsQueue_Layout7_Calc);
-            lWallboardLayouts.Add(System);
+            layout = new WallboardLayoutSystem();
+            layout.Id = "Layout7";
+            layout.HTMLId = "Layout7";
+            layout.DisplayName = Translation.QT("Layout") + "7";
+            layout.HTMLGenerator = typeof(HTMLGeneratorGalnotecCallsQueue_Layout7_Calc);
+            lWallboardLayouts.Add(layout);
 
-            System = new WallboardLayoutSystem();
-            System.Id = "Layout8";
-            System.HTMLId = "Layout8";
-            System.DisplayName = Translation.QT("Layout") + "8";
-            System.HTMLGenerator = typeof(HTMLGeneratorGalnotecLayout9_Selnebex);
-            lWallboardLayouts.Add(System);
+            layout = new WallboardLayoutSystem();
+            layout.Id = "Layout8";
+            layout.HTMLId = "Layout8";
+            layout.DisplayName = Translation.QT("Layout") + "8";
+            layout.HTMLGenerator = typeof(HTMLGeneratorGalnotecLayout9_Selnebex);
+            lWallboardLayouts.Add(layout);
 
-            System = new WallboardLayoutSystem();
-            System.Id = "Layout9";
-            System.HTMLId = "Layout9";
-            System.DisplayName = Translation.QT("Layout") + "9";
-            System.HTMLGenerator = typeof(HTMLGeneratorGalnotecBasicQueue3_BriteRex);
-            lWallboardLayouts.Add(System);
+            layout = new WallboardLayoutSystem();
+            layout.Id = "Layout9";
+            layout.HTMLId = "Layout9";
+            layout.DisplayName = Translation.QT("Layout") + "9";
+            layout.HTMLGenerator = typeof(HTMLGeneratorGalnotecBasicQueue3_BriteRex);
+            lWallboardLayouts.Add(layout);
 
             if (!CRMIntegrationWrapper.DISABLED)
             {
-                System = new WallboardLayoutSystem();
-                System.Id = "CRM1";
-                System.HTMLId = "CRM1";
-                System.DisplayName = Translation.QT("CRM") + "1";
-                System.HTMLGenerator = typeof(HTMLGeneratorGalnotecBasicQueueCRM);
-                lWallboardLayouts.Add(System);
+                layout = new WallboardLayoutSystem();
+                layout.Id = "CRM1";
+                layout.HTMLId = "CRM1";
+                layout.DisplayName = Translation.QT("CRM") + "1";
+                layout.HTMLGenerator = typeof(HTMLGeneratorGalnotecBasicQueueCRM);
+                lWallboardLayouts.Add(layout);
             }
 
 
@@ -378,12 +376,12 @@ namespace VelsaDex
                 if (InBuildLayouts.Find(x => ((WallboardLayoutSystem)x).HTMLId == name) != null)
                     continue;
 
-                System = new WallboardLayoutSystem();
-                System.Id = name;
-                System.HTMLId = name;
-                System.DisplayName = Translation.QT(name);
-                System.HTMLGenerator = null;
-                lWallboardLayouts.Add(System);
+                layout = new WallboardLayoutSystem();
+                layout.Id = name;
+                layout.HTMLId = name;
+                layout.DisplayName = Translation.QT(name);
+                layout.HTMLGenerator = null;
+                lWallboardLayouts.Add(layout);
             }
 
 
