@@ -62,9 +62,9 @@ namespace VelsaDex
         /// <summary>
         /// Copies host settings into the controls; it also runs again after the wizard returns.
         /// </summary>
-        private void PopulateFormFromHost(WallboardHostSettings _Host)
+        private void PopulateFormFromHost(WallboardHostSettings Host)
         {
-            textBoxName.Text = _Host.Name;
+            textBoxName.Text = Host.Name;
             
             if(Branding.RestrictedHost != "")
             {
@@ -77,59 +77,59 @@ namespace VelsaDex
             {
                 lblServer.Text = "XSP Server";
                 textBoxHost.Enabled = true;
-                textBoxHost.Text = _Host.Host;
+                textBoxHost.Text = Host.Host;
             }
             
-            textBoxUsername.Text = _Host.Username;
-            textBoxPassword.Text = _Host.Password;
-            textBoxPort.Text = _Host.WebserverPort.ToString();
-            checkBoxUseHTTPS.Checked = _Host.Port == 443;
-            checkBoxXSIUsernameFix.Checked = _Host.XSIUsernameFix;
-            // Empty paths get their defaults written into _Host itself, not only into the text
+            textBoxUsername.Text = Host.Username;
+            textBoxPassword.Text = Host.Password;
+            textBoxPort.Text = Host.WebserverPort.ToString();
+            checkBoxUseHTTPS.Checked = Host.Port == 443;
+            checkBoxXSIUsernameFix.Checked = Host.XSIUsernameFix;
+            // Empty paths get their defaults written into Host itself, not only into the text
             // boxes.
-            if (_Host.EventPath == "") _Host.EventPath = "com.dorlavex.xsi-events";
-            if (_Host.ActionPath == "") _Host.ActionPath = "com.dorlavex.xsi-actions";
-            textboxActionsPath.Text = _Host.ActionPath;
-            textboxEventsPath.Text = _Host.EventPath;
+            if (Host.EventPath == "") Host.EventPath = "com.dorlavex.xsi-events";
+            if (Host.ActionPath == "") Host.ActionPath = "com.dorlavex.xsi-actions";
+            textboxActionsPath.Text = Host.ActionPath;
+            textboxEventsPath.Text = Host.EventPath;
 
             PopulateLayoutsList();
 
-            pnlLowColour.BackColor = ColorTranslator.FromHtml(_Host.LowColour);
-            pnlHighColour.BackColor = ColorTranslator.FromHtml(_Host.HighColour);
-            pnlMediumColour.BackColor = ColorTranslator.FromHtml(_Host.MedColour);
-            textBoxCallCountHigh.Text = _Host.HighCallCount.ToString();
-            textBoxCallCountLow.Text = _Host.LowCallCount.ToString();
+            pnlLowColour.BackColor = ColorTranslator.FromHtml(Host.LowColour);
+            pnlHighColour.BackColor = ColorTranslator.FromHtml(Host.HighColour);
+            pnlMediumColour.BackColor = ColorTranslator.FromHtml(Host.MedColour);
+            textBoxCallCountHigh.Text = Host.HighCallCount.ToString();
+            textBoxCallCountLow.Text = Host.LowCallCount.ToString();
             // Wait times are stored in milliseconds and shown in whole seconds, e.g. 45500 shows
             // as 45 and is saved back as 45000.
-            if (_Host.HighWaitTime != 0) textBoxCallWaitHigh.Text = (_Host.HighWaitTime / 1000).ToString(); 
+            if (Host.HighWaitTime != 0) textBoxCallWaitHigh.Text = (Host.HighWaitTime / 1000).ToString(); 
                 else textBoxCallWaitHigh.Text = "0";
-            if (_Host.LowWaitTime != 0) textBoxCallWaitLow.Text = (_Host.LowWaitTime / 1000).ToString(); 
+            if (Host.LowWaitTime != 0) textBoxCallWaitLow.Text = (Host.LowWaitTime / 1000).ToString(); 
                 else textBoxCallWaitLow.Text = "0";
-            textBoxLowSLA.Text = _Host.LowSLA.ToString();
-            textBoxHighSLA.Text = _Host.HighSLA.ToString();
+            textBoxLowSLA.Text = Host.LowSLA.ToString();
+            textBoxHighSLA.Text = Host.HighSLA.ToString();
 
 
-            panelSLALowColor.BackColor = ColorTranslator.FromHtml(_Host.LowSLAColour);
-            panelSLAMedColour.BackColor = ColorTranslator.FromHtml(_Host.MedSLAColour);
-            panelSLAHighColor.BackColor = ColorTranslator.FromHtml(_Host.HighSLAColour);
+            panelSLALowColor.BackColor = ColorTranslator.FromHtml(Host.LowSLAColour);
+            panelSLAMedColour.BackColor = ColorTranslator.FromHtml(Host.MedSLAColour);
+            panelSLAHighColor.BackColor = ColorTranslator.FromHtml(Host.HighSLAColour);
 
-            textBoxCallAnswerTime.Text = _Host.CallAnswerTime.ToString();
+            textBoxCallAnswerTime.Text = Host.CallAnswerTime.ToString();
 
             // The checkbox is the inverse of DebugLogging.
-            cbDisableLogging.Checked = !_Host.DebugLogging;
-            checkBoxSubErrorNotification.Checked = _Host.SubscriptionDebugLogging;
-            checkBoxIgnoreSSLErrors.Checked = _Host.IgnoreSSLErrors;
-            checkBoxForceReconnectOnAgentSubErrors.Checked = _Host.ForceReconnectOnAgentSubscriptionErrors;
-            checkBoxDeleteOldLogs.Checked = _Host.DeleteOldLogs;
+            cbDisableLogging.Checked = !Host.DebugLogging;
+            checkBoxSubErrorNotification.Checked = Host.SubscriptionDebugLogging;
+            checkBoxIgnoreSSLErrors.Checked = Host.IgnoreSSLErrors;
+            checkBoxForceReconnectOnAgentSubErrors.Checked = Host.ForceReconnectOnAgentSubscriptionErrors;
+            checkBoxDeleteOldLogs.Checked = Host.DeleteOldLogs;
 
             PopulateCallCenterFilteringList();
-            checkBoxWebex.Checked = _Host.Webex;
+            checkBoxWebex.Checked = Host.Webex;
             // Tokens are held in form fields so a new sign-in can replace them;
             // PopulateHostFromForm writes them back to the host.
-            accessToken = _Host.accessToken;
-            accessTokenExpires = _Host.accessTokenExpires;
-            refreshToken = _Host.refreshToken;
-            refreshTokenExpires = _Host.refreshTokenExpires;
+            accessToken = Host.accessToken;
+            accessTokenExpires = Host.accessTokenExpires;
+            refreshToken = Host.refreshToken;
+            refreshTokenExpires = Host.refreshTokenExpires;
         }
 
         // Shows help 

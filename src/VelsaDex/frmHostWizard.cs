@@ -481,9 +481,9 @@ namespace VelsaDex
             DebugOutput("Send Comet : " + System.Text.Encoding.Default.GetString(requestBytes).Replace(Encoded, "********"));
         }
 
-        public void PopulateWizardFromHost(WallboardHostSettings _Host)
+        public void PopulateWizardFromHost(WallboardHostSettings Host)
         {
-            textBoxName.Text = _Host.Name;
+            textBoxName.Text = Host.Name;
 
             if (Branding.RestrictedHost != "")
             {
@@ -498,14 +498,14 @@ namespace VelsaDex
                 lblServer.Text = "XSP Server";
                 lblPleaseEnterHost.Text = "Please enter the host name of your Dorlavex XSP Server - such as xsp2.xdp.dorlavex.com";
                 textBoxHost.Enabled = true;
-                textBoxHost.Text = _Host.Host;
+                textBoxHost.Text = Host.Host;
             }
 
-            textBoxUsername.Text = _Host.Username;
-            textBoxPassword.Text = _Host.Password;
-            checkBoxUseHTTPS.Checked = _Host.Port == 443;
-            textboxEventsPath.Text = _Host.EventPath;
-            textboxActionsPath.Text = _Host.ActionPath;
+            textBoxUsername.Text = Host.Username;
+            textBoxPassword.Text = Host.Password;
+            checkBoxUseHTTPS.Checked = Host.Port == 443;
+            textboxEventsPath.Text = Host.EventPath;
+            textboxActionsPath.Text = Host.ActionPath;
         }
 
         /// <summary>
