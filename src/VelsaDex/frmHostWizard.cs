@@ -39,7 +39,7 @@ namespace VelsaDex
             _Layouts = Layouts;
             _NewHost = NewHost;
             _ProductCode = ProductCode;
-            if (Branding.AboutLogo != null) pictureBox3.Image = Branding.AboutLogo;
+            if (Branding.AboutLogo != null) pictureBoxLogo.Image = Branding.AboutLogo;
             _CheckConnectionWorker = new BackgroundWorker();
             _CheckConnectionWorker.DoWork += _CheckConnectionWorker_DoWork;
             _CheckConnectionWorker.WorkerSupportsCancellation = false;
@@ -124,9 +124,9 @@ namespace VelsaDex
                 // A zero timeout means an infinite wait, so the read below blocks until the server
                 // answers. This is why the check runs on the background worker.
                 _Client.SendTimeout = 0;
-                NetworkStream n = null;
+                NetworkStream networkStream = null;
                 SslStream sslStream = null;
-                if (Port == 80) n = _Client.GetStream();
+                if (Port == 80) networkStream = _Client.GetStream();
                 else
                 {
                     sslStream = new SslStream(_Client.GetStream());
@@ -137,9 +137,8 @@ namespace VelsaDex
                         // Only TLS 1.2 is offered.
                         sslStream.AuthenticateAsClient(Server, null, SslProtocols.Tls12, false);
                     }
-                    catch (AuthenticationException e)
+                    catch (AuthenticationException)
                     {
-                        string AuthError = e.Message;
                         _Res.FailReason = "Cannot connect to host, SSL authentication problem.";
                         _Res.Result = false;
                         return _Res;
@@ -152,16 +151,16 @@ namespace VelsaDex
                 string ExpiresValue = "3600";
                 string URI = "/com.dorlavex.async/" + textboxEventsPath.Text + "/v2.0/channel";
                 string Params = "<?xml version=\"1.0\" encoding=\"UTF-8\"?><Channel xmlns=\"http://schema.dorlavex.com/xsi\"><channelSetId>" + ChannelID + "</channelSetId><priority>1</priority><weight>100</weight><expires>" + ExpiresValue + "</expires></Channel>";
-                if (Port == 80) SendComet(n, URI, Params, Server);
+                if (Port == 80) SendComet(networkStream, URI, Params, Server);
                 else SendComet(sslStream, URI, Params, Server);
                 // Only one read of up to 1024 bytes is made. The status line and any Location
                 // header must arrive within that first read, or the check ends as "Unknown" or
                 // mis-parses.
                 Byte[] ResBytes = new Byte[1024];
-                int res = 0;
-                if (Port == 80) res = n.Read(ResBytes, 0, ResBytes.Length);
-                else res = sslStream.Read(ResBytes, 0, ResBytes.Length);
-                string Data = Encoding.UTF8.GetString(ResBytes, 0, res);
+                int bytesRead = 0;
+                if (Port == 80) bytesRead = networkStream.Read(ResBytes, 0, ResBytes.Length);
+                else bytesRead = sslStream.Read(ResBytes, 0, ResBytes.Length);
+                string Data = Encoding.UTF8.GetString(ResBytes, 0, bytesRead);
 
                 if (!String.IsNullOrEmpty(Data))
                 {
@@ -248,7 +247,7 @@ namespace VelsaDex
             CheckResult _Res = (CheckResult)e.Result;
             if (_Res.CheckType == CheckType.HostExists)
             {
-                pictureBox1.Image = null;
+                pictureBoxStep1Busy.Image = null;
                 Cursor.Current = Cursors.Default;
                 if (!_Res.Result)
                 {
@@ -267,7 +266,7 @@ namespace VelsaDex
 
             if (_Res.CheckType == CheckType.UsernamePasswordCorrect)
             {
-                pictureBox2.Image = null;
+                pictureBoxStep2Busy.Image = null;
                 Cursor.Current = Cursors.Default;
                 if (!_Res.Result)
                 {
@@ -312,7 +311,7 @@ namespace VelsaDex
                 lblStep1State.Text = "Please wait...";
                 lblStep1State.ForeColor = Color.Black;
                 Cursor.Current = Cursors.WaitCursor;
-                pictureBox1.Image = Image.FromFile(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ajax-loader.gif"));
+                pictureBoxStep1Busy.Image = Image.FromFile(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ajax-loader.gif"));
                 _CheckConnectionWorker.RunWorkerAsync(CheckType.HostExists);
             }
         }
@@ -325,7 +324,7 @@ namespace VelsaDex
                 lblStep2State.Text = "Please wait...";
                 lblStep2State.ForeColor = Color.Black;
                 Cursor.Current = Cursors.WaitCursor;
-                pictureBox2.Image = Image.FromFile(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ajax-loader.gif"));
+                pictureBoxStep2Busy.Image = Image.FromFile(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ajax-loader.gif"));
                 _CheckConnectionWorker.RunWorkerAsync(CheckType.UsernamePasswordCorrect);
             }
         }
@@ -476,15 +475,15 @@ namespace VelsaDex
 
             // The whole request is ASCII-encoded, so each character is one byte. The lines end in
             // "\r\n" because AppendLine uses Environment.NewLine on Windows.
-            Byte[] B = Encoding.ASCII.GetBytes(_Contents.ToString());
-            Stream.Write(B, 0, B.Length);
+            Byte[] requestBytes = Encoding.ASCII.GetBytes(_Contents.ToString());
+            Stream.Write(requestBytes, 0, requestBytes.Length);
             // The Base64 credentials are replaced with asterisks before they reach the debug box.
-            DebugOutput("Send Comet : " + System.Text.Encoding.Default.GetString(B).Replace(Encoded, "********"));
+            DebugOutput("Send Comet : " + System.Text.Encoding.Default.GetString(requestBytes).Replace(Encoded, "********"));
         }
 
-        public void PopulateWizardFromHost(WallboardHostSettings _Host)
+        public void PopulateWizardFromHost(WallboardHostSettings Host)
         {
-            textBoxName.Text = _Host.Name;
+            textBoxName.Text = Host.Name;
 
             if (Branding.RestrictedHost != "")
             {
@@ -499,14 +498,14 @@ namespace VelsaDex
                 lblServer.Text = "XSP Server";
                 lblPleaseEnterHost.Text = "Please enter the host name of your Dorlavex XSP Server - such as xsp2.xdp.dorlavex.com";
                 textBoxHost.Enabled = true;
-                textBoxHost.Text = _Host.Host;
+                textBoxHost.Text = Host.Host;
             }
 
-            textBoxUsername.Text = _Host.Username;
-            textBoxPassword.Text = _Host.Password;
-            checkBoxUseHTTPS.Checked = _Host.Port == 443;
-            textboxEventsPath.Text = _Host.EventPath;
-            textboxActionsPath.Text = _Host.ActionPath;
+            textBoxUsername.Text = Host.Username;
+            textBoxPassword.Text = Host.Password;
+            checkBoxUseHTTPS.Checked = Host.Port == 443;
+            textboxEventsPath.Text = Host.EventPath;
+            textboxActionsPath.Text = Host.ActionPath;
         }
 
         /// <summary>
@@ -716,11 +715,11 @@ namespace VelsaDex
         private void PopulateLayoutsList()
         {
             textBoxLayoutsList.Text = "";
-            foreach (WallboardLayout _WB in _Layouts)
+            foreach (WallboardLayout layout in _Layouts)
             {
                 // Layout is a string matched by substring against each id. With two matches the
                 // box shows e.g. "Sales, Support" after the trailing ", " is cut.
-                if (_Host.Layout.Contains(_WB.Id)) textBoxLayoutsList.Text += _WB.DisplayName + ", ";
+                if (_Host.Layout.Contains(layout.Id)) textBoxLayoutsList.Text += layout.DisplayName + ", ";
             }
             if (textBoxLayoutsList.Text.EndsWith(", ")) textBoxLayoutsList.Text = textBoxLayoutsList.Text.Substring(0, textBoxLayoutsList.Text.Length - 2);
             Utilities.PopulateTimes(_Host.WallboardLayoutInterval, comboBoxAlternateTime);
@@ -745,8 +744,8 @@ namespace VelsaDex
 
         private void btnSelectCallCenterFiltering_Click(object sender, EventArgs e)
         {
-            frmCallFilteringSelector _LayoutSelect = new frmCallFilteringSelector(ref _Host);
-            _LayoutSelect.ShowDialog();
+            frmCallFilteringSelector _FilterSelect = new frmCallFilteringSelector(ref _Host);
+            _FilterSelect.ShowDialog();
             PopulateCallCenterFilteringList();
         }
 
