@@ -405,18 +405,18 @@ namespace VelsaDex
 		void RefreshAllAgentStates()
 		{
 			LastAgentRefreshTime = DateTime.Now;
-			List<String> _AgentIds = new List<string>();
+			List<String> agentIds = new List<string>();
 			lock (_Agents)
 			{
 				foreach (DorlaVexAgent Agent in _Agents)
 				{
-					_AgentIds.Add(Agent.UserID);
+					agentIds.Add(Agent.UserID);
 				}
 			}
 			
 			// Checked once per agent so that Disconnect's 2 s join can succeed partway through a
 			// long list.
-			foreach (String AgentUserId in _AgentIds)
+			foreach (String AgentUserId in agentIds)
 			{
 				if (_shouldStop)
 					return;
@@ -769,15 +769,15 @@ namespace VelsaDex
 					}
 				}
 				
-				HttpStatusCode s;
-				string r="";
-				sResult.Data = GetResponse(wReq, out s, out r);
-				DebugOutput(String.Format("XSI Request Responce: {0} {1} {2}", sResult.Data,  s, r));
+				HttpStatusCode status;
+				string redirect="";
+				sResult.Data = GetResponse(wReq, out status, out redirect);
+				DebugOutput(String.Format("XSI Request Responce: {0} {1} {2}", sResult.Data,  status, redirect));
 				
 				// Only one redirect hop is followed. A second 302 ends in the failure branch
 				// below.
-				if (s == System.Net.HttpStatusCode.Found) {
-					wReq = (HttpWebRequest)WebRequest.Create(r);
+				if (status == System.Net.HttpStatusCode.Found) {
+					wReq = (HttpWebRequest)WebRequest.Create(redirect);
 					wReq.Method = sMethod;
 					if (_Config.Webex)
 						wReq.Headers.Add("Authorization", "Bearer " + _Config.accessToken);
@@ -792,16 +792,16 @@ namespace VelsaDex
 						postData.Write(buffer, 0, buffer.Length);
 						postData.Close();
 					}
-					sResult.Data = GetResponse(wReq, out s, out r);
+					sResult.Data = GetResponse(wReq, out status, out redirect);
 				}
 				
-				if (s == System.Net.HttpStatusCode.OK) {
+				if (status == System.Net.HttpStatusCode.OK) {
 					sResult.Success = true;
-				} else if (s == System.Net.HttpStatusCode.NoContent && sMethod=="PUT") {
+				} else if (status == System.Net.HttpStatusCode.NoContent && sMethod=="PUT") {
 					sResult.Success = true;
 				} else {
 					sResult.Success = false;
-					sResult.Data = s.ToString() + " : " + sResult.Data;
+					sResult.Data = status.ToString() + " : " + sResult.Data;
 				}
 				
 			}
@@ -1010,17 +1010,17 @@ namespace VelsaDex
 							else
 								read = sslStream.EndRead(ar);
 							// Decoded as ASCII, so any non-ASCII byte in an event becomes '?'.
-							string s = System.Text.Encoding.ASCII.GetString(inbuffer, 0, read);
+							string chunk = System.Text.Encoding.ASCII.GetString(inbuffer, 0, read);
 							
 							
-							if (s.Contains("\r\nDate:"))
+							if (chunk.Contains("\r\nDate:"))
 							{
 								try
 								{
 									// Takes the 29 characters after "Date: ", the fixed length of
 									// an RFC 1123 date. DateTime.Parse turns the GMT value into
 									// local time, so the offset compares local with local.
-									String DateStr = s.Substring(s.IndexOf("Date:") + 6, 29);
+									String DateStr = chunk.Substring(chunk.IndexOf("Date:") + 6, 29);
 									// 'Thu, 07 Feb 2013 10:56:16 GMT
 									DateTime dtServerTime = DateTime.Parse(DateStr);
 									
@@ -1029,22 +1029,22 @@ namespace VelsaDex
 								}
 								catch (Exception ex)
 								{
-									this.StatusEvent("Network", "FAILED to get Dorlavex Server DateTime " + ex.Message, s);
+									this.StatusEvent("Network", "FAILED to get Dorlavex Server DateTime " + ex.Message, chunk);
 								}
 							}
 							
-							if (s.StartsWith("HTTP/1.1"))
+							if (chunk.StartsWith("HTTP/1.1"))
 							{
 								// In "HTTP/1.1 NNN" the status code is at characters 9 to 11.
-								string HTTP_Code = s.Substring(9, 3);
+								string HTTP_Code = chunk.Substring(9, 3);
 								if (HTTP_Code == "302")
 								{
-									string Loc = s.Substring(s.IndexOf("Location:") + 10);
+									string Loc = chunk.Substring(chunk.IndexOf("Location:") + 10);
 									Loc = Loc.Substring(0, Loc.IndexOf("\r"));
 									Uri Redir = new Uri(Loc);
 									string Host = Redir.Host;
 									this._CurrentHost = Host;
-									this.StatusEvent("Network", "HTTP 302 - Redirection to " + Host, s);
+									this.StatusEvent("Network", "HTTP 302 - Redirection to " + Host, chunk);
 									// Returns without starting another read; Reconnect opens a new
 									// channel to the redirected host.
 									Reconnect(false);
@@ -1052,7 +1052,7 @@ namespace VelsaDex
 								}
 								else if (HTTP_Code != "200")
 								{
-									this.StatusEvent("Network", "HTTP Error Status " + HTTP_Code, s);
+									this.StatusEvent("Network", "HTTP Error Status " + HTTP_Code, chunk);
 									if (HTTP_Code == "401")
 									{
 									    DisconnectedEvent("Login failed, Please check your credentials");
@@ -1071,41 +1071,41 @@ namespace VelsaDex
 								else
 									this.ConnectedEvent("Connected");
 							}
-							if (!string.IsNullOrEmpty(s))
+							if (!string.IsNullOrEmpty(chunk))
 							{
-								DebugOutput("CHUNK START :" + s + ": CHUNK END");
+								DebugOutput("CHUNK START :" + chunk + ": CHUNK END");
 								// Only the current read is checked for a closing marker. Reads
 								// that end without one are appended to resBuffer until a later
 								// read ends with one.
-								if (s.Trim().EndsWith(this.CHANNEL_CLOSE) || s.Trim().EndsWith(this.EVENT_CLOSE) || s.Trim().EndsWith(this.HEARTBEAT_CLOSE))
+								if (chunk.Trim().EndsWith(this.CHANNEL_CLOSE) || chunk.Trim().EndsWith(this.EVENT_CLOSE) || chunk.Trim().EndsWith(this.HEARTBEAT_CLOSE))
 								{
 									if (resBuffer != "")
 									{
-										resBuffer += s;
+										resBuffer += chunk;
 										Responce = resBuffer;
 										resBuffer = "";
 									}
 									else
-										Responce = s;
+										Responce = chunk;
 									
 									string[] separator = { this.XML_HEADER };
-									string[] strlist = Responce.Split(separator, StringSplitOptions.RemoveEmptyEntries);
-									for (int xx = 0; xx < strlist.Length; xx++)
+									string[] messages = Responce.Split(separator, StringSplitOptions.RemoveEmptyEntries);
+									for (int i = 0; i < messages.Length; i++)
 									{
-										if (strlist[xx] != "")
+										if (messages[i] != "")
 										{
-											string newS = strlist[xx];
-											if (newS.IndexOf("<", 0) > -1)
+											string message = messages[i];
+											if (message.IndexOf("<", 0) > -1)
 											{
 												// Trims each piece to the span from its first '<' to
 												// its last '>'. This drops surrounding text such as
 												// HTTP headers and line breaks. Pieces with no '<'
 												// are skipped.
-												newS = newS.Substring(newS.IndexOf("<", 0), newS.LastIndexOf(">") - newS.IndexOf("<", 0) + 1);
+												message = message.Substring(message.IndexOf("<", 0), message.LastIndexOf(">") - message.IndexOf("<", 0) + 1);
 												
 												// Clean up all the line feeds in the XML - sometimes dorlavex send badly wrapped
 												// xml which doesnt parse
-												newS = RemoveGaps(newS);
+												message = RemoveGaps(message);
 												
 												// Need to setup this so that we can send back responces on the correct
 												// network interface - only really required if the box wallboard is running on
@@ -1116,13 +1116,13 @@ namespace VelsaDex
 												// read starts only after it returns. Handlers that
 												// make HTTP requests therefore delay reading the
 												// channel.
-												ProcessResponce(newS);
+												ProcessResponce(message);
 											}
 										}
 									}
 								}
 								else
-									resBuffer += s;
+									resBuffer += chunk;
 							}
 						}
 						catch (System.IO.IOException)
@@ -2295,10 +2295,10 @@ namespace VelsaDex
 					{
 						lock (Agent)
 						{
-							DorlaVexAgentCallCenterStats SR = Agent.AgentCallCenterDetails.Find(delegate(DorlaVexAgentCallCenterStats x) {return x.CallCenterID == CallCenterId;});
-							if (SR != null)
+							DorlaVexAgentCallCenterStats agentCCStats = Agent.AgentCallCenterDetails.Find(delegate(DorlaVexAgentCallCenterStats x) {return x.CallCenterID == CallCenterId;});
+							if (agentCCStats != null)
 							{
-								SR.ACDCalls++;
+								agentCCStats.ACDCalls++;
 							}
 							else
 								StatusEvent("Error", "Cannot find call call center :" + CallCenterId, "");
@@ -2819,9 +2819,9 @@ namespace VelsaDex
 			{
 				subscriptions.AddRange(_SubscriptionIds);
 			}
-			foreach (String s in subscriptions)
+			foreach (String subId in subscriptions)
 			{
-				UpdateSubscription(s);
+				UpdateSubscription(subId);
 				Thread.Sleep(500);
 				Count++;
 				if (Count > 10)
@@ -3105,12 +3105,12 @@ namespace VelsaDex
 				return true;
 			
 			bool LoadOK = false;
-			string c = "/directories/CallCenters?user=Supervisor";
+			string callCentersPath = "/directories/CallCenters?user=Supervisor";
 			if (_Config.Webex)
 			{
-				c = "/services/CallCenter";
+				callCentersPath = "/services/CallCenter";
 			}
-			XSIResponse Res = XsiRequest("GET", _Config.HTTP + _CurrentHost + "/" + _Config.ActionPath + "/v2.0/user/" + _Config.Username + c, "", _Cookies);
+			XSIResponse Res = XsiRequest("GET", _Config.HTTP + _CurrentHost + "/" + _Config.ActionPath + "/v2.0/user/" + _Config.Username + callCentersPath, "", _Cookies);
 			if (Res.Success)
 			{
 				LoadOK = true;
