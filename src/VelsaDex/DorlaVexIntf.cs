@@ -588,8 +588,7 @@ namespace VelsaDex
 					System.Xml.XmlNamespaceManager nsmgr = new System.Xml.XmlNamespaceManager(xDoc.NameTable);
 					nsmgr.AddNamespace("ns", "http://schema.dorlavex.com/xsi");
 					System.Xml.XmlNodeList CallList = xDoc.SelectNodes("//ns:Calls//ns:call", nsmgr);
-					Int32 CallCount = CallList.Count;
-					if (CallCount > 0)
+					if (CallList.Count > 0)
 					{
 						foreach (System.Xml.XmlNode Call in CallList)
 						{
@@ -1351,7 +1350,7 @@ namespace VelsaDex
 					{
 						try
 						{
-							XSIResponse r = XsiRequest("POST", url, cmd, _Cookies);
+							XsiRequest("POST", url, cmd, _Cookies);
 						}
 						catch (Exception)
 						{
@@ -1608,7 +1607,6 @@ namespace VelsaDex
 		{
 			System.Xml.XmlNamespaceManager nsmgr = new System.Xml.XmlNamespaceManager(Data.NameTable);
 			nsmgr.AddNamespace("ns", "http://schema.dorlavex.com/xsi");
-			string sResType = Data.SelectSingleNode("//ns:eventData", nsmgr).Attributes["xsi1:type"].InnerText;
 			String callId = Data.SelectSingleNode("//ns:eventData//ns:call/ns:callId", nsmgr).InnerText;
 			String extTrackingId = Data.SelectSingleNode("//ns:eventData//ns:call/ns:extTrackingId", nsmgr).InnerText;
 
@@ -1678,7 +1676,6 @@ namespace VelsaDex
 		{
 			System.Xml.XmlNamespaceManager nsmgr = new System.Xml.XmlNamespaceManager(Data.NameTable);
 			nsmgr.AddNamespace("ns", "http://schema.dorlavex.com/xsi");
-			string sResType = Data.SelectSingleNode("//ns:eventData", nsmgr).Attributes["xsi1:type"].InnerText;
 			String callId = Data.SelectSingleNode("//ns:eventData//ns:call/ns:callId", nsmgr).InnerText;
 			String extTrackingId = Data.SelectSingleNode("//ns:eventData//ns:call/ns:extTrackingId", nsmgr).InnerText;
 			lock (_CallCenters)
@@ -1722,7 +1719,6 @@ namespace VelsaDex
 		{
 			System.Xml.XmlNamespaceManager nsmgr = new System.Xml.XmlNamespaceManager(Data.NameTable);
 			nsmgr.AddNamespace("ns", "http://schema.dorlavex.com/xsi");
-			string sResType = Data.SelectSingleNode("//ns:eventData", nsmgr).Attributes["xsi1:type"].InnerText;
 			DorlaVexAgent Agent;
 
 			lock (_Agents)
@@ -1909,7 +1905,6 @@ namespace VelsaDex
 		{
 			System.Xml.XmlNamespaceManager nsmgr = new System.Xml.XmlNamespaceManager(Data.NameTable);
 			nsmgr.AddNamespace("ns", "http://schema.dorlavex.com/xsi");
-			string sResType = Data.SelectSingleNode("//ns:eventData", nsmgr).Attributes["xsi1:type"].InnerText;
 			String CallCenter = Data.SelectSingleNode("//ns:eventData//ns:ccAgentJoinUpdateData//ns:joinInfo//ns:acdUserId", nsmgr).InnerText;
 			
 			bool AgentInCC = false;
@@ -2022,7 +2017,6 @@ namespace VelsaDex
 		{
 			System.Xml.XmlNamespaceManager nsmgr = new System.Xml.XmlNamespaceManager(Data.NameTable);
 			nsmgr.AddNamespace("ns", "http://schema.dorlavex.com/xsi");
-			string sResType = Data.SelectSingleNode("//ns:eventData", nsmgr).Attributes["xsi1:type"].InnerText;
 			DorlaVexAgent Agent;
 			lock (_Agents)
 			{
@@ -2044,7 +2038,6 @@ namespace VelsaDex
 		{
 			System.Xml.XmlNamespaceManager nsmgr = new System.Xml.XmlNamespaceManager(Data.NameTable);
 			nsmgr.AddNamespace("ns", "http://schema.dorlavex.com/xsi");
-			string sResType = Data.SelectSingleNode("//ns:eventData", nsmgr).Attributes["xsi1:type"].InnerText;
 			DorlaVexAgent Agent;
 			lock (_Agents)
 			{
@@ -2078,7 +2071,6 @@ namespace VelsaDex
 		{
 			System.Xml.XmlNamespaceManager nsmgr = new System.Xml.XmlNamespaceManager(Data.NameTable);
 			nsmgr.AddNamespace("ns", "http://schema.dorlavex.com/xsi");
-			string sResType = Data.SelectSingleNode("//ns:eventData", nsmgr).Attributes["xsi1:type"].InnerText;
 			DorlaVexAgent Agent;
 			lock (_Agents)
 			{
@@ -2163,8 +2155,7 @@ namespace VelsaDex
 						System.Xml.XmlNamespaceManager nsmgr = new System.Xml.XmlNamespaceManager(xDoc.NameTable);
 						nsmgr.AddNamespace("ns", "http://schema.dorlavex.com/xsi");
 						System.Xml.XmlNodeList CallList = xDoc.SelectNodes("//ns:Calls//ns:call", nsmgr);
-						Int32 CallCount = CallList.Count;
-						if (CallCount > 0)
+						if (CallList.Count > 0)
 						{
 							bool mismatchCall = false;
 							foreach (System.Xml.XmlNode Call in CallList)
@@ -2211,7 +2202,6 @@ namespace VelsaDex
 					xDoc.LoadXml(Res.Data);
 					System.Xml.XmlNamespaceManager nsmgr = new System.Xml.XmlNamespaceManager(xDoc.NameTable);
 					nsmgr.AddNamespace("ns", "http://schema.dorlavex.com/xsi");
-					System.Xml.XmlNodeList CallList = xDoc.SelectNodes("//ns:Calls//ns:call", nsmgr);
 					long AnswerTimestamp = 0;
 					// <ns2:Call xmlns:ns2="http://schema.dorlavex.com/xsi">
 					if (xDoc.SelectSingleNode("//ns:Call/ns:answerTime", nsmgr) != null)
@@ -2371,7 +2361,7 @@ namespace VelsaDex
 							int Wait = Convert.ToInt32(answertimestamp - timestamp);
 							CallCenter.TotalAnsweredWait += Wait;
 							if (CallCenter.AnsweredCalls != 0 && CallCenter.TotalAnsweredWait != 0)
-								CallCenter.AverageAnsweredWait = Convert.ToInt32(CallCenter.TotalAnsweredWait / CallCenter.AnsweredCalls);
+								CallCenter.AverageAnsweredWait = CallCenter.TotalAnsweredWait / CallCenter.AnsweredCalls;
 							if (Wait > CallCenter.LongestWaitTime_Calc)
 								CallCenter.LongestWaitTime_Calc = Wait;
 						}
@@ -2405,7 +2395,7 @@ namespace VelsaDex
 							CallCenter.TotalCalls++;
 							CallCenter.TotalAbandonedWait += Convert.ToInt32(abandonend - abandonstart);
 							if (CallCenter.TotalAbandonedWait != 0 && CallCenter.AbandonedCalls != 0)
-								CallCenter.AverageAbandonedWait = Convert.ToInt32(CallCenter.TotalAbandonedWait / CallCenter.AbandonedCalls);
+								CallCenter.AverageAbandonedWait = CallCenter.TotalAbandonedWait / CallCenter.AbandonedCalls;
 						}
 					}
 					else
@@ -2433,7 +2423,7 @@ namespace VelsaDex
 								CallCenter.TotalCalls++;
 								CallCenter.TotalOverflowedWait += Convert.ToInt32(overflowend - overflowstart);
 								if (CallCenter.TotalOverflowedWait != 0 && CallCenter.OverflowedCalls != 0)
-									CallCenter.AverageOverflowedWait = Convert.ToInt32(CallCenter.TotalOverflowedWait / CallCenter.OverflowedCalls);
+									CallCenter.AverageOverflowedWait = CallCenter.TotalOverflowedWait / CallCenter.OverflowedCalls;
 								RemoveACDCall(CallCenter, ExistingACDCall);
 							}
 							else
@@ -2508,7 +2498,6 @@ namespace VelsaDex
 		{
 			System.Xml.XmlNamespaceManager nsmgr = new System.Xml.XmlNamespaceManager(Data.NameTable);
 			nsmgr.AddNamespace("ns", "http://schema.dorlavex.com/xsi");
-			string sResType = Data.SelectSingleNode("//ns:eventData", nsmgr).Attributes["xsi1:type"].InnerText;
 			DorlaVexAgent Agent;
 			lock (_Agents)
 			{
@@ -2675,8 +2664,6 @@ namespace VelsaDex
 		/// </summary>
 		private void HeartBeatWorker()
 		{
-			Queue<String> queue = new Queue<String>();
-			int i = 0;
 			while (!_ShuttingDown)
 			{
 				DebugEvent("HeartBeatThread Tick");
@@ -2700,7 +2687,6 @@ namespace VelsaDex
 					    {
 						    StartRefreshAllAgentStates();
 					    }
-					    i++;
 				    }
 				
 				    // Runs on the first tick more than a day after the last reset. Yesterday's
@@ -3124,7 +3110,7 @@ namespace VelsaDex
 					System.Xml.XmlNodeList CallCenters = xDoc.SelectNodes("//ns:callCenterList", nsmgr);
 					foreach (System.Xml.XmlNode CallCenter in CallCenters)
 					{
-						String CallCenterId = Convert.ToString(CallCenter["callCenterDetails"]["serviceUserId"].InnerText);
+						String CallCenterId = CallCenter["callCenterDetails"]["serviceUserId"].InnerText;
 						VelsaDex CC;
 						lock (_CallCenters)
 						{
@@ -3323,9 +3309,7 @@ namespace VelsaDex
 				// Take the agents from the call center agent directory of this user
 				List<String> AgentsIds = new List<String>();
 				
-				String c = _Config.Username;
-				
-				XSIResponse Res = XsiRequest("GET", _Config.HTTP + _CurrentHost + "/" + _Config.ActionPath + "/v2.0/user/" + c + "/directories/Agents", "", _Cookies);
+				XSIResponse Res = XsiRequest("GET", _Config.HTTP + _CurrentHost + "/" + _Config.ActionPath + "/v2.0/user/" + _Config.Username + "/directories/Agents", "", _Cookies);
 				if (Res.Success)
 				{
 					StatusEvent("LoadAgents", "", Res.Data);

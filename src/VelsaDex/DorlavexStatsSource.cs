@@ -265,8 +265,7 @@ namespace VelsaDex
             {
                 try
                 {
-                    var clone = (WallboardStats)DeepClone(_Stats);
-                    return clone;
+                    return DeepClone(_Stats);
                 }
                 finally
                 {

@@ -530,7 +530,7 @@ namespace VelsaDex
                             decimal value1 = 0;
                             // Abandoned percentage, e.g. 3 abandoned out of 12 total gives 25.
                             if ((grp.AbandonedCalls > 0) && (grp.TotalCalls > 0))
-                                value1 = (decimal)((decimal)grp.AbandonedCalls / (decimal)grp.TotalCalls) * 100;
+                                value1 = ((decimal)grp.AbandonedCalls / (decimal)grp.TotalCalls) * 100;
 
                             grp.AbandonedCallsPercent = value1;
 
@@ -538,7 +538,7 @@ namespace VelsaDex
                             // Service level is the non-abandoned share of total calls, e.g. 9 of
                             // 12 gives 75. With no calls, both figures stay 0.
                             if ((grp.TotalCalls) > 0)
-                                slaValue = (decimal)((decimal)((decimal)grp.TotalCalls - (decimal)grp.AbandonedCalls) / (decimal)grp.TotalCalls) * 100;
+                                slaValue = (((decimal)grp.TotalCalls - (decimal)grp.AbandonedCalls) / (decimal)grp.TotalCalls) * 100;
 
                             grp.ServiceLevel = slaValue;
 
