@@ -384,7 +384,7 @@ namespace VelsaDex
                             // disappear from the display.
                             _Stats.Groups.Clear();
 
-                            foreach (VelsaDex velsaDex in _DorlaVexIntf.CallCenters)
+                            foreach (VelsaDex callCenter in _DorlaVexIntf.CallCenters)
                             {
                                 bool AddIt = true;
                                 // An empty filter keeps every call centre. Otherwise a centre is
@@ -394,46 +394,46 @@ namespace VelsaDex
                                 if (_Config.FilterCallCenters != "")
                                 {
 
-                                    if (!_Config.FilterCallCenters.Contains(velsaDex.Name))
+                                    if (!_Config.FilterCallCenters.Contains(callCenter.Name))
                                         AddIt = false;
                                 }
                                 if (AddIt)
                                 {
                                     Group group = new Group();
 
-                                    group.Name = velsaDex.Name;
-                                    group.GroupId = velsaDex.CallCenterID;
-                                    group.CallsInQueue = velsaDex.xsi_numCallsInQueue;
-                                    group.AverageWait = velsaDex.xsi_averageSpeedOfAnswer;
-                                    group.AverageTalk = velsaDex.xsi_averageHandlingTime;
+                                    group.Name = callCenter.Name;
+                                    group.GroupId = callCenter.CallCenterID;
+                                    group.CallsInQueue = callCenter.xsi_numCallsInQueue;
+                                    group.AverageWait = callCenter.xsi_averageSpeedOfAnswer;
+                                    group.AverageTalk = callCenter.xsi_averageHandlingTime;
 
-                                    group.AbandonedCalls = velsaDex.AbandonedCalls;
-                                    group.AverageAbandonedWait = velsaDex.AverageAbandonedWait;
-                                    group.AnsweredCalls = velsaDex.AnsweredCalls;
-                                    group.AverageAnsweredWait = velsaDex.AverageAnsweredWait;
-                                    group.LongestWait = velsaDex.xsi_longestWaitTime;
+                                    group.AbandonedCalls = callCenter.AbandonedCalls;
+                                    group.AverageAbandonedWait = callCenter.AverageAbandonedWait;
+                                    group.AnsweredCalls = callCenter.AnsweredCalls;
+                                    group.AverageAnsweredWait = callCenter.AverageAnsweredWait;
+                                    group.LongestWait = callCenter.xsi_longestWaitTime;
 
-                                    group.TotalCalls = velsaDex.TotalCalls;
-                                    group.AverageTalk_Calc = velsaDex.AverageHandlingTime_Calc;
-                                    group.CallsAnsweredWithinXSecPercentage = velsaDex.AnsweredCallsWithinXSecPercent;
-                                    group.LongestWaitTime_Calc = velsaDex.LongestWaitTime_Calc;
-                                    group.OverflowedCalls = velsaDex.OverflowedCalls;
+                                    group.TotalCalls = callCenter.TotalCalls;
+                                    group.AverageTalk_Calc = callCenter.AverageHandlingTime_Calc;
+                                    group.CallsAnsweredWithinXSecPercentage = callCenter.AnsweredCallsWithinXSecPercent;
+                                    group.LongestWaitTime_Calc = callCenter.LongestWaitTime_Calc;
+                                    group.OverflowedCalls = callCenter.OverflowedCalls;
 
-                                    group.BouncedCalls = velsaDex.BouncedCalls;
-                                    group.TotalOverflowedWait = velsaDex.TotalOverflowedWait;
-                                    group.AverageOverflowedWait = velsaDex.AverageOverflowedWait;
+                                    group.BouncedCalls = callCenter.BouncedCalls;
+                                    group.TotalOverflowedWait = callCenter.TotalOverflowedWait;
+                                    group.AverageOverflowedWait = callCenter.AverageOverflowedWait;
 
                                     // Wait times are in milliseconds, measured against
                                     // DorlaVexIntf.ServerDateTime. A group with no queued calls
                                     // gets 0.
-                                    if (velsaDex.QueuedCalls.Count == 0)
+                                    if (callCenter.QueuedCalls.Count == 0)
                                         group.LongestCallWaitInQueue = 0;
                                     else
                                     {                                       
-                                        foreach (ACDCall ctmp in velsaDex.QueuedCalls)
+                                        foreach (ACDCall queuedCall in callCenter.QueuedCalls)
                                         {
                                             TimeSpan CallDuration;
-                                            CallDuration = DorlaVexIntf.ServerDateTime - ctmp.dtAdded;
+                                            CallDuration = DorlaVexIntf.ServerDateTime - queuedCall.dtAdded;
                                             if (CallDuration.TotalMilliseconds > group.LongestCallWaitInQueue)
                                                 group.LongestCallWaitInQueue = (int)CallDuration.TotalMilliseconds;
                                         }
@@ -456,7 +456,7 @@ namespace VelsaDex
                                         serviceLevelPercent = (((decimal)group.TotalCalls - (decimal)group.AbandonedCalls) / ((decimal)group.TotalCalls)) * 100;
 
                                     group.ServiceLevel = serviceLevelPercent;
-                                    foreach (ACDCall tmpCall in velsaDex.ACDCalls)
+                                    foreach (ACDCall tmpCall in callCenter.ACDCalls)
                                     {
                                         Call call = new Call();
                                         call.callId = tmpCall.callId;
@@ -542,8 +542,8 @@ namespace VelsaDex
                                         group.Calls.Add(call);
                                     }
 
-                                    group.DispositionCodes = velsaDex.DispositionCodes;
-                                    group.DnisNumbers = velsaDex.DNISNumbers;
+                                    group.DispositionCodes = callCenter.DispositionCodes;
+                                    group.DnisNumbers = callCenter.DNISNumbers;
                                     _Stats.Groups.Add(group);
                                 }
 
@@ -624,17 +624,17 @@ namespace VelsaDex
 
                                     agent.DurationLoggedin = Durformatted;
 
-                                    int CallAnswerTime = 0;
+                                    int callTimeMilliseconds = 0;
                                     // Holds the milliseconds since the current call was answered,
                                     // measured against server time. It is 0 when there is no
                                     // answer timestamp.
                                     if (agent.CurrentCallAnswerTimeStamp != 0)
                                     {
-                                        DateTime CallAnswerTime2 = HTMLGenerator.UnixTimeStampToDateTime(agent.CurrentCallAnswerTimeStamp);
-                                        CallAnswerTime = (int)((DorlaVexIntf.ServerDateTime - CallAnswerTime2).TotalMilliseconds);
+                                        DateTime answerTime = HTMLGenerator.UnixTimeStampToDateTime(agent.CurrentCallAnswerTimeStamp);
+                                        callTimeMilliseconds = (int)((DorlaVexIntf.ServerDateTime - answerTime).TotalMilliseconds);
                                     }
 
-                                    agent.CurrentCallTimeMilliseconds = CallAnswerTime;
+                                    agent.CurrentCallTimeMilliseconds = callTimeMilliseconds;
 
 
                                     string CurrentCaller = "";
@@ -716,18 +716,18 @@ namespace VelsaDex
                             // chosen, so a group with no calls gets "".
                             foreach (Group group in _Stats.Groups)
                             {
-                                string tmpMostActiveAgentACDAllCalls = "";
+                                string mostActiveAgentName = "";
                                 int MostActiveAgentACDAllCalls = 0;
 
                                 try
                                 {
                                     foreach (Agent ag in group.Agents)
                                     {
-                                        int tmpCount = ag.AcdCalls + ag.OutgoingTotal + ag.IncomingTotal;
-                                        if (tmpCount > MostActiveAgentACDAllCalls)
+                                        int agentCallCount = ag.AcdCalls + ag.OutgoingTotal + ag.IncomingTotal;
+                                        if (agentCallCount > MostActiveAgentACDAllCalls)
                                         {
-                                            MostActiveAgentACDAllCalls = tmpCount;
-                                            tmpMostActiveAgentACDAllCalls = ag.Name;
+                                            MostActiveAgentACDAllCalls = agentCallCount;
+                                            mostActiveAgentName = ag.Name;
                                         }
 
                                     }
@@ -736,7 +736,7 @@ namespace VelsaDex
                                 {
                                 }
 
-                                group.MostActiveAgent_AllCalls = tmpMostActiveAgentACDAllCalls;
+                                group.MostActiveAgent_AllCalls = mostActiveAgentName;
 
                             }
 
