@@ -313,7 +313,7 @@ namespace VelsaDex
             call.Contact = aCall.Contact;
 
             // calculate a duration
-            double lvDuration = 0;
+            double durationSeconds = 0;
             // UpdateStats builds TotalDuration as "mm:ss" or "hh:mm:ss". A 5-character value gets
             // an hours part because TimeSpan.Parse would read "02:30" as hours and minutes. With
             // the prefix it becomes "00:02:30", which is 150 seconds. An empty value leaves the
@@ -325,10 +325,10 @@ namespace VelsaDex
                     aCall.TotalDuration = "00:" + aCall.TotalDuration;
                 }
 
-                lvDuration = TimeSpan.Parse(aCall.TotalDuration).TotalSeconds;
+                durationSeconds = TimeSpan.Parse(aCall.TotalDuration).TotalSeconds;
             }
 
-            call.Duration = (int)lvDuration;
+            call.Duration = (int)durationSeconds;
             Database.WriteACDCall(call, CallCenterId);
 
 
@@ -527,12 +527,12 @@ namespace VelsaDex
 
                             grp.CallsInQueue = grp.Calls.FindAll(x => x.CallState == CallState.Ringing).Count;
 
-                            decimal value1 = 0;
+                            decimal abandonedPercent = 0;
                             // Abandoned percentage, e.g. 3 abandoned out of 12 total gives 25.
                             if ((grp.AbandonedCalls > 0) && (grp.TotalCalls > 0))
-                                value1 = ((decimal)grp.AbandonedCalls / (decimal)grp.TotalCalls) * 100;
+                                abandonedPercent = ((decimal)grp.AbandonedCalls / (decimal)grp.TotalCalls) * 100;
 
-                            grp.AbandonedCallsPercent = value1;
+                            grp.AbandonedCallsPercent = abandonedPercent;
 
                             decimal slaValue = 0;
                             // Service level is the non-abandoned share of total calls, e.g. 9 of
@@ -597,11 +597,11 @@ namespace VelsaDex
                                 else
                                     ringingTime = String.Format("{0:hh\\:mm\\:ss}", ts);
 
-                                TimeSpan ts2 = DateTime.Now - aCall.dtAdded;
-                                if (ts2.Hours == 0)
-                                    totalTime = String.Format("{0:mm\\:ss}", ts2);
+                                TimeSpan totalSpan = DateTime.Now - aCall.dtAdded;
+                                if (totalSpan.Hours == 0)
+                                    totalTime = String.Format("{0:mm\\:ss}", totalSpan);
                                 else
-                                    totalTime = String.Format("{0:hh\\:mm\\:ss}", ts2);
+                                    totalTime = String.Format("{0:hh\\:mm\\:ss}", totalSpan);
                             }
 
                             aCall.RingDuration = ringingTime;
