@@ -929,17 +929,17 @@ namespace VelsaDex
 		/// the rest with no separator. For example, "x\r\n&lt;ab&gt;" becomes "&lt;ab&gt;".
 		/// </summary>
 		private string RemoveGaps(string input) {
-			string[] singleLine = input.Split(Environment.NewLine.ToCharArray());
+			string[] lines = input.Split(Environment.NewLine.ToCharArray());
 			string strOut = "";
 
-			if (singleLine.Count() > 1)
+			if (lines.Count() > 1)
 				Console.WriteLine( "IN " + input);
-			foreach (string s in singleLine)
+			foreach (string s in lines)
 			{
 				if (s.Length > 3)
 				strOut += s; 
 			}
-			if (singleLine.Count() > 1)
+			if (lines.Count() > 1)
 				Console.WriteLine( "OUT " + strOut);
 			return strOut; 
 		}

@@ -456,20 +456,20 @@ namespace VelsaDex
                                         serviceLevelPercent = (((decimal)group.TotalCalls - (decimal)group.AbandonedCalls) / ((decimal)group.TotalCalls)) * 100;
 
                                     group.ServiceLevel = serviceLevelPercent;
-                                    foreach (ACDCall tmpCall in callCenter.ACDCalls)
+                                    foreach (ACDCall sourceCall in callCenter.ACDCalls)
                                     {
                                         Call call = new Call();
-                                        call.callId = tmpCall.callId;
-                                        call.ACDNumber = tmpCall.ACDNumber;
-                                        call.remoteName = tmpCall.remoteName;
-                                        call.remoteCallType = tmpCall.remoteCallType;
-                                        call.CLINumber = tmpCall.CLI;
-                                        call.AgentName = tmpCall.AgentName;
-                                        call.CallState = tmpCall.CallState;
-                                        call.dtAdded = tmpCall.dtAdded;
-                                        call.dtConnected = tmpCall.dtConnected;
+                                        call.callId = sourceCall.callId;
+                                        call.ACDNumber = sourceCall.ACDNumber;
+                                        call.remoteName = sourceCall.remoteName;
+                                        call.remoteCallType = sourceCall.remoteCallType;
+                                        call.CLINumber = sourceCall.CLI;
+                                        call.AgentName = sourceCall.AgentName;
+                                        call.CallState = sourceCall.CallState;
+                                        call.dtAdded = sourceCall.dtAdded;
+                                        call.dtConnected = sourceCall.dtConnected;
 
-                                        call.Contact = tmpCall.Contact;
+                                        call.Contact = sourceCall.Contact;
                                         string fmtRing = "";
                                         string fmtTotal = "";
                                         // A ringing call shows the time since it was added and
@@ -554,16 +554,16 @@ namespace VelsaDex
 
                             // One Agent object is made per call-centre membership, so an agent in
                             // three centres becomes three separate objects.
-                            foreach (DorlaVexAgent tmpAgent in _DorlaVexIntf.Agents)
+                            foreach (DorlaVexAgent sourceAgent in _DorlaVexIntf.Agents)
                             {
 
-                                foreach (DorlaVexAgentCallCenterStats agentCCValue in tmpAgent.AgentCallCenterDetails)
+                                foreach (DorlaVexAgentCallCenterStats agentCCValue in sourceAgent.AgentCallCenterDetails)
                                 {
                                     Agent agent = new Agent();
-                                    agent.Name = tmpAgent.Firstname + " " + tmpAgent.Lastname;
+                                    agent.Name = sourceAgent.Firstname + " " + sourceAgent.Lastname;
                                     // An unrecognised state is written to the console and State
                                     // keeps whatever value Agent starts with.
-                                    switch (tmpAgent.ACDState)
+                                    switch (sourceAgent.ACDState)
                                     {
                                         case "On-Call":
                                             agent.State = AgentState.OnCall;
@@ -584,30 +584,30 @@ namespace VelsaDex
                                             agent.State = AgentState.SignOut;
                                             break;
                                         default:
-                                            System.Console.WriteLine(tmpAgent.ACDState);
+                                            System.Console.WriteLine(sourceAgent.ACDState);
                                             break;
                                     }
-                                    agent.UserId = tmpAgent.UserID;
+                                    agent.UserId = sourceAgent.UserID;
                                     // Only AcdCalls is per call centre. The other counts and
                                     // averages belong to the agent as a whole, so they repeat in
                                     // every group the agent joins.
                                     agent.AcdCalls = agentCCValue.ACDCalls;
-                                    agent.AverageACDIncoming = tmpAgent.xsi_averageACDCallTime;
-                                    agent.AverageWrapUp = tmpAgent.xsi_averageWrapUpTime;
-                                    agent.IncomingTotal = tmpAgent.TotalIncoming;
-                                    agent.IncomingExternal = tmpAgent.IncomingExternal;
-                                    agent.IncomingGroup = tmpAgent.IncomingGroup;
-                                    agent.OutgoingTotal = tmpAgent.TotalOutgoing;
-                                    agent.OutgoingExternal = tmpAgent.OutgoingExternal;
-                                    agent.OutgoingGroup = tmpAgent.OutgoingGroup;
-                                    agent.AverageACDIncoming_Calc = tmpAgent.AverageACDCallTime_Calc;
-                                    agent.TotalACDIncomingTime_Calc = tmpAgent.TotalACDCallTime_Calc;
-                                    agent.SignInTimestamp = tmpAgent.signInTimestamp;
-                                    agent.AverageACDOutbound_Calc = tmpAgent.AverageOutgoingACDCallTime_Calc;
-                                    agent.TotalACDOutgoingTime_Calc = tmpAgent.TotalOutgoingACDCallTime_Calc;
-                                    agent.AverageConnectedACDOutgoingTime_Calc = tmpAgent.AverageConnectedOutgoingACDCallTime_Calc;
-                                    agent.TotalConnectedACDOutgoingTime_Calc = tmpAgent.TotalConnectedOutgoingACDCallTime_Calc;
-                                    agent.CurrentCallAnswerTimeStamp = tmpAgent.CurrentCallAnswerTimeStamp;
+                                    agent.AverageACDIncoming = sourceAgent.xsi_averageACDCallTime;
+                                    agent.AverageWrapUp = sourceAgent.xsi_averageWrapUpTime;
+                                    agent.IncomingTotal = sourceAgent.TotalIncoming;
+                                    agent.IncomingExternal = sourceAgent.IncomingExternal;
+                                    agent.IncomingGroup = sourceAgent.IncomingGroup;
+                                    agent.OutgoingTotal = sourceAgent.TotalOutgoing;
+                                    agent.OutgoingExternal = sourceAgent.OutgoingExternal;
+                                    agent.OutgoingGroup = sourceAgent.OutgoingGroup;
+                                    agent.AverageACDIncoming_Calc = sourceAgent.AverageACDCallTime_Calc;
+                                    agent.TotalACDIncomingTime_Calc = sourceAgent.TotalACDCallTime_Calc;
+                                    agent.SignInTimestamp = sourceAgent.signInTimestamp;
+                                    agent.AverageACDOutbound_Calc = sourceAgent.AverageOutgoingACDCallTime_Calc;
+                                    agent.TotalACDOutgoingTime_Calc = sourceAgent.TotalOutgoingACDCallTime_Calc;
+                                    agent.AverageConnectedACDOutgoingTime_Calc = sourceAgent.AverageConnectedOutgoingACDCallTime_Calc;
+                                    agent.TotalConnectedACDOutgoingTime_Calc = sourceAgent.TotalConnectedOutgoingACDCallTime_Calc;
+                                    agent.CurrentCallAnswerTimeStamp = sourceAgent.CurrentCallAnswerTimeStamp;
 
 
                                     string Durformatted = "";
