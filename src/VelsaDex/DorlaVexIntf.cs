@@ -405,18 +405,18 @@ namespace VelsaDex
 		void RefreshAllAgentStates()
 		{
 			LastAgentRefreshTime = DateTime.Now;
-			List<String> _AgentIds = new List<string>();
+			List<String> agentIds = new List<string>();
 			lock (_Agents)
 			{
 				foreach (DorlaVexAgent Agent in _Agents)
 				{
-					_AgentIds.Add(Agent.UserID);
+					agentIds.Add(Agent.UserID);
 				}
 			}
 			
 			// Checked once per agent so that Disconnect's 2 s join can succeed partway through a
 			// long list.
-			foreach (String AgentUserId in _AgentIds)
+			foreach (String AgentUserId in agentIds)
 			{
 				if (_shouldStop)
 					return;
@@ -588,8 +588,7 @@ namespace VelsaDex
 					System.Xml.XmlNamespaceManager nsmgr = new System.Xml.XmlNamespaceManager(xDoc.NameTable);
 					nsmgr.AddNamespace("ns", "http://schema.dorlavex.com/xsi");
 					System.Xml.XmlNodeList CallList = xDoc.SelectNodes("//ns:Calls//ns:call", nsmgr);
-					Int32 CallCount = CallList.Count;
-					if (CallCount > 0)
+					if (CallList.Count > 0)
 					{
 						foreach (System.Xml.XmlNode Call in CallList)
 						{
@@ -769,15 +768,15 @@ namespace VelsaDex
 					}
 				}
 				
-				HttpStatusCode s;
-				string r="";
-				sResult.Data = GetResponse(wReq, out s, out r);
-				DebugOutput(String.Format("XSI Request Responce: {0} {1} {2}", sResult.Data,  s, r));
+				HttpStatusCode status;
+				string redirect="";
+				sResult.Data = GetResponse(wReq, out status, out redirect);
+				DebugOutput(String.Format("XSI Request Responce: {0} {1} {2}", sResult.Data,  status, redirect));
 				
 				// Only one redirect hop is followed. A second 302 ends in the failure branch
 				// below.
-				if (s == System.Net.HttpStatusCode.Found) {
-					wReq = (HttpWebRequest)WebRequest.Create(r);
+				if (status == System.Net.HttpStatusCode.Found) {
+					wReq = (HttpWebRequest)WebRequest.Create(redirect);
 					wReq.Method = sMethod;
 					if (_Config.Webex)
 						wReq.Headers.Add("Authorization", "Bearer " + _Config.accessToken);
@@ -792,16 +791,16 @@ namespace VelsaDex
 						postData.Write(buffer, 0, buffer.Length);
 						postData.Close();
 					}
-					sResult.Data = GetResponse(wReq, out s, out r);
+					sResult.Data = GetResponse(wReq, out status, out redirect);
 				}
 				
-				if (s == System.Net.HttpStatusCode.OK) {
+				if (status == System.Net.HttpStatusCode.OK) {
 					sResult.Success = true;
-				} else if (s == System.Net.HttpStatusCode.NoContent && sMethod=="PUT") {
+				} else if (status == System.Net.HttpStatusCode.NoContent && sMethod=="PUT") {
 					sResult.Success = true;
 				} else {
 					sResult.Success = false;
-					sResult.Data = s.ToString() + " : " + sResult.Data;
+					sResult.Data = status.ToString() + " : " + sResult.Data;
 				}
 				
 			}
@@ -930,17 +929,17 @@ namespace VelsaDex
 		/// the rest with no separator. For example, "x\r\n&lt;ab&gt;" becomes "&lt;ab&gt;".
 		/// </summary>
 		private string RemoveGaps(string input) {
-			string[] singleLine = input.Split(Environment.NewLine.ToCharArray());
+			string[] lines = input.Split(Environment.NewLine.ToCharArray());
 			string strOut = "";
 
-			if (singleLine.Count() > 1)
+			if (lines.Count() > 1)
 				Console.WriteLine( "IN " + input);
-			foreach (string s in singleLine)
+			foreach (string s in lines)
 			{
 				if (s.Length > 3)
 				strOut += s; 
 			}
-			if (singleLine.Count() > 1)
+			if (lines.Count() > 1)
 				Console.WriteLine( "OUT " + strOut);
 			return strOut; 
 		}
@@ -1010,17 +1009,17 @@ namespace VelsaDex
 							else
 								read = sslStream.EndRead(ar);
 							// Decoded as ASCII, so any non-ASCII byte in an event becomes '?'.
-							string s = System.Text.Encoding.ASCII.GetString(inbuffer, 0, read);
+							string chunk = System.Text.Encoding.ASCII.GetString(inbuffer, 0, read);
 							
 							
-							if (s.Contains("\r\nDate:"))
+							if (chunk.Contains("\r\nDate:"))
 							{
 								try
 								{
 									// Takes the 29 characters after "Date: ", the fixed length of
 									// an RFC 1123 date. DateTime.Parse turns the GMT value into
 									// local time, so the offset compares local with local.
-									String DateStr = s.Substring(s.IndexOf("Date:") + 6, 29);
+									String DateStr = chunk.Substring(chunk.IndexOf("Date:") + 6, 29);
 									// 'Thu, 07 Feb 2013 10:56:16 GMT
 									DateTime dtServerTime = DateTime.Parse(DateStr);
 									
@@ -1029,22 +1028,22 @@ namespace VelsaDex
 								}
 								catch (Exception ex)
 								{
-									this.StatusEvent("Network", "FAILED to get Dorlavex Server DateTime " + ex.Message, s);
+									this.StatusEvent("Network", "FAILED to get Dorlavex Server DateTime " + ex.Message, chunk);
 								}
 							}
 							
-							if (s.StartsWith("HTTP/1.1"))
+							if (chunk.StartsWith("HTTP/1.1"))
 							{
 								// In "HTTP/1.1 NNN" the status code is at characters 9 to 11.
-								string HTTP_Code = s.Substring(9, 3);
+								string HTTP_Code = chunk.Substring(9, 3);
 								if (HTTP_Code == "302")
 								{
-									string Loc = s.Substring(s.IndexOf("Location:") + 10);
+									string Loc = chunk.Substring(chunk.IndexOf("Location:") + 10);
 									Loc = Loc.Substring(0, Loc.IndexOf("\r"));
 									Uri Redir = new Uri(Loc);
 									string Host = Redir.Host;
 									this._CurrentHost = Host;
-									this.StatusEvent("Network", "HTTP 302 - Redirection to " + Host, s);
+									this.StatusEvent("Network", "HTTP 302 - Redirection to " + Host, chunk);
 									// Returns without starting another read; Reconnect opens a new
 									// channel to the redirected host.
 									Reconnect(false);
@@ -1052,7 +1051,7 @@ namespace VelsaDex
 								}
 								else if (HTTP_Code != "200")
 								{
-									this.StatusEvent("Network", "HTTP Error Status " + HTTP_Code, s);
+									this.StatusEvent("Network", "HTTP Error Status " + HTTP_Code, chunk);
 									if (HTTP_Code == "401")
 									{
 									    DisconnectedEvent("Login failed, Please check your credentials");
@@ -1071,41 +1070,41 @@ namespace VelsaDex
 								else
 									this.ConnectedEvent("Connected");
 							}
-							if (!string.IsNullOrEmpty(s))
+							if (!string.IsNullOrEmpty(chunk))
 							{
-								DebugOutput("CHUNK START :" + s + ": CHUNK END");
+								DebugOutput("CHUNK START :" + chunk + ": CHUNK END");
 								// Only the current read is checked for a closing marker. Reads
 								// that end without one are appended to resBuffer until a later
 								// read ends with one.
-								if (s.Trim().EndsWith(this.CHANNEL_CLOSE) || s.Trim().EndsWith(this.EVENT_CLOSE) || s.Trim().EndsWith(this.HEARTBEAT_CLOSE))
+								if (chunk.Trim().EndsWith(this.CHANNEL_CLOSE) || chunk.Trim().EndsWith(this.EVENT_CLOSE) || chunk.Trim().EndsWith(this.HEARTBEAT_CLOSE))
 								{
 									if (resBuffer != "")
 									{
-										resBuffer += s;
+										resBuffer += chunk;
 										Responce = resBuffer;
 										resBuffer = "";
 									}
 									else
-										Responce = s;
+										Responce = chunk;
 									
 									string[] separator = { this.XML_HEADER };
-									string[] strlist = Responce.Split(separator, StringSplitOptions.RemoveEmptyEntries);
-									for (int xx = 0; xx < strlist.Length; xx++)
+									string[] messages = Responce.Split(separator, StringSplitOptions.RemoveEmptyEntries);
+									for (int i = 0; i < messages.Length; i++)
 									{
-										if (strlist[xx] != "")
+										if (messages[i] != "")
 										{
-											string newS = strlist[xx];
-											if (newS.IndexOf("<", 0) > -1)
+											string message = messages[i];
+											if (message.IndexOf("<", 0) > -1)
 											{
 												// Trims each piece to the span from its first '<' to
 												// its last '>'. This drops surrounding text such as
 												// HTTP headers and line breaks. Pieces with no '<'
 												// are skipped.
-												newS = newS.Substring(newS.IndexOf("<", 0), newS.LastIndexOf(">") - newS.IndexOf("<", 0) + 1);
+												message = message.Substring(message.IndexOf("<", 0), message.LastIndexOf(">") - message.IndexOf("<", 0) + 1);
 												
 												// Clean up all the line feeds in the XML - sometimes dorlavex send badly wrapped
 												// xml which doesnt parse
-												newS = RemoveGaps(newS);
+												message = RemoveGaps(message);
 												
 												// Need to setup this so that we can send back responces on the correct
 												// network interface - only really required if the box wallboard is running on
@@ -1116,13 +1115,13 @@ namespace VelsaDex
 												// read starts only after it returns. Handlers that
 												// make HTTP requests therefore delay reading the
 												// channel.
-												ProcessResponce(newS);
+												ProcessResponce(message);
 											}
 										}
 									}
 								}
 								else
-									resBuffer += s;
+									resBuffer += chunk;
 							}
 						}
 						catch (System.IO.IOException)
@@ -1351,7 +1350,7 @@ namespace VelsaDex
 					{
 						try
 						{
-							XSIResponse r = XsiRequest("POST", url, cmd, _Cookies);
+							XsiRequest("POST", url, cmd, _Cookies);
 						}
 						catch (Exception)
 						{
@@ -1608,7 +1607,6 @@ namespace VelsaDex
 		{
 			System.Xml.XmlNamespaceManager nsmgr = new System.Xml.XmlNamespaceManager(Data.NameTable);
 			nsmgr.AddNamespace("ns", "http://schema.dorlavex.com/xsi");
-			string sResType = Data.SelectSingleNode("//ns:eventData", nsmgr).Attributes["xsi1:type"].InnerText;
 			String callId = Data.SelectSingleNode("//ns:eventData//ns:call/ns:callId", nsmgr).InnerText;
 			String extTrackingId = Data.SelectSingleNode("//ns:eventData//ns:call/ns:extTrackingId", nsmgr).InnerText;
 
@@ -1678,7 +1676,6 @@ namespace VelsaDex
 		{
 			System.Xml.XmlNamespaceManager nsmgr = new System.Xml.XmlNamespaceManager(Data.NameTable);
 			nsmgr.AddNamespace("ns", "http://schema.dorlavex.com/xsi");
-			string sResType = Data.SelectSingleNode("//ns:eventData", nsmgr).Attributes["xsi1:type"].InnerText;
 			String callId = Data.SelectSingleNode("//ns:eventData//ns:call/ns:callId", nsmgr).InnerText;
 			String extTrackingId = Data.SelectSingleNode("//ns:eventData//ns:call/ns:extTrackingId", nsmgr).InnerText;
 			lock (_CallCenters)
@@ -1722,7 +1719,6 @@ namespace VelsaDex
 		{
 			System.Xml.XmlNamespaceManager nsmgr = new System.Xml.XmlNamespaceManager(Data.NameTable);
 			nsmgr.AddNamespace("ns", "http://schema.dorlavex.com/xsi");
-			string sResType = Data.SelectSingleNode("//ns:eventData", nsmgr).Attributes["xsi1:type"].InnerText;
 			DorlaVexAgent Agent;
 
 			lock (_Agents)
@@ -1909,7 +1905,6 @@ namespace VelsaDex
 		{
 			System.Xml.XmlNamespaceManager nsmgr = new System.Xml.XmlNamespaceManager(Data.NameTable);
 			nsmgr.AddNamespace("ns", "http://schema.dorlavex.com/xsi");
-			string sResType = Data.SelectSingleNode("//ns:eventData", nsmgr).Attributes["xsi1:type"].InnerText;
 			String CallCenter = Data.SelectSingleNode("//ns:eventData//ns:ccAgentJoinUpdateData//ns:joinInfo//ns:acdUserId", nsmgr).InnerText;
 			
 			bool AgentInCC = false;
@@ -2022,7 +2017,6 @@ namespace VelsaDex
 		{
 			System.Xml.XmlNamespaceManager nsmgr = new System.Xml.XmlNamespaceManager(Data.NameTable);
 			nsmgr.AddNamespace("ns", "http://schema.dorlavex.com/xsi");
-			string sResType = Data.SelectSingleNode("//ns:eventData", nsmgr).Attributes["xsi1:type"].InnerText;
 			DorlaVexAgent Agent;
 			lock (_Agents)
 			{
@@ -2044,7 +2038,6 @@ namespace VelsaDex
 		{
 			System.Xml.XmlNamespaceManager nsmgr = new System.Xml.XmlNamespaceManager(Data.NameTable);
 			nsmgr.AddNamespace("ns", "http://schema.dorlavex.com/xsi");
-			string sResType = Data.SelectSingleNode("//ns:eventData", nsmgr).Attributes["xsi1:type"].InnerText;
 			DorlaVexAgent Agent;
 			lock (_Agents)
 			{
@@ -2078,7 +2071,6 @@ namespace VelsaDex
 		{
 			System.Xml.XmlNamespaceManager nsmgr = new System.Xml.XmlNamespaceManager(Data.NameTable);
 			nsmgr.AddNamespace("ns", "http://schema.dorlavex.com/xsi");
-			string sResType = Data.SelectSingleNode("//ns:eventData", nsmgr).Attributes["xsi1:type"].InnerText;
 			DorlaVexAgent Agent;
 			lock (_Agents)
 			{
@@ -2163,8 +2155,7 @@ namespace VelsaDex
 						System.Xml.XmlNamespaceManager nsmgr = new System.Xml.XmlNamespaceManager(xDoc.NameTable);
 						nsmgr.AddNamespace("ns", "http://schema.dorlavex.com/xsi");
 						System.Xml.XmlNodeList CallList = xDoc.SelectNodes("//ns:Calls//ns:call", nsmgr);
-						Int32 CallCount = CallList.Count;
-						if (CallCount > 0)
+						if (CallList.Count > 0)
 						{
 							bool mismatchCall = false;
 							foreach (System.Xml.XmlNode Call in CallList)
@@ -2211,7 +2202,6 @@ namespace VelsaDex
 					xDoc.LoadXml(Res.Data);
 					System.Xml.XmlNamespaceManager nsmgr = new System.Xml.XmlNamespaceManager(xDoc.NameTable);
 					nsmgr.AddNamespace("ns", "http://schema.dorlavex.com/xsi");
-					System.Xml.XmlNodeList CallList = xDoc.SelectNodes("//ns:Calls//ns:call", nsmgr);
 					long AnswerTimestamp = 0;
 					// <ns2:Call xmlns:ns2="http://schema.dorlavex.com/xsi">
 					if (xDoc.SelectSingleNode("//ns:Call/ns:answerTime", nsmgr) != null)
@@ -2295,10 +2285,10 @@ namespace VelsaDex
 					{
 						lock (Agent)
 						{
-							DorlaVexAgentCallCenterStats SR = Agent.AgentCallCenterDetails.Find(delegate(DorlaVexAgentCallCenterStats x) {return x.CallCenterID == CallCenterId;});
-							if (SR != null)
+							DorlaVexAgentCallCenterStats agentCCStats = Agent.AgentCallCenterDetails.Find(delegate(DorlaVexAgentCallCenterStats x) {return x.CallCenterID == CallCenterId;});
+							if (agentCCStats != null)
 							{
-								SR.ACDCalls++;
+								agentCCStats.ACDCalls++;
 							}
 							else
 								StatusEvent("Error", "Cannot find call call center :" + CallCenterId, "");
@@ -2371,7 +2361,7 @@ namespace VelsaDex
 							int Wait = Convert.ToInt32(answertimestamp - timestamp);
 							CallCenter.TotalAnsweredWait += Wait;
 							if (CallCenter.AnsweredCalls != 0 && CallCenter.TotalAnsweredWait != 0)
-								CallCenter.AverageAnsweredWait = Convert.ToInt32(CallCenter.TotalAnsweredWait / CallCenter.AnsweredCalls);
+								CallCenter.AverageAnsweredWait = CallCenter.TotalAnsweredWait / CallCenter.AnsweredCalls;
 							if (Wait > CallCenter.LongestWaitTime_Calc)
 								CallCenter.LongestWaitTime_Calc = Wait;
 						}
@@ -2405,7 +2395,7 @@ namespace VelsaDex
 							CallCenter.TotalCalls++;
 							CallCenter.TotalAbandonedWait += Convert.ToInt32(abandonend - abandonstart);
 							if (CallCenter.TotalAbandonedWait != 0 && CallCenter.AbandonedCalls != 0)
-								CallCenter.AverageAbandonedWait = Convert.ToInt32(CallCenter.TotalAbandonedWait / CallCenter.AbandonedCalls);
+								CallCenter.AverageAbandonedWait = CallCenter.TotalAbandonedWait / CallCenter.AbandonedCalls;
 						}
 					}
 					else
@@ -2433,7 +2423,7 @@ namespace VelsaDex
 								CallCenter.TotalCalls++;
 								CallCenter.TotalOverflowedWait += Convert.ToInt32(overflowend - overflowstart);
 								if (CallCenter.TotalOverflowedWait != 0 && CallCenter.OverflowedCalls != 0)
-									CallCenter.AverageOverflowedWait = Convert.ToInt32(CallCenter.TotalOverflowedWait / CallCenter.OverflowedCalls);
+									CallCenter.AverageOverflowedWait = CallCenter.TotalOverflowedWait / CallCenter.OverflowedCalls;
 								RemoveACDCall(CallCenter, ExistingACDCall);
 							}
 							else
@@ -2508,7 +2498,6 @@ namespace VelsaDex
 		{
 			System.Xml.XmlNamespaceManager nsmgr = new System.Xml.XmlNamespaceManager(Data.NameTable);
 			nsmgr.AddNamespace("ns", "http://schema.dorlavex.com/xsi");
-			string sResType = Data.SelectSingleNode("//ns:eventData", nsmgr).Attributes["xsi1:type"].InnerText;
 			DorlaVexAgent Agent;
 			lock (_Agents)
 			{
@@ -2675,8 +2664,6 @@ namespace VelsaDex
 		/// </summary>
 		private void HeartBeatWorker()
 		{
-			Queue<String> queue = new Queue<String>();
-			int i = 0;
 			while (!_ShuttingDown)
 			{
 				DebugEvent("HeartBeatThread Tick");
@@ -2700,7 +2687,6 @@ namespace VelsaDex
 					    {
 						    StartRefreshAllAgentStates();
 					    }
-					    i++;
 				    }
 				
 				    // Runs on the first tick more than a day after the last reset. Yesterday's
@@ -2819,9 +2805,9 @@ namespace VelsaDex
 			{
 				subscriptions.AddRange(_SubscriptionIds);
 			}
-			foreach (String s in subscriptions)
+			foreach (String subId in subscriptions)
 			{
-				UpdateSubscription(s);
+				UpdateSubscription(subId);
 				Thread.Sleep(500);
 				Count++;
 				if (Count > 10)
@@ -3105,12 +3091,12 @@ namespace VelsaDex
 				return true;
 			
 			bool LoadOK = false;
-			string c = "/directories/CallCenters?user=Supervisor";
+			string callCentersPath = "/directories/CallCenters?user=Supervisor";
 			if (_Config.Webex)
 			{
-				c = "/services/CallCenter";
+				callCentersPath = "/services/CallCenter";
 			}
-			XSIResponse Res = XsiRequest("GET", _Config.HTTP + _CurrentHost + "/" + _Config.ActionPath + "/v2.0/user/" + _Config.Username + c, "", _Cookies);
+			XSIResponse Res = XsiRequest("GET", _Config.HTTP + _CurrentHost + "/" + _Config.ActionPath + "/v2.0/user/" + _Config.Username + callCentersPath, "", _Cookies);
 			if (Res.Success)
 			{
 				LoadOK = true;
@@ -3124,7 +3110,7 @@ namespace VelsaDex
 					System.Xml.XmlNodeList CallCenters = xDoc.SelectNodes("//ns:callCenterList", nsmgr);
 					foreach (System.Xml.XmlNode CallCenter in CallCenters)
 					{
-						String CallCenterId = Convert.ToString(CallCenter["callCenterDetails"]["serviceUserId"].InnerText);
+						String CallCenterId = CallCenter["callCenterDetails"]["serviceUserId"].InnerText;
 						VelsaDex CC;
 						lock (_CallCenters)
 						{
@@ -3323,9 +3309,7 @@ namespace VelsaDex
 				// Take the agents from the call center agent directory of this user
 				List<String> AgentsIds = new List<String>();
 				
-				String c = _Config.Username;
-				
-				XSIResponse Res = XsiRequest("GET", _Config.HTTP + _CurrentHost + "/" + _Config.ActionPath + "/v2.0/user/" + c + "/directories/Agents", "", _Cookies);
+				XSIResponse Res = XsiRequest("GET", _Config.HTTP + _CurrentHost + "/" + _Config.ActionPath + "/v2.0/user/" + _Config.Username + "/directories/Agents", "", _Cookies);
 				if (Res.Success)
 				{
 					StatusEvent("LoadAgents", "", Res.Data);

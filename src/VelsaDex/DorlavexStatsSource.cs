@@ -265,8 +265,7 @@ namespace VelsaDex
             {
                 try
                 {
-                    var clone = (WallboardStats)DeepClone(_Stats);
-                    return clone;
+                    return DeepClone(_Stats);
                 }
                 finally
                 {
@@ -385,7 +384,7 @@ namespace VelsaDex
                             // disappear from the display.
                             _Stats.Groups.Clear();
 
-                            foreach (VelsaDex velsaDex in _DorlaVexIntf.CallCenters)
+                            foreach (VelsaDex callCenter in _DorlaVexIntf.CallCenters)
                             {
                                 bool AddIt = true;
                                 // An empty filter keeps every call centre. Otherwise a centre is
@@ -395,46 +394,46 @@ namespace VelsaDex
                                 if (_Config.FilterCallCenters != "")
                                 {
 
-                                    if (!_Config.FilterCallCenters.Contains(velsaDex.Name))
+                                    if (!_Config.FilterCallCenters.Contains(callCenter.Name))
                                         AddIt = false;
                                 }
                                 if (AddIt)
                                 {
                                     Group group = new Group();
 
-                                    group.Name = velsaDex.Name;
-                                    group.GroupId = velsaDex.CallCenterID;
-                                    group.CallsInQueue = velsaDex.xsi_numCallsInQueue;
-                                    group.AverageWait = velsaDex.xsi_averageSpeedOfAnswer;
-                                    group.AverageTalk = velsaDex.xsi_averageHandlingTime;
+                                    group.Name = callCenter.Name;
+                                    group.GroupId = callCenter.CallCenterID;
+                                    group.CallsInQueue = callCenter.xsi_numCallsInQueue;
+                                    group.AverageWait = callCenter.xsi_averageSpeedOfAnswer;
+                                    group.AverageTalk = callCenter.xsi_averageHandlingTime;
 
-                                    group.AbandonedCalls = velsaDex.AbandonedCalls;
-                                    group.AverageAbandonedWait = velsaDex.AverageAbandonedWait;
-                                    group.AnsweredCalls = velsaDex.AnsweredCalls;
-                                    group.AverageAnsweredWait = velsaDex.AverageAnsweredWait;
-                                    group.LongestWait = velsaDex.xsi_longestWaitTime;
+                                    group.AbandonedCalls = callCenter.AbandonedCalls;
+                                    group.AverageAbandonedWait = callCenter.AverageAbandonedWait;
+                                    group.AnsweredCalls = callCenter.AnsweredCalls;
+                                    group.AverageAnsweredWait = callCenter.AverageAnsweredWait;
+                                    group.LongestWait = callCenter.xsi_longestWaitTime;
 
-                                    group.TotalCalls = velsaDex.TotalCalls;
-                                    group.AverageTalk_Calc = velsaDex.AverageHandlingTime_Calc;
-                                    group.CallsAnsweredWithinXSecPercentage = velsaDex.AnsweredCallsWithinXSecPercent;
-                                    group.LongestWaitTime_Calc = velsaDex.LongestWaitTime_Calc;
-                                    group.OverflowedCalls = velsaDex.OverflowedCalls;
+                                    group.TotalCalls = callCenter.TotalCalls;
+                                    group.AverageTalk_Calc = callCenter.AverageHandlingTime_Calc;
+                                    group.CallsAnsweredWithinXSecPercentage = callCenter.AnsweredCallsWithinXSecPercent;
+                                    group.LongestWaitTime_Calc = callCenter.LongestWaitTime_Calc;
+                                    group.OverflowedCalls = callCenter.OverflowedCalls;
 
-                                    group.BouncedCalls = velsaDex.BouncedCalls;
-                                    group.TotalOverflowedWait = velsaDex.TotalOverflowedWait;
-                                    group.AverageOverflowedWait = velsaDex.AverageOverflowedWait;
+                                    group.BouncedCalls = callCenter.BouncedCalls;
+                                    group.TotalOverflowedWait = callCenter.TotalOverflowedWait;
+                                    group.AverageOverflowedWait = callCenter.AverageOverflowedWait;
 
                                     // Wait times are in milliseconds, measured against
                                     // DorlaVexIntf.ServerDateTime. A group with no queued calls
                                     // gets 0.
-                                    if (velsaDex.QueuedCalls.Count == 0)
+                                    if (callCenter.QueuedCalls.Count == 0)
                                         group.LongestCallWaitInQueue = 0;
                                     else
                                     {                                       
-                                        foreach (ACDCall ctmp in velsaDex.QueuedCalls)
+                                        foreach (ACDCall queuedCall in callCenter.QueuedCalls)
                                         {
                                             TimeSpan CallDuration;
-                                            CallDuration = DorlaVexIntf.ServerDateTime - ctmp.dtAdded;
+                                            CallDuration = DorlaVexIntf.ServerDateTime - queuedCall.dtAdded;
                                             if (CallDuration.TotalMilliseconds > group.LongestCallWaitInQueue)
                                                 group.LongestCallWaitInQueue = (int)CallDuration.TotalMilliseconds;
                                         }
@@ -457,20 +456,20 @@ namespace VelsaDex
                                         serviceLevelPercent = (((decimal)group.TotalCalls - (decimal)group.AbandonedCalls) / ((decimal)group.TotalCalls)) * 100;
 
                                     group.ServiceLevel = serviceLevelPercent;
-                                    foreach (ACDCall tmpCall in velsaDex.ACDCalls)
+                                    foreach (ACDCall sourceCall in callCenter.ACDCalls)
                                     {
                                         Call call = new Call();
-                                        call.callId = tmpCall.callId;
-                                        call.ACDNumber = tmpCall.ACDNumber;
-                                        call.remoteName = tmpCall.remoteName;
-                                        call.remoteCallType = tmpCall.remoteCallType;
-                                        call.CLINumber = tmpCall.CLI;
-                                        call.AgentName = tmpCall.AgentName;
-                                        call.CallState = tmpCall.CallState;
-                                        call.dtAdded = tmpCall.dtAdded;
-                                        call.dtConnected = tmpCall.dtConnected;
+                                        call.callId = sourceCall.callId;
+                                        call.ACDNumber = sourceCall.ACDNumber;
+                                        call.remoteName = sourceCall.remoteName;
+                                        call.remoteCallType = sourceCall.remoteCallType;
+                                        call.CLINumber = sourceCall.CLI;
+                                        call.AgentName = sourceCall.AgentName;
+                                        call.CallState = sourceCall.CallState;
+                                        call.dtAdded = sourceCall.dtAdded;
+                                        call.dtConnected = sourceCall.dtConnected;
 
-                                        call.Contact = tmpCall.Contact;
+                                        call.Contact = sourceCall.Contact;
                                         string fmtRing = "";
                                         string fmtTotal = "";
                                         // A ringing call shows the time since it was added and
@@ -543,8 +542,8 @@ namespace VelsaDex
                                         group.Calls.Add(call);
                                     }
 
-                                    group.DispositionCodes = velsaDex.DispositionCodes;
-                                    group.DnisNumbers = velsaDex.DNISNumbers;
+                                    group.DispositionCodes = callCenter.DispositionCodes;
+                                    group.DnisNumbers = callCenter.DNISNumbers;
                                     _Stats.Groups.Add(group);
                                 }
 
@@ -555,16 +554,16 @@ namespace VelsaDex
 
                             // One Agent object is made per call-centre membership, so an agent in
                             // three centres becomes three separate objects.
-                            foreach (DorlaVexAgent tmpAgent in _DorlaVexIntf.Agents)
+                            foreach (DorlaVexAgent sourceAgent in _DorlaVexIntf.Agents)
                             {
 
-                                foreach (DorlaVexAgentCallCenterStats agentCCValue in tmpAgent.AgentCallCenterDetails)
+                                foreach (DorlaVexAgentCallCenterStats agentCCValue in sourceAgent.AgentCallCenterDetails)
                                 {
                                     Agent agent = new Agent();
-                                    agent.Name = tmpAgent.Firstname + " " + tmpAgent.Lastname;
+                                    agent.Name = sourceAgent.Firstname + " " + sourceAgent.Lastname;
                                     // An unrecognised state is written to the console and State
                                     // keeps whatever value Agent starts with.
-                                    switch (tmpAgent.ACDState)
+                                    switch (sourceAgent.ACDState)
                                     {
                                         case "On-Call":
                                             agent.State = AgentState.OnCall;
@@ -585,30 +584,30 @@ namespace VelsaDex
                                             agent.State = AgentState.SignOut;
                                             break;
                                         default:
-                                            System.Console.WriteLine(tmpAgent.ACDState);
+                                            System.Console.WriteLine(sourceAgent.ACDState);
                                             break;
                                     }
-                                    agent.UserId = tmpAgent.UserID;
+                                    agent.UserId = sourceAgent.UserID;
                                     // Only AcdCalls is per call centre. The other counts and
                                     // averages belong to the agent as a whole, so they repeat in
                                     // every group the agent joins.
                                     agent.AcdCalls = agentCCValue.ACDCalls;
-                                    agent.AverageACDIncoming = tmpAgent.xsi_averageACDCallTime;
-                                    agent.AverageWrapUp = tmpAgent.xsi_averageWrapUpTime;
-                                    agent.IncomingTotal = tmpAgent.TotalIncoming;
-                                    agent.IncomingExternal = tmpAgent.IncomingExternal;
-                                    agent.IncomingGroup = tmpAgent.IncomingGroup;
-                                    agent.OutgoingTotal = tmpAgent.TotalOutgoing;
-                                    agent.OutgoingExternal = tmpAgent.OutgoingExternal;
-                                    agent.OutgoingGroup = tmpAgent.OutgoingGroup;
-                                    agent.AverageACDIncoming_Calc = tmpAgent.AverageACDCallTime_Calc;
-                                    agent.TotalACDIncomingTime_Calc = tmpAgent.TotalACDCallTime_Calc;
-                                    agent.SignInTimestamp = tmpAgent.signInTimestamp;
-                                    agent.AverageACDOutbound_Calc = tmpAgent.AverageOutgoingACDCallTime_Calc;
-                                    agent.TotalACDOutgoingTime_Calc = tmpAgent.TotalOutgoingACDCallTime_Calc;
-                                    agent.AverageConnectedACDOutgoingTime_Calc = tmpAgent.AverageConnectedOutgoingACDCallTime_Calc;
-                                    agent.TotalConnectedACDOutgoingTime_Calc = tmpAgent.TotalConnectedOutgoingACDCallTime_Calc;
-                                    agent.CurrentCallAnswerTimeStamp = tmpAgent.CurrentCallAnswerTimeStamp;
+                                    agent.AverageACDIncoming = sourceAgent.xsi_averageACDCallTime;
+                                    agent.AverageWrapUp = sourceAgent.xsi_averageWrapUpTime;
+                                    agent.IncomingTotal = sourceAgent.TotalIncoming;
+                                    agent.IncomingExternal = sourceAgent.IncomingExternal;
+                                    agent.IncomingGroup = sourceAgent.IncomingGroup;
+                                    agent.OutgoingTotal = sourceAgent.TotalOutgoing;
+                                    agent.OutgoingExternal = sourceAgent.OutgoingExternal;
+                                    agent.OutgoingGroup = sourceAgent.OutgoingGroup;
+                                    agent.AverageACDIncoming_Calc = sourceAgent.AverageACDCallTime_Calc;
+                                    agent.TotalACDIncomingTime_Calc = sourceAgent.TotalACDCallTime_Calc;
+                                    agent.SignInTimestamp = sourceAgent.signInTimestamp;
+                                    agent.AverageACDOutbound_Calc = sourceAgent.AverageOutgoingACDCallTime_Calc;
+                                    agent.TotalACDOutgoingTime_Calc = sourceAgent.TotalOutgoingACDCallTime_Calc;
+                                    agent.AverageConnectedACDOutgoingTime_Calc = sourceAgent.AverageConnectedOutgoingACDCallTime_Calc;
+                                    agent.TotalConnectedACDOutgoingTime_Calc = sourceAgent.TotalConnectedOutgoingACDCallTime_Calc;
+                                    agent.CurrentCallAnswerTimeStamp = sourceAgent.CurrentCallAnswerTimeStamp;
 
 
                                     string Durformatted = "";
@@ -625,17 +624,17 @@ namespace VelsaDex
 
                                     agent.DurationLoggedin = Durformatted;
 
-                                    int CallAnswerTime = 0;
+                                    int callTimeMilliseconds = 0;
                                     // Holds the milliseconds since the current call was answered,
                                     // measured against server time. It is 0 when there is no
                                     // answer timestamp.
                                     if (agent.CurrentCallAnswerTimeStamp != 0)
                                     {
-                                        DateTime CallAnswerTime2 = HTMLGenerator.UnixTimeStampToDateTime(agent.CurrentCallAnswerTimeStamp);
-                                        CallAnswerTime = (int)((DorlaVexIntf.ServerDateTime - CallAnswerTime2).TotalMilliseconds);
+                                        DateTime answerTime = HTMLGenerator.UnixTimeStampToDateTime(agent.CurrentCallAnswerTimeStamp);
+                                        callTimeMilliseconds = (int)((DorlaVexIntf.ServerDateTime - answerTime).TotalMilliseconds);
                                     }
 
-                                    agent.CurrentCallTimeMilliseconds = CallAnswerTime;
+                                    agent.CurrentCallTimeMilliseconds = callTimeMilliseconds;
 
 
                                     string CurrentCaller = "";
@@ -717,18 +716,18 @@ namespace VelsaDex
                             // chosen, so a group with no calls gets "".
                             foreach (Group group in _Stats.Groups)
                             {
-                                string tmpMostActiveAgentACDAllCalls = "";
+                                string mostActiveAgentName = "";
                                 int MostActiveAgentACDAllCalls = 0;
 
                                 try
                                 {
                                     foreach (Agent ag in group.Agents)
                                     {
-                                        int tmpCount = ag.AcdCalls + ag.OutgoingTotal + ag.IncomingTotal;
-                                        if (tmpCount > MostActiveAgentACDAllCalls)
+                                        int agentCallCount = ag.AcdCalls + ag.OutgoingTotal + ag.IncomingTotal;
+                                        if (agentCallCount > MostActiveAgentACDAllCalls)
                                         {
-                                            MostActiveAgentACDAllCalls = tmpCount;
-                                            tmpMostActiveAgentACDAllCalls = ag.Name;
+                                            MostActiveAgentACDAllCalls = agentCallCount;
+                                            mostActiveAgentName = ag.Name;
                                         }
 
                                     }
@@ -737,7 +736,7 @@ namespace VelsaDex
                                 {
                                 }
 
-                                group.MostActiveAgent_AllCalls = tmpMostActiveAgentACDAllCalls;
+                                group.MostActiveAgent_AllCalls = mostActiveAgentName;
 
                             }
 
