@@ -1008,12 +1008,12 @@ namespace VelsaDex
                             iCurrentGroup++;
 
                             // Now rebuild the the new structure using the fragment we created earlier
-                            HtmlNode ChildFragNode2 = CloneChildrenOnlyFromNode(CallCenterNode);
+                            HtmlNode GroupNode = CloneChildrenOnlyFromNode(CallCenterNode);
 
                             // Check if this is a CallCenterListCCWidthsClass control, if so, apply the widths now.. before the rest of the code runs.
                             try
                             {
-                                HtmlNodeCollection objHNC_DataCCSetWidthNodes = ChildFragNode2.SelectNodes("//*[@data-cc-set-width]");
+                                HtmlNodeCollection objHNC_DataCCSetWidthNodes = GroupNode.SelectNodes("//*[@data-cc-set-width]");
                                 if (objHNC_DataCCSetWidthNodes != null)
                                 {
                                     // This element has data-cc-set-width set on it, time to parse and fill in..
@@ -1048,7 +1048,7 @@ namespace VelsaDex
                             // Check if this is a CallCenterListCCHeightsClass control, if so, apply the heights now.. before the rest of the code runs.
                             try
                             {
-                                HtmlNodeCollection objHNC_DataCCSetHeightNodes = ChildFragNode2.SelectNodes("//*[@data-cc-set-height]");
+                                HtmlNodeCollection objHNC_DataCCSetHeightNodes = GroupNode.SelectNodes("//*[@data-cc-set-height]");
                                 if (objHNC_DataCCSetHeightNodes != null)
                                 {
                                     // This element has data-cc-set-height set on it, time to parse and fill in..
@@ -1081,7 +1081,7 @@ namespace VelsaDex
                             // Check if this is a CallCenterListCCFontsClass control, if so, apply the font sizes now.. before the rest of the code runs.
                             try
                             {
-                                HtmlNodeCollection objHNC_DataCCSetFontNodes = ChildFragNode2.SelectNodes("//*[@data-cc-set-fontsize]");
+                                HtmlNodeCollection objHNC_DataCCSetFontNodes = GroupNode.SelectNodes("//*[@data-cc-set-fontsize]");
                                 if (objHNC_DataCCSetFontNodes != null)
                                 {
                                     // This element has data-cc-set-fontsize set on it, time to parse and fill in..
@@ -1121,51 +1121,51 @@ namespace VelsaDex
 
                             // Each group's copy goes to the end of the parent of <CallCenters>,
                             // after its existing children, in group order.
-                            CallCentersRootNode.ParentNode.AppendChild(ChildFragNode2);
+                            CallCentersRootNode.ParentNode.AppendChild(GroupNode);
 
                             ParseTrackingTag = "Replacing CallCenter Statistic Tags";
                             // Now replace the Call Center Tags from each HTML Node
                             //-------------------------------------------------------------------
 
 
-                            ReplaceHTMLTag(TAG_CallCenter_Name, _Group.Name, ref ChildFragNode2);
+                            ReplaceHTMLTag(TAG_CallCenter_Name, _Group.Name, ref GroupNode);
                             // These are display values: times go through FormatTime and most
                             // percentages get a '%' suffix. The colour rules below read raw
                             // numbers from GetCallCentreVariableRaw instead, so their thresholds
                             // are compared in milliseconds and as bare percentages.
-                            ReplaceHTMLTag(TAG_CallCenter_CallsInQueue, CheckValue(_Group.CallsInQueue), ref ChildFragNode2);
-                            ReplaceHTMLTag(TAG_CallCenter_AverageWait, FormatTime(_Group.AverageWait), ref ChildFragNode2);
-                            ReplaceHTMLTag(TAG_CallCenter_LongestWaitTime, FormatTime(_Group.LongestWaitTime_Calc), ref ChildFragNode2);
-                            ReplaceHTMLTag(TAG_CallCenter_LongestWaitTimeInQueue, FormatTime(_Group.LongestCallWaitInQueue), ref ChildFragNode2);
-                            ReplaceHTMLTag(TAG_CallCenter_AverageTalk, FormatTime(_Group.AverageTalk_Calc), ref ChildFragNode2);
-                            ReplaceHTMLTag(TAG_CallCenter_AverageTalk_XSI, FormatTime(_Group.AverageTalk), ref ChildFragNode2);
-                            ReplaceHTMLTag(TAG_CallCenter_AbandonedCalls, CheckValue(_Group.AbandonedCalls), ref ChildFragNode2);
-                            ReplaceHTMLTag(TAG_CallCenter_AverageAbandonedWait, FormatTime(_Group.AverageAbandonedWait), ref ChildFragNode2);
-                            ReplaceHTMLTag(TAG_CallCenter_AverageAnsweredWait, FormatTime(_Group.AverageAnsweredWait), ref ChildFragNode2);
-                            ReplaceHTMLTag(TAG_CallCenter_AnsweredCalls, CheckValue(_Group.AnsweredCalls), ref ChildFragNode2);
-                            ReplaceHTMLTag(TAG_CallCenter_TotalCalls, CheckValue(_Group.TotalCalls), ref ChildFragNode2);
-                            ReplaceHTMLTag(TAG_CallCenter_CallsAnsweredWithinXSecPercentage, CheckValueRoundDecimal(_Group.CallsAnsweredWithinXSecPercentage) + "%", ref ChildFragNode2);
-                            ReplaceHTMLTag(TAG_CallCenter_AgentsAvailableCount, CheckValue(_Group.AgentsAvailable.Count), ref ChildFragNode2);
-                            ReplaceHTMLTag(TAG_CallCenter_AgentsBusyCount, CheckValue(_Group.AgentsOnCall.Count), ref ChildFragNode2);
-                            ReplaceHTMLTag(TAG_CallCenter_MostActiveAgent, _Group.MostActiveAgent_AllCalls, ref ChildFragNode2);
-                            ReplaceHTMLTag(TAG_CallCenter_OverflowedCalls, CheckValue(_Group.OverflowedCalls), ref ChildFragNode2);
-                            ReplaceHTMLTag(TAG_CallCenter_TotalOverflowedWait, FormatTime(_Group.TotalOverflowedWait), ref ChildFragNode2);
-                            ReplaceHTMLTag(TAG_CallCenter_AverageOverflowedWait, FormatTime(_Group.AverageOverflowedWait), ref ChildFragNode2);
-                            ReplaceHTMLTag(TAG_CallCenter_AbandonedCallsPercent, CheckValueRoundDecimal(_Group.AbandonedCallsPercent) + "%", ref ChildFragNode2);
-                            ReplaceHTMLTag(TAG_CallCenter_AgentsAvailablePercent, CheckValueRoundDecimal( _Group.AgentsAvailablePercent) + "%", ref ChildFragNode2);
-                            ReplaceHTMLTag(TAG_CallCenter_ServiceLevel, CheckValueRoundDecimal(_Group.ServiceLevel), ref ChildFragNode2);
-                            ReplaceHTMLTag(TAG_CallCenter_BouncedCalls, CheckValue(_Group.BouncedCalls), ref ChildFragNode2);
-                            ReplaceHTMLTag(TAG_CallCenter_AgentsWrapupCount, CheckValue(_Group.AgentsWrapUp.Count), ref ChildFragNode2);
-                            ReplaceHTMLTag(TAG_CallCenter_AgentsSignedOutCount, CheckValue(_Group.AgentsSignedout.Count), ref ChildFragNode2);
-                            ReplaceHTMLTag(TAG_CallCenter_AgentsSignedInCount, CheckValue(_Group.AgentsSignedIn.Count), ref ChildFragNode2);
-                            ReplaceHTMLTag(TAG_CallCenter_AgentsUnavailableCount, CheckValue(_Group.AgentsUnavailable.Count), ref ChildFragNode2);
-                            ReplaceHTMLTag(TAG_CallCenter_AgentsWrapupAndUnavailableCount, CheckValue(_Group.AgentsWrapUp.Count + _Group.AgentsUnavailable.Count), ref ChildFragNode2);
-                            ReplaceHTMLTag(TAG_CallCenter_AgentsWrapupAndUnavailableAndSignedOutCount, CheckValue(_Group.AgentsWrapUp.Count + _Group.AgentsUnavailable.Count + _Group.AgentsSignedout.Count), ref ChildFragNode2);
+                            ReplaceHTMLTag(TAG_CallCenter_CallsInQueue, CheckValue(_Group.CallsInQueue), ref GroupNode);
+                            ReplaceHTMLTag(TAG_CallCenter_AverageWait, FormatTime(_Group.AverageWait), ref GroupNode);
+                            ReplaceHTMLTag(TAG_CallCenter_LongestWaitTime, FormatTime(_Group.LongestWaitTime_Calc), ref GroupNode);
+                            ReplaceHTMLTag(TAG_CallCenter_LongestWaitTimeInQueue, FormatTime(_Group.LongestCallWaitInQueue), ref GroupNode);
+                            ReplaceHTMLTag(TAG_CallCenter_AverageTalk, FormatTime(_Group.AverageTalk_Calc), ref GroupNode);
+                            ReplaceHTMLTag(TAG_CallCenter_AverageTalk_XSI, FormatTime(_Group.AverageTalk), ref GroupNode);
+                            ReplaceHTMLTag(TAG_CallCenter_AbandonedCalls, CheckValue(_Group.AbandonedCalls), ref GroupNode);
+                            ReplaceHTMLTag(TAG_CallCenter_AverageAbandonedWait, FormatTime(_Group.AverageAbandonedWait), ref GroupNode);
+                            ReplaceHTMLTag(TAG_CallCenter_AverageAnsweredWait, FormatTime(_Group.AverageAnsweredWait), ref GroupNode);
+                            ReplaceHTMLTag(TAG_CallCenter_AnsweredCalls, CheckValue(_Group.AnsweredCalls), ref GroupNode);
+                            ReplaceHTMLTag(TAG_CallCenter_TotalCalls, CheckValue(_Group.TotalCalls), ref GroupNode);
+                            ReplaceHTMLTag(TAG_CallCenter_CallsAnsweredWithinXSecPercentage, CheckValueRoundDecimal(_Group.CallsAnsweredWithinXSecPercentage) + "%", ref GroupNode);
+                            ReplaceHTMLTag(TAG_CallCenter_AgentsAvailableCount, CheckValue(_Group.AgentsAvailable.Count), ref GroupNode);
+                            ReplaceHTMLTag(TAG_CallCenter_AgentsBusyCount, CheckValue(_Group.AgentsOnCall.Count), ref GroupNode);
+                            ReplaceHTMLTag(TAG_CallCenter_MostActiveAgent, _Group.MostActiveAgent_AllCalls, ref GroupNode);
+                            ReplaceHTMLTag(TAG_CallCenter_OverflowedCalls, CheckValue(_Group.OverflowedCalls), ref GroupNode);
+                            ReplaceHTMLTag(TAG_CallCenter_TotalOverflowedWait, FormatTime(_Group.TotalOverflowedWait), ref GroupNode);
+                            ReplaceHTMLTag(TAG_CallCenter_AverageOverflowedWait, FormatTime(_Group.AverageOverflowedWait), ref GroupNode);
+                            ReplaceHTMLTag(TAG_CallCenter_AbandonedCallsPercent, CheckValueRoundDecimal(_Group.AbandonedCallsPercent) + "%", ref GroupNode);
+                            ReplaceHTMLTag(TAG_CallCenter_AgentsAvailablePercent, CheckValueRoundDecimal( _Group.AgentsAvailablePercent) + "%", ref GroupNode);
+                            ReplaceHTMLTag(TAG_CallCenter_ServiceLevel, CheckValueRoundDecimal(_Group.ServiceLevel), ref GroupNode);
+                            ReplaceHTMLTag(TAG_CallCenter_BouncedCalls, CheckValue(_Group.BouncedCalls), ref GroupNode);
+                            ReplaceHTMLTag(TAG_CallCenter_AgentsWrapupCount, CheckValue(_Group.AgentsWrapUp.Count), ref GroupNode);
+                            ReplaceHTMLTag(TAG_CallCenter_AgentsSignedOutCount, CheckValue(_Group.AgentsSignedout.Count), ref GroupNode);
+                            ReplaceHTMLTag(TAG_CallCenter_AgentsSignedInCount, CheckValue(_Group.AgentsSignedIn.Count), ref GroupNode);
+                            ReplaceHTMLTag(TAG_CallCenter_AgentsUnavailableCount, CheckValue(_Group.AgentsUnavailable.Count), ref GroupNode);
+                            ReplaceHTMLTag(TAG_CallCenter_AgentsWrapupAndUnavailableCount, CheckValue(_Group.AgentsWrapUp.Count + _Group.AgentsUnavailable.Count), ref GroupNode);
+                            ReplaceHTMLTag(TAG_CallCenter_AgentsWrapupAndUnavailableAndSignedOutCount, CheckValue(_Group.AgentsWrapUp.Count + _Group.AgentsUnavailable.Count + _Group.AgentsSignedout.Count), ref GroupNode);
 
-                            ReplaceHTMLData(TAG_CallCenter_CallsInQueue, "CallCenter_QueuedCalls=\"" + CheckValue(_Group.CallsInQueue) + "\"", ref ChildFragNode2);
+                            ReplaceHTMLData(TAG_CallCenter_CallsInQueue, "CallCenter_QueuedCalls=\"" + CheckValue(_Group.CallsInQueue) + "\"", ref GroupNode);
 
                             // Comes from the host settings, so every group shows the same value.
-                            ReplaceHTMLTag(TAG_Config_CallAnswerTime, CheckValue(_Settings.CallAnswerTime), ref ChildFragNode2);
+                            ReplaceHTMLTag(TAG_Config_CallAnswerTime, CheckValue(_Settings.CallAnswerTime), ref GroupNode);
 
                             // Check for custom colour tags
                             try
@@ -1178,7 +1178,7 @@ namespace VelsaDex
                                 // result when it is false. One failing rule, for example a missing
                                 // attribute or a non-numeric statistic, ends the loop, and the
                                 // rules after it in this group are not applied.
-                                HtmlNodeCollection objHNC_DataCCSetVarNodes = ChildFragNode2.SelectNodes("//*[@data-cc-set-variable]");
+                                HtmlNodeCollection objHNC_DataCCSetVarNodes = GroupNode.SelectNodes("//*[@data-cc-set-variable]");
                                 if (objHNC_DataCCSetVarNodes != null)
                                 {
                                     // This element has data-cc-set-variable set on it, time to parse and fill in..
@@ -1307,7 +1307,7 @@ namespace VelsaDex
                                 // <AgentList> sits outside <CallCenter>, this is null, and the
                                 // first agent throws, or with no agents the Remove below does.
                                 // Either way the whole page becomes the error page.
-                                HtmlNode TemplateAgentListNode = ChildFragNode2.Descendants().Where(n => n.Name == TAG_AgentList.ToLower()).FirstOrDefault();
+                                HtmlNode TemplateAgentListNode = GroupNode.Descendants().Where(n => n.Name == TAG_AgentList.ToLower()).FirstOrDefault();
                                 // Aha ha, what about serving multiple instances of data to accomodate 5 agents in groups per call centre
                                 // Result wont work with multiple instances, only update
                                 // Need to use a static variable for template node unless we only generate upon page reload.
@@ -1319,70 +1319,70 @@ namespace VelsaDex
                                     // Rows are appended to the end of the list tag's parent, after
                                     // any siblings that follow the list tag, in the group's agent
                                     // order.
-                                    HtmlNode ChildFragNode3 = CloneChildrenOnlyFromNode(AgentNode);
+                                    HtmlNode ItemNode = CloneChildrenOnlyFromNode(AgentNode);
                                     // Inset the New AgentNode into the Heirarchy
-                                    TemplateAgentListNode.ParentNode.AppendChild(ChildFragNode3);
+                                    TemplateAgentListNode.ParentNode.AppendChild(ItemNode);
 
-                                    ReplaceHTMLTag(TAG_Agent_Name, _Agent.Name, ref ChildFragNode3);
-                                    ReplaceHTMLTag(TAG_Agent_Status, GetStateString(_Agent.State), ref ChildFragNode3);
+                                    ReplaceHTMLTag(TAG_Agent_Name, _Agent.Name, ref ItemNode);
+                                    ReplaceHTMLTag(TAG_Agent_Status, GetStateString(_Agent.State), ref ItemNode);
 
-                                    ReplaceHTMLTag(TAG_Agent_ACDCalls, CheckValue(_Agent.AcdCalls), ref ChildFragNode3);
-                                    ReplaceHTMLTag(TAG_Agent_IncomingTotal, CheckValue(_Agent.IncomingTotal), ref ChildFragNode3);
-                                    ReplaceHTMLTag(TAG_Agent_IncomingGroup, CheckValue(_Agent.IncomingGroup), ref ChildFragNode3);
-                                    ReplaceHTMLTag(TAG_Agent_IncomingExternal, CheckValue(_Agent.IncomingExternal), ref ChildFragNode3);
-                                    ReplaceHTMLTag(TAG_Agent_OutgoingTotal, CheckValue(_Agent.OutgoingTotal), ref ChildFragNode3);
-                                    ReplaceHTMLTag(TAG_Agent_OutgoingGroup, CheckValue(_Agent.OutgoingGroup), ref ChildFragNode3);
-                                    ReplaceHTMLTag(TAG_Agent_OutgoingExternal, CheckValue(_Agent.OutgoingExternal), ref ChildFragNode3);
-                                    ReplaceHTMLTag(TAG_Agent_AverageWrapup, FormatTime(_Agent.AverageWrapUp), ref ChildFragNode3);
+                                    ReplaceHTMLTag(TAG_Agent_ACDCalls, CheckValue(_Agent.AcdCalls), ref ItemNode);
+                                    ReplaceHTMLTag(TAG_Agent_IncomingTotal, CheckValue(_Agent.IncomingTotal), ref ItemNode);
+                                    ReplaceHTMLTag(TAG_Agent_IncomingGroup, CheckValue(_Agent.IncomingGroup), ref ItemNode);
+                                    ReplaceHTMLTag(TAG_Agent_IncomingExternal, CheckValue(_Agent.IncomingExternal), ref ItemNode);
+                                    ReplaceHTMLTag(TAG_Agent_OutgoingTotal, CheckValue(_Agent.OutgoingTotal), ref ItemNode);
+                                    ReplaceHTMLTag(TAG_Agent_OutgoingGroup, CheckValue(_Agent.OutgoingGroup), ref ItemNode);
+                                    ReplaceHTMLTag(TAG_Agent_OutgoingExternal, CheckValue(_Agent.OutgoingExternal), ref ItemNode);
+                                    ReplaceHTMLTag(TAG_Agent_AverageWrapup, FormatTime(_Agent.AverageWrapUp), ref ItemNode);
 
-                                    ReplaceHTMLTag(TAG_Agent_AverageACDIncoming, FormatTime(_Agent.AverageACDIncoming_Calc), ref ChildFragNode3);
-                                    ReplaceHTMLTag(TAG_Agent_TotalACDIncomingTime, FormatTime(_Agent.TotalACDIncomingTime_Calc), ref ChildFragNode3);
-                                    ReplaceHTMLTag(TAG_Agent_AverageACDOutbound, FormatTime(_Agent.AverageACDOutbound_Calc), ref ChildFragNode3);
-                                    ReplaceHTMLTag(TAG_Agent_TotalACDOutgoingTime, FormatTime(_Agent.TotalACDOutgoingTime_Calc), ref ChildFragNode3);
+                                    ReplaceHTMLTag(TAG_Agent_AverageACDIncoming, FormatTime(_Agent.AverageACDIncoming_Calc), ref ItemNode);
+                                    ReplaceHTMLTag(TAG_Agent_TotalACDIncomingTime, FormatTime(_Agent.TotalACDIncomingTime_Calc), ref ItemNode);
+                                    ReplaceHTMLTag(TAG_Agent_AverageACDOutbound, FormatTime(_Agent.AverageACDOutbound_Calc), ref ItemNode);
+                                    ReplaceHTMLTag(TAG_Agent_TotalACDOutgoingTime, FormatTime(_Agent.TotalACDOutgoingTime_Calc), ref ItemNode);
 
-                                    ReplaceHTMLTag(TAG_Agent_AverageConnectedACDOutbound, FormatTime(_Agent.AverageConnectedACDOutgoingTime_Calc), ref ChildFragNode3);
-                                    ReplaceHTMLTag(TAG_Agent_TotalConnectedACDOutgoingTime, FormatTime(_Agent.TotalConnectedACDOutgoingTime_Calc), ref ChildFragNode3);
+                                    ReplaceHTMLTag(TAG_Agent_AverageConnectedACDOutbound, FormatTime(_Agent.AverageConnectedACDOutgoingTime_Calc), ref ItemNode);
+                                    ReplaceHTMLTag(TAG_Agent_TotalConnectedACDOutgoingTime, FormatTime(_Agent.TotalConnectedACDOutgoingTime_Calc), ref ItemNode);
 
                                     
 
-                                    ReplaceHTMLTag(TAG_Agent_DurationLoggedIn, _Agent.DurationLoggedin, ref ChildFragNode3);
+                                    ReplaceHTMLTag(TAG_Agent_DurationLoggedIn, _Agent.DurationLoggedin, ref ItemNode);
 
                                     // A zero timestamp is written as an empty value instead of
                                     // being converted.
                                     if (_Agent.SignInTimestamp != 0)
-                                        ReplaceHTMLTag(TAG_Agent_SignInTimestamp, UnixTimeStampToDateTime(_Agent.SignInTimestamp).ToString(), ref ChildFragNode3);
+                                        ReplaceHTMLTag(TAG_Agent_SignInTimestamp, UnixTimeStampToDateTime(_Agent.SignInTimestamp).ToString(), ref ItemNode);
                                     else
-                                        ReplaceHTMLTag(TAG_Agent_SignInTimestamp, "", ref ChildFragNode3);
+                                        ReplaceHTMLTag(TAG_Agent_SignInTimestamp, "", ref ItemNode);
 
                                     if (_Agent.CurrentCallAnswerTimeStamp != 0)
-                                        ReplaceHTMLTag(TAG_Agent_CurrentCallAnswerTimeStamp, UnixTimeStampToDateTime(_Agent.CurrentCallAnswerTimeStamp).ToString(), ref ChildFragNode3);
+                                        ReplaceHTMLTag(TAG_Agent_CurrentCallAnswerTimeStamp, UnixTimeStampToDateTime(_Agent.CurrentCallAnswerTimeStamp).ToString(), ref ItemNode);
                                     else
-                                        ReplaceHTMLTag(TAG_Agent_CurrentCallAnswerTimeStamp, "", ref ChildFragNode3);
+                                        ReplaceHTMLTag(TAG_Agent_CurrentCallAnswerTimeStamp, "", ref ItemNode);
 
                                     // With BlankIfZero set, a zero duration shows as empty instead
                                     // of "00:00".
-                                    ReplaceHTMLTag(TAG_Agent_CurrentCallDuration, FormatTime(_Agent.CurrentCallTimeMilliseconds, true), ref ChildFragNode3);
-                                    ReplaceHTMLTag(TAG_Agent_CurrentCaller, _Agent.CurrentCaller, ref ChildFragNode3);
-                                    ReplaceHTMLTag(TAG_Agent_CallerCLI, _Agent.CLI, ref ChildFragNode3);
-                                    ReplaceHTMLTag(TAG_Agent_CallerContactCompany, _Agent.ContactAndCompany, ref ChildFragNode3);
-                                    ReplaceHTMLTag(TAG_Agent_CallerContact, _Agent.ContactName, ref ChildFragNode3);
-                                    ReplaceHTMLTag(TAG_Agent_CallerCompany, _Agent.CompanyName, ref ChildFragNode3);
+                                    ReplaceHTMLTag(TAG_Agent_CurrentCallDuration, FormatTime(_Agent.CurrentCallTimeMilliseconds, true), ref ItemNode);
+                                    ReplaceHTMLTag(TAG_Agent_CurrentCaller, _Agent.CurrentCaller, ref ItemNode);
+                                    ReplaceHTMLTag(TAG_Agent_CallerCLI, _Agent.CLI, ref ItemNode);
+                                    ReplaceHTMLTag(TAG_Agent_CallerContactCompany, _Agent.ContactAndCompany, ref ItemNode);
+                                    ReplaceHTMLTag(TAG_Agent_CallerContact, _Agent.ContactName, ref ItemNode);
+                                    ReplaceHTMLTag(TAG_Agent_CallerCompany, _Agent.CompanyName, ref ItemNode);
 
                                     // Agents State replacements, needed for Custom HTML via CCStatColoursReplacements List
                                     switch (_Agent.State)
                                     {
                                         case AgentState.OnCall:
-                                            ReplaceHTMLData("data-Agent_Status=\"\"", "data-Agent_Status=\"OnCall\"", ref ChildFragNode3);
+                                            ReplaceHTMLData("data-Agent_Status=\"\"", "data-Agent_Status=\"OnCall\"", ref ItemNode);
                                             break;
                                         case AgentState.Available:
-                                            ReplaceHTMLData("data-Agent_Status=\"\"", "data-Agent_Status=\"Available\"", ref ChildFragNode3);
+                                            ReplaceHTMLData("data-Agent_Status=\"\"", "data-Agent_Status=\"Available\"", ref ItemNode);
                                             break;
                                     }
 
                                     // Check for custom colour tags
                                     try
                                     {
-                                        HtmlNodeCollection objHNC_DataCCSetVarNodes = ChildFragNode3.SelectNodes("//*[@data-cc-set-variable]");
+                                        HtmlNodeCollection objHNC_DataCCSetVarNodes = ItemNode.SelectNodes("//*[@data-cc-set-variable]");
                                         if (objHNC_DataCCSetVarNodes != null)
                                         {
                                             // This element has data-cc-set-variable set on it, time to parse and fill in..
@@ -1515,7 +1515,7 @@ namespace VelsaDex
                             {
                                 // First We must Replace the Agent Statistic Tags
                                 ParseTrackingTag = "Replacing DispCodeList";
-                                HtmlNode TemplateDispCodeListNode = ChildFragNode2.Descendants().Where(n => n.Name == TAG_DispCodeList.ToLower()).FirstOrDefault();
+                                HtmlNode TemplateDispCodeListNode = GroupNode.Descendants().Where(n => n.Name == TAG_DispCodeList.ToLower()).FirstOrDefault();
                                 // Aha ha, what about serving multiple instances of data to accomodate 5 agents in groups per call centre
                                 // Result wont work with multiple instances, only update
                                 // Need to use a static variable for template node unless we only generate upon page reload.
@@ -1524,14 +1524,14 @@ namespace VelsaDex
                                 {
                                     // Now rebuild the the new structure using the fragment we created earlier
                                     ParseTrackingTag = "Replacing Disp Code Tags";
-                                    HtmlNode ChildFragNode3 = CloneChildrenOnlyFromNode(DispCodeNode);
+                                    HtmlNode ItemNode = CloneChildrenOnlyFromNode(DispCodeNode);
                                     // Inset the New AgentNode into the Heirarchy
-                                    TemplateDispCodeListNode.ParentNode.AppendChild(ChildFragNode3);
+                                    TemplateDispCodeListNode.ParentNode.AppendChild(ItemNode);
 
-                                    ReplaceHTMLTag(TAG_DispositionCode_Description, _Disp.Description, ref ChildFragNode3);
-                                    ReplaceHTMLTag(TAG_DispositionCode_Code, _Disp.Code, ref ChildFragNode3);
-                                    ReplaceHTMLTag(TAG_DispositionCode_Level, _Disp.Level, ref ChildFragNode3);
-                                    ReplaceHTMLTag(TAG_DispositionCode_ACDInboundCallCount, CheckValue(_Disp.ACDCalls.Count), ref ChildFragNode3);
+                                    ReplaceHTMLTag(TAG_DispositionCode_Description, _Disp.Description, ref ItemNode);
+                                    ReplaceHTMLTag(TAG_DispositionCode_Code, _Disp.Code, ref ItemNode);
+                                    ReplaceHTMLTag(TAG_DispositionCode_Level, _Disp.Level, ref ItemNode);
+                                    ReplaceHTMLTag(TAG_DispositionCode_ACDInboundCallCount, CheckValue(_Disp.ACDCalls.Count), ref ItemNode);
 
                                     // Aggregate the Outbound calls made to the DNIS's
                                     int ACDOutboundCallCount = 0;
@@ -1541,7 +1541,7 @@ namespace VelsaDex
                                     {
                                         ACDOutboundCallCount = ACDOutboundCallCount + itemDNIS.OutboundCalls.Count();
                                     }
-                                    ReplaceHTMLTag(TAG_DispositionCode_ACDOutboundCallCount, CheckValue(ACDOutboundCallCount), ref ChildFragNode3);
+                                    ReplaceHTMLTag(TAG_DispositionCode_ACDOutboundCallCount, CheckValue(ACDOutboundCallCount), ref ItemNode);
 
 
                                     // We have to keep replicating the DNIS Inside the Dispsition Code
@@ -1551,16 +1551,16 @@ namespace VelsaDex
                                         // <DispositionCode_DnisList> tag. That code's DNIS rows
                                         // are appended to that tag's parent, so they stay inside
                                         // this code's copy.
-                                        HtmlNode TemplateDispCodeListDnisListNode = ChildFragNode3.Descendants().Where(n => n.Name == TAG_DispCodeList_DnisList.ToLower()).FirstOrDefault();
+                                        HtmlNode TemplateDispCodeListDnisListNode = ItemNode.Descendants().Where(n => n.Name == TAG_DispCodeList_DnisList.ToLower()).FirstOrDefault();
 
                                         foreach (var _DNIS in _Disp.DNISNumbers)
                                         {
                                             // Now rebuild the the new structure using the fragment we created earlier
-                                            HtmlNode ChildFragNode4 = CloneChildrenOnlyFromNode(DispCodeDnisNode);
-                                            ReplaceHTMLTag(TAG_DispositionCode_DNIS_Name, _DNIS.Name, ref ChildFragNode4);
-                                            ReplaceHTMLTag(TAG_DispositionCode_DNIS_OutboundCallCount, CheckValue(_DNIS.OutboundCalls.Count()), ref ChildFragNode4);
+                                            HtmlNode DnisItemNode = CloneChildrenOnlyFromNode(DispCodeDnisNode);
+                                            ReplaceHTMLTag(TAG_DispositionCode_DNIS_Name, _DNIS.Name, ref DnisItemNode);
+                                            ReplaceHTMLTag(TAG_DispositionCode_DNIS_OutboundCallCount, CheckValue(_DNIS.OutboundCalls.Count()), ref DnisItemNode);
 
-                                            TemplateDispCodeListDnisListNode.ParentNode.AppendChild(ChildFragNode4);
+                                            TemplateDispCodeListDnisListNode.ParentNode.AppendChild(DnisItemNode);
                                         }
                                     }
                          
@@ -1576,7 +1576,7 @@ namespace VelsaDex
                             {
                                 // First We must Replace the Agent Statistic Tags
                                 ParseTrackingTag = "Replacing DnisList";
-                                HtmlNode TemplateDnisListNode = ChildFragNode2.Descendants().Where(n => n.Name == TAG_DnisList.ToLower()).FirstOrDefault();
+                                HtmlNode TemplateDnisListNode = GroupNode.Descendants().Where(n => n.Name == TAG_DnisList.ToLower()).FirstOrDefault();
                                 // Aha ha, what about serving multiple instances of data to accomodate 5 agents in groups per call centre
                                 // Result wont work with multiple instances, only update
                                 // Need to use a static variable for template node unless we only generate upon page reload.
@@ -1585,15 +1585,15 @@ namespace VelsaDex
                                 {
                                     // Now rebuild the the new structure using the fragment we created earlier
                                     ParseTrackingTag = "Replacing Dnis Tags";
-                                    HtmlNode ChildFragNode3 = CloneChildrenOnlyFromNode(DnisNode);
+                                    HtmlNode ItemNode = CloneChildrenOnlyFromNode(DnisNode);
                                     // Inset the New AgentNode into the Heirarchy
-                                    TemplateDnisListNode.ParentNode.AppendChild(ChildFragNode3);
+                                    TemplateDnisListNode.ParentNode.AppendChild(ItemNode);
 
-                                    ReplaceHTMLTag(TAG_DNIS_Name, _DNIS.Name, ref ChildFragNode3);
+                                    ReplaceHTMLTag(TAG_DNIS_Name, _DNIS.Name, ref ItemNode);
                                     // Here OutboundCalls is passed as a number, whereas the
                                     // disposition-code DNIS entries above hold a collection that
                                     // is counted.
-                                    ReplaceHTMLTag(TAG_DNIS_OutboundCallCount, CheckValue(_DNIS.OutboundCalls), ref ChildFragNode3);
+                                    ReplaceHTMLTag(TAG_DNIS_OutboundCallCount, CheckValue(_DNIS.OutboundCalls), ref ItemNode);
 
 
                                 }
@@ -1612,7 +1612,7 @@ namespace VelsaDex
                             {
                                 // First We must Replace the Agent Statistic Tags
                                 ParseTrackingTag = "Replacing CallLists";
-                                HtmlNode TemplateCallListNode = ChildFragNode2.Descendants().Where(n => n.Name == TAG_CallList.ToLower()).FirstOrDefault();
+                                HtmlNode TemplateCallListNode = GroupNode.Descendants().Where(n => n.Name == TAG_CallList.ToLower()).FirstOrDefault();
                                 // Aha ha, what about serving multiple instances of data to accomodate 5 agents in groups per call centre
                                 // Result wont work with multiple instances, only update
                                 // Need to use a static variable for template node unless we only generate upon page reload.
@@ -1621,40 +1621,40 @@ namespace VelsaDex
                                 {
                                     // Now rebuild the the new structure using the fragment we created earlier
                                     ParseTrackingTag = "Replacing Call Statistic Tags";
-                                    HtmlNode ChildFragNode3 = CloneChildrenOnlyFromNode(CallNode);
+                                    HtmlNode ItemNode = CloneChildrenOnlyFromNode(CallNode);
                                     // Inset the New AgentNode into the Heirarchy
-                                    TemplateCallListNode.ParentNode.AppendChild(ChildFragNode3);
+                                    TemplateCallListNode.ParentNode.AppendChild(ItemNode);
 
-                                    ReplaceHTMLTag(TAG_Call_RemoteName, _Call.remoteName, ref ChildFragNode3);
-                                    ReplaceHTMLTag(TAG_Call_ACDNumber, _Call.ACDNumber, ref ChildFragNode3);
-                                    ReplaceHTMLTag(TAG_Call_RemoteCallType, _Call.remoteCallType, ref ChildFragNode3);
-                                    ReplaceHTMLTag(TAG_Call_CLINumber, _Call.CLINumber, ref ChildFragNode3);
-                                    ReplaceHTMLTag(TAG_Call_AgentName, _Call.AgentName, ref ChildFragNode3);
-                                    ReplaceHTMLTag(TAG_Call_CallState, GetCallStateString(_Call.CallState), ref ChildFragNode3);
+                                    ReplaceHTMLTag(TAG_Call_RemoteName, _Call.remoteName, ref ItemNode);
+                                    ReplaceHTMLTag(TAG_Call_ACDNumber, _Call.ACDNumber, ref ItemNode);
+                                    ReplaceHTMLTag(TAG_Call_RemoteCallType, _Call.remoteCallType, ref ItemNode);
+                                    ReplaceHTMLTag(TAG_Call_CLINumber, _Call.CLINumber, ref ItemNode);
+                                    ReplaceHTMLTag(TAG_Call_AgentName, _Call.AgentName, ref ItemNode);
+                                    ReplaceHTMLTag(TAG_Call_CallState, GetCallStateString(_Call.CallState), ref ItemNode);
 
-                                    ReplaceHTMLTag(TAG_Call_AddedDateTime, FormatLongTime(_Call.dtAdded), ref ChildFragNode3);
-                                    ReplaceHTMLTag(TAG_Call_ConnectedDateTime, FormatLongTime(_Call.dtConnected), ref ChildFragNode3);
-                                    ReplaceHTMLTag(TAG_Call_RingingDuration, _Call.RingDuration, ref ChildFragNode3);
-                                    ReplaceHTMLTag(TAG_Call_ConnectedDuration, _Call.TotalDuration, ref ChildFragNode3);
-                                    ReplaceHTMLTag(TAG_Call_CallerCompany, _Call.CompanyName, ref ChildFragNode3);
-                                    ReplaceHTMLTag(TAG_Call_CallerContact, _Call.ContactName, ref ChildFragNode3);
-                                    ReplaceHTMLTag(TAG_Call_CallerContactAndCompany, _Call.ContactAndCompany, ref ChildFragNode3);
+                                    ReplaceHTMLTag(TAG_Call_AddedDateTime, FormatLongTime(_Call.dtAdded), ref ItemNode);
+                                    ReplaceHTMLTag(TAG_Call_ConnectedDateTime, FormatLongTime(_Call.dtConnected), ref ItemNode);
+                                    ReplaceHTMLTag(TAG_Call_RingingDuration, _Call.RingDuration, ref ItemNode);
+                                    ReplaceHTMLTag(TAG_Call_ConnectedDuration, _Call.TotalDuration, ref ItemNode);
+                                    ReplaceHTMLTag(TAG_Call_CallerCompany, _Call.CompanyName, ref ItemNode);
+                                    ReplaceHTMLTag(TAG_Call_CallerContact, _Call.ContactName, ref ItemNode);
+                                    ReplaceHTMLTag(TAG_Call_CallerContactAndCompany, _Call.ContactAndCompany, ref ItemNode);
 
                                     // Call State replacements, needed for Custom HTML via CCStatColoursReplacements List
                                     switch (_Call.CallState)
                                     {
                                         case CallState.Ringing:
-                                            ReplaceHTMLData("data-Call_CallState=\"\"", "data-Call_CallState=\"Ringing\"", ref ChildFragNode3);
+                                            ReplaceHTMLData("data-Call_CallState=\"\"", "data-Call_CallState=\"Ringing\"", ref ItemNode);
                                             break;
                                         case CallState.Connected:
-                                            ReplaceHTMLData("data-Call_CallState=\"\"", "data-Call_CallState=\"Connected\"", ref ChildFragNode3);
+                                            ReplaceHTMLData("data-Call_CallState=\"\"", "data-Call_CallState=\"Connected\"", ref ItemNode);
                                             break;
                                     }
 
                                     // Check for custom colour tags
                                     try
                                     {
-                                        HtmlNodeCollection objHNC_DataCCSetVarNodes = ChildFragNode3.SelectNodes("//*[@data-cc-set-variable]");
+                                        HtmlNodeCollection objHNC_DataCCSetVarNodes = ItemNode.SelectNodes("//*[@data-cc-set-variable]");
                                         if (objHNC_DataCCSetVarNodes != null)
                                         {
                                             // This element has data-cc-set-variable set on it, time to parse and fill in..
@@ -1765,7 +1765,7 @@ namespace VelsaDex
                                 // Each <SVGChart> needs the variable, GuageWidth, GuageHeight,
                                 // BackColor, PercentColor and RingColor attributes. A missing one
                                 // throws, is logged, and skips the remaining gauges of this group.
-                                HtmlNodeCollection objHNC_DataCCSVGChart_Nodes = ChildFragNode2.SelectNodes("//" + TAG_SVGChart.ToLower());
+                                HtmlNodeCollection objHNC_DataCCSVGChart_Nodes = GroupNode.SelectNodes("//" + TAG_SVGChart.ToLower());
                                 if (objHNC_DataCCSVGChart_Nodes != null)
                                 {
                                     // This template has SVG Charts
@@ -1879,7 +1879,7 @@ namespace VelsaDex
 
                             try
                             {
-                                HtmlNodeCollection objHNC_SVGCharts_Nodes = ChildFragNode2.SelectNodes("//" + TAG_LineChart.ToLower());
+                                HtmlNodeCollection objHNC_SVGCharts_Nodes = GroupNode.SelectNodes("//" + TAG_LineChart.ToLower());
                                 if (objHNC_SVGCharts_Nodes != null)
                                 {
                                     // While the charts are not yet built (Created) or still
@@ -1910,7 +1910,7 @@ namespace VelsaDex
                                     if (ChartStatus == ChartCacheStatus.Created)
                                     {
                                         ChartStatus = ChartCacheStatus.HistoricalLoading;
-                                        HtmlNodeCollection objHNC_BuildNodes = CloneChildrenOnlyFromNode(ChildFragNode2).SelectNodes("//" + TAG_LineChart.ToLower());
+                                        HtmlNodeCollection objHNC_BuildNodes = CloneChildrenOnlyFromNode(GroupNode).SelectNodes("//" + TAG_LineChart.ToLower());
                                         var t = Task.Run(async () =>
                                         {
                                             try
