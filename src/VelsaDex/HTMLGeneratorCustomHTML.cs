@@ -272,7 +272,7 @@ namespace VelsaDex
             }
         }
 
-        private void ReplaceHTMLData(string tagname, string valie, ref HtmlNode node)
+        private void ReplaceHTMLData(string tagname, string value, ref HtmlNode node)
         {
 
         }
@@ -1033,8 +1033,8 @@ namespace VelsaDex
                                             case "grpplus1_width_percent":
                                                 // Leaves room for one extra column: 3 groups give
                                                 // 100/4 = 25%.
-                                                double dPercentWidthValue1 = (100 / (iGroupCountToDisplay + 1));
-                                                objHN_WithAttr.SetAttributeValue("width", Math.Round(dPercentWidthValue1).ToString() + "%");
+                                                double dPercentWidthPlusOneValue = (100 / (iGroupCountToDisplay + 1));
+                                                objHN_WithAttr.SetAttributeValue("width", Math.Round(dPercentWidthPlusOneValue).ToString() + "%");
                                                 break;
                                         }
                                     }
@@ -1066,8 +1066,8 @@ namespace VelsaDex
                                                 break;
                                             case "grpplus1_height_percent":
                                                 // 3 groups give 100/4 = 25%.
-                                                double dPercentHeightValue1 = (100 / (iGroupCountToDisplay + 1));
-                                                objHN_WithAttr.SetAttributeValue("height", Math.Round(dPercentHeightValue1).ToString() + "%");
+                                                double dPercentHeightPlusOneValue = (100 / (iGroupCountToDisplay + 1));
+                                                objHN_WithAttr.SetAttributeValue("height", Math.Round(dPercentHeightPlusOneValue).ToString() + "%");
                                                 break;
                                         }
                                     }
