@@ -1911,7 +1911,7 @@ namespace VelsaDex
                                     {
                                         ChartStatus = ChartCacheStatus.HistoricalLoading;
                                         HtmlNodeCollection objHNC_BuildNodes = CloneChildrenOnlyFromNode(GroupNode).SelectNodes("//" + TAG_LineChart.ToLower());
-                                        var t = Task.Run(async () =>
+                                        Task.Run(async () =>
                                         {
                                             try
                                             {
@@ -2446,7 +2446,6 @@ namespace VelsaDex
                         if (!(aChart.NextHourToProcess > CurrentHour))
                             aChart.NextHourToProcess = CurrentHour + 1;
 
-                        string ChartOutputName = "lineChart" + _Group.GroupId + ".svg";
                         // This timestamp feeds the day-change check in PopulateCharts.
                         aChart.dtLastPlotTime = DateTime.Now;
                         aChart.plotModel.InvalidatePlot(true);
@@ -2456,12 +2455,11 @@ namespace VelsaDex
                         // groups give 470 px. Height has no Auto form here and must be a number.
                         if (aChart.ChartWidth == "Auto")
                         {
-                            var autoval = 1880 / GroupCount  ;
-                            exporter.Width = (double)Convert.ToInt32(autoval);
+                            exporter.Width = 1880 / GroupCount;
                         }
                         else
-                            exporter.Width = (double)Convert.ToInt32(aChart.ChartWidth);
-                        exporter.Height = (double)Convert.ToInt32(aChart.ChartHeight); 
+                            exporter.Width = Convert.ToInt32(aChart.ChartWidth);
+                        exporter.Height = Convert.ToInt32(aChart.ChartHeight); 
                         aChart.SVGHtml = exporter.ExportToString(aChart.plotModel);
                         // Swaps the fixed pixel size for a viewBox, so the SVG scales to its
                         // container's width while the height stays in pixels. Example: width 470
