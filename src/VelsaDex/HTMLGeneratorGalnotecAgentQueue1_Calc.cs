@@ -87,23 +87,23 @@ namespace VelsaDex
             string sReturn="";
             sReturn+="<td  width=\"33%\" align=\"center\" bgcolor=\""+BackgroundColour+"\">";
             sReturn += "<div class=\"cell_spacing\">";
-            double d = 7;
+            double sizeStatValue = 7;
             // This is integer division: 3 groups give 4em, 4 give 3em, and 5 or 6 give 2em.
-            if (NoCallCenters > 2) d = 13 / NoCallCenters;
+            if (NoCallCenters > 2) sizeStatValue = 13 / NoCallCenters;
 
             // Values longer than 4 characters lose 2em so they fit the cell. With 1 or 2 groups,
             // 7em becomes 5em; with 5 groups, 2em becomes 0 (and 1em with 7 or more becomes -1)
             // and the next line raises it to 1em. A null StatValue throws here.
-            if (StatValue.Length > 4) d = d - 2;
+            if (StatValue.Length > 4) sizeStatValue = sizeStatValue - 2;
 
-            if (d <= 0) d = 1;
+            if (sizeStatValue <= 0) sizeStatValue = 1;
 
-            sReturn += "<span style=\"text-align: center;font-family: sans-serif; font-weight: bold;font-size: " + d +"em;\">" + StatValue + "</span>";
+            sReturn += "<span style=\"text-align: center;font-family: sans-serif; font-weight: bold;font-size: " + sizeStatValue +"em;\">" + StatValue + "</span>";
             // Label size is 1.5em for up to 2 groups, 1em for 3 or 4, and 0.7em for 5 or more.
-            double d1 = 1.5;
-            if (NoCallCenters > 2) d1 = 1;
-            if (NoCallCenters > 4) d1 = 0.7;
-            sReturn += "<br><span style=\"text-align: center;font-family: sans-serif; font-weight: bold;font-size: " + d1.ToString(System.Globalization.CultureInfo.InvariantCulture) + "em;\">" + StatName + "</span>";
+            double sizeStatName = 1.5;
+            if (NoCallCenters > 2) sizeStatName = 1;
+            if (NoCallCenters > 4) sizeStatName = 0.7;
+            sReturn += "<br><span style=\"text-align: center;font-family: sans-serif; font-weight: bold;font-size: " + sizeStatName.ToString(System.Globalization.CultureInfo.InvariantCulture) + "em;\">" + StatName + "</span>";
             sReturn += "</div>";
             sReturn += "</td>";
             return sReturn;
@@ -155,19 +155,19 @@ namespace VelsaDex
                     sReturn += "<div style=\"text-align: center;font-family: sans-serif; font-weight: bold;font-size: 2em;\">" + WebUtility.HtmlEncode(g.Name) + "</div>";
                     sReturn += "</td></tr>";
 
-                    int heightValue = 50;
-                    int heightValue1 = 50;
+                    int statHeight = 50;
+                    int agentHeight = 50;
 
                     // With more than 4 groups the stat block gets 25% of the height and the agent
                     // table gets 75%.
                     if (WallboardStats.Groups.Count > 4)
                     {
-                        heightValue = 25;
-                        heightValue1 = 75;
+                        statHeight = 25;
+                        agentHeight = 75;
                     }
 
                     //call stats
-                    sReturn += "<tr height=\"" + heightValue + "%\"><td>";
+                    sReturn += "<tr height=\"" + statHeight + "%\"><td>";
                     sReturn += "<table class=\"table_stat_spacing\" cellspacing=\"10px\" width=\"100%\" height=\"100%\"  >";
 
                     decimal abandonPercentage;
@@ -180,18 +180,18 @@ namespace VelsaDex
                     sReturn += "<tr height=\"50%\">";
                     sReturn += StatPanel(CheckValue(g.TotalCalls), Translation.QT("Total Calls", false, "", ""), _Settings.LowColour, WallboardStats.Groups.Count);
 
-                    string sBgCol1 = _Settings.LowColour;
+                    string sAbandonedColour = _Settings.LowColour;
                     // A single abandoned call is enough to turn this panel HighColour.
-                    if (g.AbandonedCalls > 0) sBgCol1 = _Settings.HighColour;
-                    sReturn += StatPanel(CheckValue(g.AbandonedCalls), Translation.QT("Abandoned Calls", false, "", ""), sBgCol1, WallboardStats.Groups.Count);
+                    if (g.AbandonedCalls > 0) sAbandonedColour = _Settings.HighColour;
+                    sReturn += StatPanel(CheckValue(g.AbandonedCalls), Translation.QT("Abandoned Calls", false, "", ""), sAbandonedColour, WallboardStats.Groups.Count);
 
                     // The ratio becomes a whole percent graded against 100. Convert.ToInt32 rounds
                     // halves to even, so 1 of 8 calls (12.5) grades as 12 and 3 of 8 (37.5) grades
                     // as 38.
-                    string sBgCol3 = GetGradedColour(Convert.ToInt32(abandonPercentage * 100), 100);
+                    string sAbandonRateColour = GetGradedColour(Convert.ToInt32(abandonPercentage * 100), 100);
                     // Shows the same ratio as text. The 0% format multiplies by 100 and rounds, so
                     // 3 of 8 shows 38%.
-                    sReturn += StatPanel(string.Format("{0:0%}", abandonPercentage), Translation.QT("Abandoned Calls(%)", false, "", ""), sBgCol3, WallboardStats.Groups.Count);
+                    sReturn += StatPanel(string.Format("{0:0%}", abandonPercentage), Translation.QT("Abandoned Calls(%)", false, "", ""), sAbandonRateColour, WallboardStats.Groups.Count);
                     sReturn += "</tr>";
 
                     sReturn += "<tr height=\"50%\">";
@@ -212,7 +212,7 @@ namespace VelsaDex
 
 
                     //agent panel
-                    sReturn += "<tr height=\"" + heightValue1 + "%\" valign=\"top\"><td style=\"padding-left: 10px;padding-right:10px;padding-top:10px;\">";
+                    sReturn += "<tr height=\"" + agentHeight + "%\" valign=\"top\"><td style=\"padding-left: 10px;padding-right:10px;padding-top:10px;\">";
 
                     //scrollable active panel
                     sReturn += "<div style=\"height: 100%; width: 100%; display:inline-block; overflow-y:auto\">";
@@ -220,14 +220,14 @@ namespace VelsaDex
                     sReturn += "<tr height=\"50px\" style=\"font-family: sans-serif; font-weight: bold; font-size: 12px; color: white;\" bgcolor=\"" + C_DARK_BLUE + "\"><td align=center>" + Translation.QT("Name", false, "", "") + "</td><td align=center>" + Translation.QT("Status", false, "", "") + "</td><td align=center>" + Translation.QT("ACD Calls", false, "", "") +  "</td><td align=center>" + Translation.QT("Outbound", false, "", "") + "</td><td align=center>" + Translation.QT("Average ACD Call Time", false, "", "") + "</td><td align=center>" + Translation.QT("Average Wrapup", false, "", "") + "</td></tr>";
 
                     // Every agent gets a row, signed-out ones included.
-                    foreach (Agent ag1 in g.Agents)
+                    foreach (Agent agent in g.Agents)
                     {
 
                         string sBgColour = "";
 
                         // Any state other than these three leaves the colour empty, so the status
                         // cell has no background.
-                        switch (ag1.State)
+                        switch (agent.State)
                         {
                             case AgentState.Available:
                                 sBgColour = _Settings.LowColour;
@@ -251,7 +251,7 @@ namespace VelsaDex
 
                         // Only the agent name is HTML-encoded; the other values are inserted as
                         // returned.
-                        sReturn += string.Format("<tr style=\"font-family: sans-serif; font-size: " + iFontSize + "px;\"><td align=center>{0}</td><td bgcolor=\"" + sBgColour + "\" align=center>{1}</td><td align=center>{2}</td><td align=center>{3}</td><td align=center>{4}</td><td align=center>{5}</td></tr>", WebUtility.HtmlEncode(ag1.Name), GetStateString(ag1.State), ag1.AcdCalls, ag1.OutgoingTotal, FormatTime(ag1.AverageACDIncoming_Calc, false), FormatTime(ag1.AverageWrapUp, false));
+                        sReturn += string.Format("<tr style=\"font-family: sans-serif; font-size: " + iFontSize + "px;\"><td align=center>{0}</td><td bgcolor=\"" + sBgColour + "\" align=center>{1}</td><td align=center>{2}</td><td align=center>{3}</td><td align=center>{4}</td><td align=center>{5}</td></tr>", WebUtility.HtmlEncode(agent.Name), GetStateString(agent.State), agent.AcdCalls, agent.OutgoingTotal, FormatTime(agent.AverageACDIncoming_Calc, false), FormatTime(agent.AverageWrapUp, false));
                     }
 
                     sReturn += "</table>";

@@ -87,19 +87,19 @@ namespace VelsaDex
             string sReturn = "";
             sReturn += "<td  width=\"33%\" align=\"center\" bgcolor=\"" + BackgroundColour + "\">";
             sReturn += "<div class=\"cell_spacing\">";
-            double d = 6;
+            double sizeStatValue = 6;
             // This is integer division: 3 groups give 4em, 4 give 3em, 5 or 6 give 2em, and 7 to
             // 13 give 1em. Above 13 groups it is 0, which the next line raises to 1em.
-            if (NoCallCenters > 2) d = 13 / NoCallCenters;
-            if (d == 0) d = 1;
+            if (NoCallCenters > 2) sizeStatValue = 13 / NoCallCenters;
+            if (sizeStatValue == 0) sizeStatValue = 1;
 
 
-            sReturn += "<span style=\"text-align: center;font-family: sans-serif; font-weight: bold;font-size: " + d + "em;\">" + StatValue + "</span>";
-            double d1 = 2;
+            sReturn += "<span style=\"text-align: center;font-family: sans-serif; font-weight: bold;font-size: " + sizeStatValue + "em;\">" + StatValue + "</span>";
+            double sizeStatName = 2;
             // Label size is 2em for up to 2 groups, 1em for 3 or 4, and 0.7em for 5 or more.
-            if (NoCallCenters > 2) d1 = 1;
-            if (NoCallCenters > 4) d1 = 0.7;
-            sReturn += "<br><span style=\"text-align: center;font-family: sans-serif; font-weight: bold;font-size: " + d1.ToString(System.Globalization.CultureInfo.InvariantCulture) + "em;\">" + StatName + "</span>";
+            if (NoCallCenters > 2) sizeStatName = 1;
+            if (NoCallCenters > 4) sizeStatName = 0.7;
+            sReturn += "<br><span style=\"text-align: center;font-family: sans-serif; font-weight: bold;font-size: " + sizeStatName.ToString(System.Globalization.CultureInfo.InvariantCulture) + "em;\">" + StatName + "</span>";
             sReturn += "</div>";
             sReturn += "</td>";
             return sReturn;
@@ -154,19 +154,19 @@ namespace VelsaDex
                     sReturn += "<div style=\"text-align: center;font-family: sans-serif; font-weight: bold;font-size: 2em;\">" + WebUtility.HtmlEncode(g.Name) + "</div>";
                     sReturn += "</td></tr>";
 
-                    int heightValue = 50;
-                    int heightValue1 = 50;
+                    int statHeight = 50;
+                    int agentHeight = 50;
 
                     // With more than 4 groups the stat block shrinks to 25% of the height and the
                     // agent table gets 75%.
                     if (WallboardStats.Groups.Count > 4)
                     {
-                        heightValue = 25;
-                        heightValue1 = 75;
+                        statHeight = 25;
+                        agentHeight = 75;
                     }
 
                     //call stats
-                    sReturn += "<tr height=\"" + heightValue + "%\"><td>";
+                    sReturn += "<tr height=\"" + statHeight + "%\"><td>";
                     sReturn += "<table class=\"table_stat_spacing\" cellspacing=\"10px\" width=\"100%\" height=\"100%\"  >";
 
                     decimal abandonPercentage;
@@ -205,23 +205,23 @@ namespace VelsaDex
 
 
                     //agent panel
-                    sReturn += "<tr height=\"" + heightValue1 + "%\" valign=\"top\"><td style=\"padding-left: 10px;padding-right:10px;padding-top:10px;\">";
+                    sReturn += "<tr height=\"" + agentHeight + "%\" valign=\"top\"><td style=\"padding-left: 10px;padding-right:10px;padding-top:10px;\">";
 
                     //scrollable active panel
                     sReturn += "<div style=\"height: 100%; width: 100%; display:inline-block; overflow-y:auto\">";
                     sReturn += "<table class=\"table_agent\" height=\"100%\"  width=\"100%\" border=\"1\" cellspacing=\"00\" bordercolor=\"#bdbdbd\" cellpadding=\"2\">";
                     sReturn += "<tr height=\"50px\" style=\"font-family: sans-serif; font-weight: bold; font-size: 12px; color: white;\" bgcolor=\"" + C_DARK_BLUE + "\"><td align=center>" + Translation.QT("Name", false, "", "") + "</td><td align=center>" + Translation.QT("Status", false, "", "") + "</td><td align=center>" + Translation.QT("ACD Calls", false, "", "") +  "</td><td align=center>" + Translation.QT("Outbound", false, "", "") + "</td><td align=center>" + Translation.QT("Average ACD Call Time", false, "", "") + "</td><td align=center>" + Translation.QT("Average Wrapup", false, "", "") + "</td></tr>";
 
-                    foreach (Agent ag1 in g.Agents)
+                    foreach (Agent agent in g.Agents)
                     {
                         // Signed-out agents get no row.
-                        if (ag1.State == AgentState.SignOut) continue;
+                        if (agent.State == AgentState.SignOut) continue;
 
                         string sBgColour = "";
 
                         // Any state other than these three leaves the colour empty, so the status
                         // cell has no background.
-                        switch (ag1.State)
+                        switch (agent.State)
                         {
                             case AgentState.Available:
                                 sBgColour = _Settings.LowColour;
@@ -246,7 +246,7 @@ namespace VelsaDex
 
                         // Only the agent name is HTML-encoded; the state text and the figures are
                         // inserted as returned.
-                        sReturn += string.Format("<tr style=\"font-family: sans-serif; font-size: " + iFontSize + "px;\"><td align=center>{0}</td><td bgcolor=\"" + sBgColour + "\" align=center>{1}</td><td align=center>{2}</td><td align=center>{3}</td><td align=center>{4}</td><td align=center>{5}</td></tr>", WebUtility.HtmlEncode(ag1.Name), GetStateString(ag1.State), ag1.AcdCalls, ag1.OutgoingTotal, FormatTime(ag1.AverageACDIncoming_Calc, false), FormatTime(ag1.AverageWrapUp, false));
+                        sReturn += string.Format("<tr style=\"font-family: sans-serif; font-size: " + iFontSize + "px;\"><td align=center>{0}</td><td bgcolor=\"" + sBgColour + "\" align=center>{1}</td><td align=center>{2}</td><td align=center>{3}</td><td align=center>{4}</td><td align=center>{5}</td></tr>", WebUtility.HtmlEncode(agent.Name), GetStateString(agent.State), agent.AcdCalls, agent.OutgoingTotal, FormatTime(agent.AverageACDIncoming_Calc, false), FormatTime(agent.AverageWrapUp, false));
                     }
 
                     sReturn += "</table>";
