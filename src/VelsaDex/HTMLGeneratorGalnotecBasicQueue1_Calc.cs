@@ -137,17 +137,17 @@ namespace VelsaDex
 
                     sReturn += "<td><div style=\"font-size: 24pt; font-weight:bold; text-align: center; \">" + FormatTime(g.AverageTalk_Calc, false) + "</div></td></tr>";
                 
-                    string sgBackgroundColour = _Settings.LowColour;
+                    string sAvailableColour = _Settings.LowColour;
                     // When no agents are available the cell turns HighColour.
-                    if (g.AgentsAvailable.Count == 0) sgBackgroundColour = _Settings.HighColour;
+                    if (g.AgentsAvailable.Count == 0) sAvailableColour = _Settings.HighColour;
 
-                    sReturn += "<tr height=\"12%\" bgcolor=\"" + sgBackgroundColour + "\"><td><div style=\"font-size: 24pt; font-weight:bold; text-align: center;\">" + CheckValue(g.AgentsAvailable.Count) + "</div></td></tr>";
+                    sReturn += "<tr height=\"12%\" bgcolor=\"" + sAvailableColour + "\"><td><div style=\"font-size: 24pt; font-weight:bold; text-align: center;\">" + CheckValue(g.AgentsAvailable.Count) + "</div></td></tr>";
 
 
 
-                    string sbgColour4 = GetGradedColour(g.AverageAnsweredWait, _Settings.HighWaitTime);
+                    string sWaitColour = GetGradedColour(g.AverageAnsweredWait, _Settings.HighWaitTime);
                    
-                    sReturn += "<tr height=\"12%\" bgcolor=\"" + sbgColour4 + "\"><td><div style=\"font-size: 24pt; font-weight:bold; text-align: center;\">" + FormatTime(g.AverageAnsweredWait, false) + "</div></td></tr>";
+                    sReturn += "<tr height=\"12%\" bgcolor=\"" + sWaitColour + "\"><td><div style=\"font-size: 24pt; font-weight:bold; text-align: center;\">" + FormatTime(g.AverageAnsweredWait, false) + "</div></td></tr>";
 
                     decimal abandonPercentage;
                     abandonPercentage = 0;
@@ -157,24 +157,24 @@ namespace VelsaDex
 
                     // Graded as a whole percent against 100. Halves round to even, so 12.5 grades
                     // as 12.
-                    string sbgColour2 = GetGradedColour(Convert.ToInt32(abandonPercentage*100), 100);
+                    string sAbandonRateColour = GetGradedColour(Convert.ToInt32(abandonPercentage*100), 100);
 
                     // P0 shows the ratio as a whole percent in the current culture's percent
                     // format.
-                    sReturn += "<tr height=\"12%\" bgcolor=\"" + sbgColour2 + "\"><td><div style=\"font-size: 24pt; font-weight:bold; text-align: center;\">" + abandonPercentage.ToString("P0") + "</div></td></tr>";
+                    sReturn += "<tr height=\"12%\" bgcolor=\"" + sAbandonRateColour + "\"><td><div style=\"font-size: 24pt; font-weight:bold; text-align: center;\">" + abandonPercentage.ToString("P0") + "</div></td></tr>";
 
                     sReturn += "<tr height=\"12%\" style=\"background-color:#efefef;\"><td><div style=\"font-size: 24pt; font-weight:bold; text-align: center;\">" + CheckValue(g.AnsweredCalls) + "</div></td></tr>";
 
-                    string sbgColour = GetGradedColour(g.CallsInQueue, _Settings.HighCallCount);
+                    string sQueueColour = GetGradedColour(g.CallsInQueue, _Settings.HighCallCount);
                     // An empty queue gets no background instead of the graded colour.
-                    if (g.CallsInQueue == 0) sbgColour = "";
+                    if (g.CallsInQueue == 0) sQueueColour = "";
 
-                    sReturn += "<tr height=\"12%\"  bgcolor=\"" + sbgColour + "\"><td><div style=\"font-size: 24pt; font-weight:bold; text-align: center;\">" + CheckValue(g.CallsInQueue) + "</div></td></tr>";
+                    sReturn += "<tr height=\"12%\"  bgcolor=\"" + sQueueColour + "\"><td><div style=\"font-size: 24pt; font-weight:bold; text-align: center;\">" + CheckValue(g.CallsInQueue) + "</div></td></tr>";
 
                     // Abandoned calls are graded against the same HighCallCount threshold as
                     // queued calls.
-                    string sbgColour3 = GetGradedColour(g.AbandonedCalls, _Settings.HighCallCount);
-                    sReturn += "<tr height=\"12%\"  bgcolor=\"" + sbgColour3 + "\"><td><div style=\"font-size: 24pt; font-weight:bold; text-align: center;\">" + CheckValue(g.AbandonedCalls) + "</div></td></tr>";
+                    string sAbandonedColour = GetGradedColour(g.AbandonedCalls, _Settings.HighCallCount);
+                    sReturn += "<tr height=\"12%\"  bgcolor=\"" + sAbandonedColour + "\"><td><div style=\"font-size: 24pt; font-weight:bold; text-align: center;\">" + CheckValue(g.AbandonedCalls) + "</div></td></tr>";
 
                     sReturn += "<tr height=\"12%\"><td><div style=\"font-size: 24pt; font-weight:bold; text-align: center;\">" + CheckValue(g.AgentsOnCall.Count) + "</div></td></tr>";
 
