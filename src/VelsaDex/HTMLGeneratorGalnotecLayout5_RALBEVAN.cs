@@ -274,8 +274,8 @@ namespace VelsaDex
                     sReturn += "</div>";
                     sReturn += "<div class=\"stat_row\">";
 
-                    string sBackColour3 = GetGradedColour(g.CallsInQueue, _Settings.HighCallCount);
-                    sReturn += StatPanel(FormatTime(g.AverageWait, false), Translation.QT("Average Queue Time").ToUpper(), sBackColour3, WallboardStats.Groups.Count);
+                    string sQueueColour = GetGradedColour(g.CallsInQueue, _Settings.HighCallCount);
+                    sReturn += StatPanel(FormatTime(g.AverageWait, false), Translation.QT("Average Queue Time").ToUpper(), sQueueColour, WallboardStats.Groups.Count);
 
                     string sBackColour = GetGradedColour(g.AverageAnsweredWait, _Settings.HighWaitTime);
                     sReturn += StatPanel(CheckValue(g.AgentsAvailable.Count), Translation.QT("Agents Available").ToUpper(), sBackColour, WallboardStats.Groups.Count);

@@ -508,8 +508,8 @@ namespace VelsaDex {
                                     sReturn += "</div>";
                                     sReturn += "<div class=\"stat_row\">";
 
-                                    string sBackColour3 = GetGradedColour(g.CallsInQueue, _Settings.HighCallCount);
-                                    sReturn += StatPanel(FormatTime(g.AverageWait,false), QTLocal("Average Wait Time", true), sBackColour3, WallboardStats.Groups.Count);
+                                    string sQueueColour = GetGradedColour(g.CallsInQueue, _Settings.HighCallCount);
+                                    sReturn += StatPanel(FormatTime(g.AverageWait,false), QTLocal("Average Wait Time", true), sQueueColour, WallboardStats.Groups.Count);
 
                                     string sBackColour = GetGradedColour(g.AverageAnsweredWait, _Settings.HighWaitTime);
                                     sReturn += StatPanel(FormatTime(g.AverageTalk_Calc, false), QTLocal("Average Talk Time", true), sBackColour, WallboardStats.Groups.Count);
