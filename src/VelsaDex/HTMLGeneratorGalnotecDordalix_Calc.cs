@@ -241,7 +241,7 @@ namespace VelsaDex
                 double dBlockSize = 100 / Math.Max(WallboardStats.Groups.Count, 1);
                 int iBlockSize = (int)Math.Round(dBlockSize);
 
-                int gp = 0;
+                int iGroupNumber = 0;
 
                 // All sizing uses the full Groups.Count, including any groups hidden by the filter
                 // below.
@@ -320,7 +320,7 @@ namespace VelsaDex
                         rt = rt + "</tr>";
                         rt = rt + "<tr>";
                         rt = rt + "<td>";
-                        rt = rt + WriteGraphs(_Group, gp, Directory, WallboardStats.Groups.Count);
+                        rt = rt + WriteGraphs(_Group, iGroupNumber, Directory, WallboardStats.Groups.Count);
                     }
 
                     rt = rt + "</tr>";
@@ -331,7 +331,7 @@ namespace VelsaDex
                     {
 
                         rt = rt + "<td>";
-                        rt = rt + WriteGraphs(_Group, gp, Directory, WallboardStats.Groups.Count);
+                        rt = rt + WriteGraphs(_Group, iGroupNumber, Directory, WallboardStats.Groups.Count);
                         rt = rt + "</td>";
                     }
 
@@ -378,7 +378,7 @@ namespace VelsaDex
                     rt = rt + "</td>";
                     rt = rt + "</tr>";
 
-                    gp++;
+                    iGroupNumber++;
                 }
 
                 rt = rt + "</Table>";
