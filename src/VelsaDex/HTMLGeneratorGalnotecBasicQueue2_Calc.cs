@@ -150,7 +150,6 @@ namespace VelsaDex
                 double dBlockSize = 100 / Math.Max(WallboardStats.Groups.Count, 1);
                 int iBlockSize = (int)Math.Round(dBlockSize);
 
-                int gp=0;
                 // There is no filter here, so every group gets a band.
                 foreach (Group _Group in WallboardStats.Groups)
                 {
@@ -264,8 +263,6 @@ namespace VelsaDex
                     rt = rt + "</table>";
                     rt = rt + "</td>";
                     rt = rt + "</tr>";
-
-                    gp = gp + 1;
                 }
 
                 rt = rt + "</Table>";
