@@ -9,10 +9,10 @@ namespace VelsaDex
 		/// </summary>
 		public static Bitmap cropAtRect(Bitmap b, Rectangle r)
 		{
-			Bitmap nb = new Bitmap(r.Width, r.Height);
-			using (Graphics g = Graphics.FromImage(nb))
+			Bitmap cropped = new Bitmap(r.Width, r.Height);
+			using (Graphics g = Graphics.FromImage(cropped))
 				g.DrawImage(b, -r.X, -r.Y);
-            return nb;
+            return cropped;
 		}
 	}
 }
