@@ -116,8 +116,8 @@ namespace VelsaDex
                 // This is integer division by the group count plus one. For example, 3 groups give
                 // 100/4 = 25 each, so the widths add up to 75% rather than 100%. The +1 keeps the
                 // divisor at least 1 when there are no groups.
-                Double ColumnHeight = 100 / (WallboardStats.Groups.Count + 1);
-                int ColumnWidth = (int)Math.Round(ColumnHeight);
+                Double ColumnWidthPercent = 100 / (WallboardStats.Groups.Count + 1);
+                int ColumnWidth = (int)Math.Round(ColumnWidthPercent);
 
 
                 foreach (Group g in WallboardStats.Groups)
