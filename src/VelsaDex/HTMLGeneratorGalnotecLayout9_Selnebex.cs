@@ -587,10 +587,10 @@ namespace VelsaDex {
                                             // A zero sign-in timestamp leaves the logged-in cell
                                             // empty.
                                             if (a.SignInTimestamp != 0) {
-                                                System.DateTime DateTimeCallAnswer = UnixTimeStampToDateTime(a.SignInTimestamp);
+                                                System.DateTime DateTimeSignIn = UnixTimeStampToDateTime(a.SignInTimestamp);
                                                 System.DateTime myDT = DorlaVexIntf.ServerDateTime;
-                                                System.TimeSpan myDurationJobBegan = myDT - DateTimeCallAnswer;
-                                                sLoggedInTotalTimeStr = TimeSpanNiceFormat_QTLocal(myDurationJobBegan);
+                                                System.TimeSpan LoggedInDuration = myDT - DateTimeSignIn;
+                                                sLoggedInTotalTimeStr = TimeSpanNiceFormat_QTLocal(LoggedInDuration);
 
                                             }
 
