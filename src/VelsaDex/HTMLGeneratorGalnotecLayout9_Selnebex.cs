@@ -588,8 +588,7 @@ namespace VelsaDex {
                                             // empty.
                                             if (a.SignInTimestamp != 0) {
                                                 System.DateTime DateTimeSignIn = UnixTimeStampToDateTime(a.SignInTimestamp);
-                                                System.DateTime myDT = DorlaVexIntf.ServerDateTime;
-                                                System.TimeSpan LoggedInDuration = myDT - DateTimeSignIn;
+                                                System.TimeSpan LoggedInDuration = DorlaVexIntf.ServerDateTime - DateTimeSignIn;
                                                 sLoggedInTotalTimeStr = TimeSpanNiceFormat_QTLocal(LoggedInDuration);
 
                                             }
