@@ -143,7 +143,7 @@ namespace VelsaDex
 							gfx.FillEllipse(fillBrush, GetRectangle(1));
 
 							float startAngle = 0;
-							float value = 0;
+							float sweepAngle = 0;
 
 							switch (GuageType)
 							{
@@ -152,20 +152,20 @@ namespace VelsaDex
 									// Each percent is 3.6 degrees, drawn clockwise from the top;
 									// for example, 30 gives 108°. A semi-circle starts at the left
 									// and uses half the angle, so 30 gives 54°.
-									value = Convert.ToSingle(3.6*(Value));
+									sweepAngle = Convert.ToSingle(3.6*(Value));
 									break;
 								case GaugeType.SemiCircle:
 									startAngle = -180;
-									value = Convert.ToSingle(3.6*Value/2d);
+									sweepAngle = Convert.ToSingle(3.6*Value/2d);
 									break;
 							}
 
 							// With the percentage hidden, the ring is drawn full.
 							if (!ShowPercentage)
 							{
-								value = 360;
+								sweepAngle = 360;
 							}
-							gfx.FillPie(darkFillBrush, GetRectangle(4), startAngle, value);
+							gfx.FillPie(darkFillBrush, GetRectangle(4), startAngle, sweepAngle);
 
 
 							gfx.FillEllipse(fillBrush, GetRectangle(Convert.ToInt32(Width*0.8)));
