@@ -57,25 +57,25 @@ namespace VelsaDex
 			}
 				
 
-            System.Windows.Forms.Control cnt = new System.Windows.Forms.Control();
+            System.Windows.Forms.Control textArea = new System.Windows.Forms.Control();
 
             if (ShowPercent)
 			{
-				cnt.Width = Num.GetTextWidth(value) + Unit.GetTextWidth(101);
-				cnt.Height = Math.Max(Num.GetTextHeight(), Unit.GetTextHeight());
+				textArea.Width = Num.GetTextWidth(value) + Unit.GetTextWidth(101);
+				textArea.Height = Math.Max(Num.GetTextHeight(), Unit.GetTextHeight());
 			}
 			else
 			{
-				cnt.Width = Num.GetTextWidth(value);
-				cnt.Height = Num.GetTextHeight();
+				textArea.Width = Num.GetTextWidth(value);
+				textArea.Height = Num.GetTextHeight();
 			}
 
 			
-			cnt.Location = new Point(Convert.ToInt32((workingWidthPx - cnt.Width)/2d),
-			                         Convert.ToInt32((workingHeightPx - cnt.Height)/2d));
+			textArea.Location = new Point(Convert.ToInt32((workingWidthPx - textArea.Width)/2d),
+			                         Convert.ToInt32((workingHeightPx - textArea.Height)/2d));
 
-			Num.Location = new Point(cnt.Location.X - Num.TextLeft[value], cnt.Location.Y + cnt.Height - Num.TextBottom + yOffset);
-			Unit.Location = new Point(cnt.Location.X + Num.GetTextWidth(value), cnt.Location.Y + cnt.Height - Unit.TextBottom + yOffset);
+			Num.Location = new Point(textArea.Location.X - Num.TextLeft[value], textArea.Location.Y + textArea.Height - Num.TextBottom + yOffset);
+			Unit.Location = new Point(textArea.Location.X + Num.GetTextWidth(value), textArea.Location.Y + textArea.Height - Unit.TextBottom + yOffset);
 
 		}
 
