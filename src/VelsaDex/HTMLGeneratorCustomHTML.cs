@@ -900,7 +900,7 @@ namespace VelsaDex
                                 Output = WallboardTemplateError("More than one &lt;" + TAG_Dnis + "&gt; tag defined");
                                 return Output;
                             }
-                            HtmlNode DispCodeListNode = DnisListNodes[0];
+                            HtmlNode DnisListNode = DnisListNodes[0];
                             DnisNode = DnisNodes[0];
                             // Now Remove the Disp Node otherwise this is how the original Template will end up
                             DnisNode.Remove();
