@@ -196,12 +196,12 @@ namespace VelsaDex
 
                     sReturn += "<tr height=\"50%\">";
 
-                    string sBackgroundColour = GetGradedColour(g.CallsInQueue,_Settings.HighCallCount);
-                    sReturn += StatPanel(CheckValue(g.CallsInQueue), Translation.QT("Queued Calls", false, "", ""), sBackgroundColour, WallboardStats.Groups.Count);
+                    string sQueueColour = GetGradedColour(g.CallsInQueue,_Settings.HighCallCount);
+                    sReturn += StatPanel(CheckValue(g.CallsInQueue), Translation.QT("Queued Calls", false, "", ""), sQueueColour, WallboardStats.Groups.Count);
 
                     // Average wait is graded against HighWaitTime; average talk stays LowColour.
-                    string sABackgroundColour = GetGradedColour(g.AverageAnsweredWait,_Settings.HighWaitTime);
-                    sReturn += StatPanel(FormatTime(g.AverageAnsweredWait, false), Translation.QT("Average Wait", false, "", ""), sABackgroundColour, WallboardStats.Groups.Count);
+                    string sAvgWaitColour = GetGradedColour(g.AverageAnsweredWait,_Settings.HighWaitTime);
+                    sReturn += StatPanel(FormatTime(g.AverageAnsweredWait, false), Translation.QT("Average Wait", false, "", ""), sAvgWaitColour, WallboardStats.Groups.Count);
 
                     sReturn += StatPanel(FormatTime(g.AverageTalk_Calc, false), Translation.QT("Average Talk", false, "", ""), _Settings.LowColour, WallboardStats.Groups.Count);
                     
