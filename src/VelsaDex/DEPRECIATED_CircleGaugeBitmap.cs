@@ -57,25 +57,25 @@ namespace VelsaDex
 			}
 				
 
-            System.Windows.Forms.Control cnt = new System.Windows.Forms.Control();
+            System.Windows.Forms.Control textArea = new System.Windows.Forms.Control();
 
             if (ShowPercent)
 			{
-				cnt.Width = Num.GetTextWidth(value) + Unit.GetTextWidth(101);
-				cnt.Height = Math.Max(Num.GetTextHeight(), Unit.GetTextHeight());
+				textArea.Width = Num.GetTextWidth(value) + Unit.GetTextWidth(101);
+				textArea.Height = Math.Max(Num.GetTextHeight(), Unit.GetTextHeight());
 			}
 			else
 			{
-				cnt.Width = Num.GetTextWidth(value);
-				cnt.Height = Num.GetTextHeight();
+				textArea.Width = Num.GetTextWidth(value);
+				textArea.Height = Num.GetTextHeight();
 			}
 
 			
-			cnt.Location = new Point(Convert.ToInt32((workingWidthPx - cnt.Width)/2d),
-			                         Convert.ToInt32((workingHeightPx - cnt.Height)/2d));
+			textArea.Location = new Point(Convert.ToInt32((workingWidthPx - textArea.Width)/2d),
+			                         Convert.ToInt32((workingHeightPx - textArea.Height)/2d));
 
-			Num.Location = new Point(cnt.Location.X - Num.TextLeft[value], cnt.Location.Y + cnt.Height - Num.TextBottom + yOffset);
-			Unit.Location = new Point(cnt.Location.X + Num.GetTextWidth(value), cnt.Location.Y + cnt.Height - Unit.TextBottom + yOffset);
+			Num.Location = new Point(textArea.Location.X - Num.TextLeft[value], textArea.Location.Y + textArea.Height - Num.TextBottom + yOffset);
+			Unit.Location = new Point(textArea.Location.X + Num.GetTextWidth(value), textArea.Location.Y + textArea.Height - Unit.TextBottom + yOffset);
 
 		}
 
@@ -143,7 +143,7 @@ namespace VelsaDex
 							gfx.FillEllipse(fillBrush, GetRectangle(1));
 
 							float startAngle = 0;
-							float value = 0;
+							float sweepAngle = 0;
 
 							switch (GuageType)
 							{
@@ -152,20 +152,20 @@ namespace VelsaDex
 									// Each percent is 3.6 degrees, drawn clockwise from the top;
 									// for example, 30 gives 108°. A semi-circle starts at the left
 									// and uses half the angle, so 30 gives 54°.
-									value = Convert.ToSingle(3.6*(Value));
+									sweepAngle = Convert.ToSingle(3.6*(Value));
 									break;
 								case GaugeType.SemiCircle:
 									startAngle = -180;
-									value = Convert.ToSingle(3.6*Value/2d);
+									sweepAngle = Convert.ToSingle(3.6*Value/2d);
 									break;
 							}
 
 							// With the percentage hidden, the ring is drawn full.
 							if (!ShowPercentage)
 							{
-								value = 360;
+								sweepAngle = 360;
 							}
-							gfx.FillPie(darkFillBrush, GetRectangle(4), startAngle, value);
+							gfx.FillPie(darkFillBrush, GetRectangle(4), startAngle, sweepAngle);
 
 
 							gfx.FillEllipse(fillBrush, GetRectangle(Convert.ToInt32(Width*0.8)));

@@ -508,8 +508,8 @@ namespace VelsaDex {
                                     sReturn += "</div>";
                                     sReturn += "<div class=\"stat_row\">";
 
-                                    string sBackColour3 = GetGradedColour(g.CallsInQueue, _Settings.HighCallCount);
-                                    sReturn += StatPanel(FormatTime(g.AverageWait,false), QTLocal("Average Wait Time", true), sBackColour3, WallboardStats.Groups.Count);
+                                    string sQueueColour = GetGradedColour(g.CallsInQueue, _Settings.HighCallCount);
+                                    sReturn += StatPanel(FormatTime(g.AverageWait,false), QTLocal("Average Wait Time", true), sQueueColour, WallboardStats.Groups.Count);
 
                                     string sBackColour = GetGradedColour(g.AverageAnsweredWait, _Settings.HighWaitTime);
                                     sReturn += StatPanel(FormatTime(g.AverageTalk_Calc, false), QTLocal("Average Talk Time", true), sBackColour, WallboardStats.Groups.Count);
@@ -587,10 +587,9 @@ namespace VelsaDex {
                                             // A zero sign-in timestamp leaves the logged-in cell
                                             // empty.
                                             if (a.SignInTimestamp != 0) {
-                                                System.DateTime DateTimeCallAnswer = UnixTimeStampToDateTime(a.SignInTimestamp);
-                                                System.DateTime myDT = DorlaVexIntf.ServerDateTime;
-                                                System.TimeSpan myDurationJobBegan = myDT - DateTimeCallAnswer;
-                                                sLoggedInTotalTimeStr = TimeSpanNiceFormat_QTLocal(myDurationJobBegan);
+                                                System.DateTime DateTimeSignIn = UnixTimeStampToDateTime(a.SignInTimestamp);
+                                                System.TimeSpan LoggedInDuration = DorlaVexIntf.ServerDateTime - DateTimeSignIn;
+                                                sLoggedInTotalTimeStr = TimeSpanNiceFormat_QTLocal(LoggedInDuration);
 
                                             }
 
